@@ -1,0 +1,8 @@
+namespace DoctorServer.Models
+{
+	public class OtherSystemCode : MongoObject
+	{
+		public string Name { get; set; }
+		public string Desc { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace DoctorServer.Models.Utility
+{
+    public class CalculateUtility
+    {
+        public CalculateUtility()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DoctorServer.Utilities
+{
+    public class ReservedUtility
+    {
+
+    }
+}
