@@ -1,4 +1,4 @@
-using static DoctorServer.Models.Utility;
+using DoctorServer.Models.Utility;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Attributes;
 using System;

@@ -1,6 +1,6 @@
 using DoctorServer.Models.Request;
 using System;
-using static DoctorServer.Models.Utility;
+using DoctorServer.Models.Utility;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Attributes;
 

@@ -1,7 +1,7 @@
 using MongoDB.Bson;
 using System;
 using System.Collections.Generic;
-using static DoctorServer.Models.Utility;
+using DoctorServer.Models.Utility;
 
 namespace DoctorServer.Models
 {

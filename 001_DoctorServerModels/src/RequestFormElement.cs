@@ -1,4 +1,4 @@
-using static DoctorServer.Models.Utility;
+using DoctorServer.Models.Utility;
 
 namespace DoctorServer.Models
 {

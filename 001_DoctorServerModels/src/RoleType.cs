@@ -7,6 +7,15 @@ namespace DoctorServer.Models
     {
         Owner = 1,
         Admin = 2,
-        Member = 3
+        Member = 3,
+
+        // Names used for GroupMember.RoleType. They share the values above, so a stored 1, 2 or 3
+        // reads the same under either name.
+        GroupOwner = Owner,
+        GroupAdmin = Admin,
+        Normal = Member,
+        ROOT = Owner,
+        ADMIN = Admin,
+        AdminChief = Owner
     }
 }

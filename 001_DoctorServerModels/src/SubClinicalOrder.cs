@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace DoctorServer.Models
 {
+#if false // SubClinicalType is built from SubClinicalType.cs; this copy stays out of the build.
     /// <summary>
     /// Enums are stored as their integer values by default, so keep these explicit numbers;
     /// renumbering changes the meaning of stored documents.
@@ -13,6 +14,7 @@ namespace DoctorServer.Models
         DiagnosticImaging = 1,
         ProcedureSurgery = 2
     }
+#endif
 
     /// <summary>
     /// Catalog entry for a test, imaging study or procedure.

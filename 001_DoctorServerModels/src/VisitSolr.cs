@@ -3,8 +3,6 @@ using MongoDB.Bson.Serialization.Attributes;
 using System;
 using System.Collections.Generic;
 using SolrNet.Attributes;
-using SolrNet.Mapping;
-using SolrNet;
 namespace DoctorServer.Models
 {
     /// <summary>

@@ -42,6 +42,7 @@ namespace DoctorServer.Controllers
             var client = new MongoClient(MongoConnectionString);
             if (client != null)
             {
+                _client = client;
                 _database = client.GetDatabase(MongoDatabase);
             }
         }

@@ -1,4 +1,3 @@
-using DoctorServer.Models.Models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

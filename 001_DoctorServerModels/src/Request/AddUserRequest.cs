@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using DoctorServer.Models.Models;
 
 namespace DoctorServer.Models.Request
 {

@@ -1,4 +1,3 @@
-using DoctorServer.Models.Models;
 using DoctorServer.Models.Utility;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,3 @@
-using DoctorServer.Models.Model;
 using DoctorServer.Models.Utility;
 using MongoDB.Bson;
 using System;

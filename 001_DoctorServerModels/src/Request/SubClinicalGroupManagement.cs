@@ -1,4 +1,3 @@
-using DoctorServer.Models.Model;
 using System.Collections.Generic;
 
 namespace DoctorServer.Models.Request

@@ -1,4 +1,3 @@
-using DoctorServer.Models.Model;
 using DoctorServer.Models.Response;
 using Microsoft.AspNetCore.Http;
 using System;

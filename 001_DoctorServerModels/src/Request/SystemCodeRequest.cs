@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using DoctorServer.Models.Model;
 
 namespace DoctorServer.Models.Request
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using DoctorServer.Models.Model;
 using DoctorServer.Models.Utility;
 
 namespace DoctorServer.Models.Request

@@ -2,7 +2,6 @@ using System;
 using Microsoft.AspNetCore.Http;
 using DoctorServer.Models.Utility;
 using System.ComponentModel.DataAnnotations;
-using DoctorServer.Models.Model;
 
 namespace DoctorServer.Models.Request
 {

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.AspNetCore.Http;
-using DoctorServer.Models.Model;
 using DoctorServer.Models.Utility;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,4 +1,3 @@
-using DoctorServer.Models.Repository;
 
 namespace DoctorServer.Models.Response
 {

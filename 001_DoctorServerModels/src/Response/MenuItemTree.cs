@@ -1,4 +1,3 @@
-using DoctorServer.Models.Entities;
 using System.Collections.Generic;
 
 namespace DoctorServer.Models.Response

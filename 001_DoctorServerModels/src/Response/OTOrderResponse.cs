@@ -1,4 +1,3 @@
-using DoctorServer.Models.Entities;
 
 namespace DoctorServer.Models.Response
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DoctorServer.Models.Models;
 
 namespace DoctorServer.Models.Response
 {

@@ -6,6 +6,10 @@ namespace DoctorServer.Models.Utility
     public enum InvationStatus
     {
         Invited = 0,
+        /// <summary>
+        /// Same value as Invited: a new invitation waiting for an answer.
+        /// </summary>
+        Pending = Invited,
         Accept = 1,
         Reject = 2
     }

@@ -2,7 +2,7 @@ using MongoDB.Bson;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DoctorServer.Models;
-using static DoctorServer.Models.Utility;
+using DoctorServer.Models.Utility;
 
 namespace DoctorServer.Controllers.Interface
 {

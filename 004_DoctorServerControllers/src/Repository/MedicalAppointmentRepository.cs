@@ -1,5 +1,4 @@
 using DoctorServer.Controllers.Interface;
-using DoctorServer.Handler;
 using DoctorServer.Models;
 using DoctorServer.Utilities;
 using Microsoft.Extensions.Options;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Net.Http;
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
-using DoctorServer.Models.Custom;
 using DoctorServer.Models.Response;
 using DoctorServer.Utilities;
 using MongoDB.Bson;

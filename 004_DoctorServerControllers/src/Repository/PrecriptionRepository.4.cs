@@ -176,6 +176,7 @@ namespace DoctorServer.Controllers.Repository
             return result;
         }
 
+#if false // GetPrecriptionSamplesByGroupId is built from PrecriptionRepository.2.cs, whose Status filter hides removed samples.
         public async Task<List<PrescriptionSample>> GetPrecriptionSamplesByGroupId(ObjectId groupId)
         {
             try
@@ -194,6 +195,7 @@ namespace DoctorServer.Controllers.Repository
             }
         }
 
+#endif
         public async Task<List<PrescriptionResponse>> LoadPatientApprovedPrecriptions(ObjectId patientId,
             bool approved, int take)
         {

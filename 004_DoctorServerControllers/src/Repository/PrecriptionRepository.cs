@@ -48,6 +48,7 @@ namespace DoctorServer.Controllers.Repository
 
 
         }
+#if false // AddMedicationRequest and AddPrecription are built from PrecriptionRepository.4.cs, whose copies fit the model.
         public async Task<MedicationPrescriptionDetailRequest> AddMedicationRequest(ObjectId prescriptionId, MedicationPrescriptionDetailRequest medicationRequest)
         {
             // Returns null without writing when the prescription does not exist.
@@ -86,6 +87,7 @@ namespace DoctorServer.Controllers.Repository
 
         }
 
+#endif
         public bool ExportPdfUrl(Prescription prescription)
         {
             try

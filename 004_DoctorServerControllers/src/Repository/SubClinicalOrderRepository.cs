@@ -411,9 +411,9 @@ namespace DoctorServer.Controllers.Repository
         public List<SubClinicalOrderFrequencyUse> GetSubClinicalFrequencyUse(SubClinicalType? type)
         {
             // Sorted by Count before filtering, so the result is the ten most-used entries of the
-            // requested type. SubClinicalType.none keeps all types.
+            // requested type. SubClinicalType.All keeps all types.
             List<SubClinicalOrderFrequencyUse> lstSubClicalOrder = _context.SubClinicalOrderFrequencyUses.AsQueryable().OrderByDescending(en => en.Count).ToList();
-            if (type != SubClinicalType.none)
+            if (type != SubClinicalType.All)
             {
                 lstSubClicalOrder = lstSubClicalOrder.Where(en => en.Type == type).ToList();
             }

@@ -1,5 +1,4 @@
 using DoctorServer.Controllers.Interface;
-using DoctorServer.Controllers.Services;
 using DoctorServer.Models;
 using DoctorServer.Models.Utility;
 using DoctorServer.Utilities;

@@ -5,6 +5,7 @@ using System.Linq;
 using System;
 using Microsoft.Extensions.Options;
 using System.Text.RegularExpressions;
+using Group = DoctorServer.Models.Group;
 using DoctorServer.Models;
 using DoctorServer.Utilities;
 using DoctorServer.Models.Response;

@@ -11,6 +11,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace DoctorServer.Controllers.Repository
 {
@@ -709,6 +711,348 @@ namespace DoctorServer.Controllers.Repository
         public Patient GetFirstOrDefaultPatientByAccount(ObjectId userId)
         {
             return _context.Patients.AsQueryable().Where(t => t.UserId == userId && (t.IsDeleted == null || t.IsDeleted.HasValue && t.IsDeleted == false)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Key size, in bits, of the pairs made by GenerateRSACryptor.
+        /// </summary>
+        private const int RSAKeySize = 2048;
+        /// <summary>
+        /// How many random suffixes GenerateUserCodeRandom tries before it widens the suffix.
+        /// </summary>
+        private const int MaxRandomCodeAttempts = 20;
+        private static readonly Random _random = new Random();
+        private static readonly object _randomLock = new object();
+
+        /// <summary>
+        /// Case-insensitive, like GetUserByUserName; the value is trimmed first. Null or blank
+        /// returns false without querying. Every account counts, whatever its AccountStatus.
+        /// </summary>
+        public bool CheckUsernameExisted(string Username)
+        {
+            if (string.IsNullOrWhiteSpace(Username))
+            {
+                return false;
+            }
+            var userName = Username.Trim().ToLower();
+            var result = _context.Users.AsQueryable().FirstOrDefault(t => t.Username.ToLower() == userName);
+            if (result == null)
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Exact match on PhoneNo after trimming the value, like CheckEmailExisted. Null or blank
+        /// returns false without querying.
+        /// </summary>
+        public bool CheckPhoneExisted(string PhoneNo)
+        {
+            if (string.IsNullOrWhiteSpace(PhoneNo))
+            {
+                return false;
+            }
+            var phone = PhoneNo.Trim();
+            var result = _context.Users.AsQueryable().FirstOrDefault(t => t.PhoneNo == phone);
+            if (result == null)
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Sets AccountStatus to Inactive and stamps ModifiedDate. The document is kept, and the
+        /// stored login tokens are left as they are. Returns the number of users matched: 1 when
+        /// the user exists (also when it was already inactive), 0 for an unknown id.
+        /// </summary>
+        public int DisableUser(ObjectId UID)
+        {
+            try
+            {
+                var update = Builders<User>.Update.Set(t => t.AccountStatus, AccountStatus.Inactive)
+                    .Set(t => t.ModifiedDate, DateTime.Now);
+                var result = _context.Users.UpdateOne(t => t.Id == UID, update);
+                return (int)result.MatchedCount;
+            }
+            catch (Exception ex)
+            {
+                log4net.ILog logger = log4net.LogManager.GetLogger(typeof(UsersRepository));
+                logger.Fatal(ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Finds the account whose Username matches (trimmed, case-insensitive, like
+        /// GetUserByUserName) and whose stored "Password" element equals Password exactly. User
+        /// has no Password property, so the element is read from the raw document (it lands in
+        /// ExtraElements on load). Accounts without a stored password never match: passwords of
+        /// MSA accounts are checked by the account service (TokenRepository.Login), not here.
+        /// AccountStatus is not filtered; callers decide what a locked account may do. Null or
+        /// empty arguments return null without querying.
+        /// </summary>
+        public User GetAccountByUserLogin(string Username, string Password)
+        {
+            if (string.IsNullOrWhiteSpace(Username) || string.IsNullOrEmpty(Password))
+            {
+                return null;
+            }
+            try
+            {
+                var userName = Username.Trim().ToLower();
+                var filter = Builders<User>.Filter.Where(t => t.Username.ToLower() == userName)
+                    & Builders<User>.Filter.Eq("Password", Password);
+                return _context.Users.Find(filter).FirstOrDefault();
+            }
+            catch (Exception ex)
+            {
+                log4net.ILog logger = log4net.LogManager.GetLogger(typeof(UsersRepository));
+                logger.Fatal(ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Builds a code for User.Code from the Vietnamese name parts: the given name (Lastname,
+        /// "Tên"), then the initials of the family name (Firstname, "Họ") and of each middle name
+        /// word, then YOB when it is positive. Accents are removed and the result is upper-case
+        /// ASCII letters and digits; for example Nguyễn Văn An, 1990 gives "ANNV1990". When the
+        /// code is already used by a user, a counter is appended ("ANNV19901", "ANNV19902", ...)
+        /// until it is free. With no usable name the code starts with "USER".
+        /// </summary>
+        public string GenerateUserCode(string Firstname, string MiddleName, string Lastname, int YOB)
+        {
+            var words = new List<string>();
+            words.AddRange(SplitNameWords(Firstname));
+            words.AddRange(SplitNameWords(MiddleName));
+            var givenWords = SplitNameWords(Lastname);
+            string prefix;
+            if (givenWords.Count > 0)
+            {
+                // A multi-word given name is kept whole; only the family and middle names are
+                // shortened to initials.
+                prefix = string.Concat(givenWords) + string.Concat(words.Select(w => w.Substring(0, 1)));
+            }
+            else if (words.Count > 0)
+            {
+                // No given name: the last remaining word plays its part.
+                prefix = words[words.Count - 1] + string.Concat(words.Take(words.Count - 1).Select(w => w.Substring(0, 1)));
+            }
+            else
+            {
+                prefix = "USER";
+            }
+            var baseCode = prefix + (YOB > 0 ? YOB.ToString() : string.Empty);
+
+            var code = baseCode;
+            var counter = 1;
+            while (CheckUserCodeExisted(code))
+            {
+                code = baseCode + counter;
+                counter++;
+            }
+            return code;
+        }
+
+        /// <summary>
+        /// Builds a code for User.Code from a full name and a birth date: the last word of
+        /// FullName (the given name), the initials of the other words, DOB as ddMMyy, then four
+        /// random digits. Accents are removed and the result is upper-case ASCII letters and
+        /// digits; for example "Nguyễn Văn An", 12/05/1990 gives "ANNV120590" plus four digits
+        /// such as "ANNV1205904821". The random part is drawn again while the code is used by a
+        /// user; after MaxRandomCodeAttempts tries it grows to six digits. With no usable name
+        /// the code starts with "USER".
+        /// </summary>
+        public string GenerateUserCodeRandom(string FullName, DateTime DOB)
+        {
+            var words = SplitNameWords(FullName);
+            string prefix;
+            if (words.Count > 0)
+            {
+                prefix = words[words.Count - 1] + string.Concat(words.Take(words.Count - 1).Select(w => w.Substring(0, 1)));
+            }
+            else
+            {
+                prefix = "USER";
+            }
+            var baseCode = prefix + DOB.ToString("ddMMyy", System.Globalization.CultureInfo.InvariantCulture);
+
+            var digits = 4;
+            var attempts = 0;
+            while (true)
+            {
+                var code = baseCode + NextRandomDigits(digits);
+                if (!CheckUserCodeExisted(code))
+                {
+                    return code;
+                }
+                attempts++;
+                if (attempts >= MaxRandomCodeAttempts)
+                {
+                    // The four-digit space for this name and date is crowded; widen the suffix.
+                    digits = 6;
+                    attempts = 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes a fresh RSA key pair of RSAKeySize bits, in the same text forms as the
+        /// MSARSAInfo constants: PrivateKeyXML is the full key as an RSAKeyValue XML string (the
+        /// form Utilities.RSADecrypt and AppSettings.PrivateKeyXML use), and PublicKeyPEM is the
+        /// public key as base64 DER SubjectPublicKeyInfo, without the BEGIN/END lines or line
+        /// breaks. Nothing is stored.
+        /// </summary>
+        public RSACryptor GenerateRSACryptor()
+        {
+            try
+            {
+                using (var rsa = new RSACryptoServiceProvider(RSAKeySize))
+                {
+                    var publicParameters = rsa.ExportParameters(false);
+                    return new RSACryptor
+                    {
+                        PrivateKeyXML = rsa.ToXmlString(true),
+                        PublicKeyPEM = Convert.ToBase64String(EncodeSubjectPublicKeyInfo(publicParameters))
+                    };
+                }
+            }
+            catch (Exception ex)
+            {
+                log4net.ILog logger = log4net.LogManager.GetLogger(typeof(UsersRepository));
+                logger.Fatal(ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// True when some user already has this Code (exact match; generated codes are upper-case).
+        /// </summary>
+        private bool CheckUserCodeExisted(string code)
+        {
+            return _context.Users.CountDocuments(t => t.Code == code) > 0;
+        }
+
+        /// <summary>
+        /// Splits a name on white space and turns each word into upper-case ASCII letters and
+        /// digits: accents are removed (đ becomes D) and any other character is dropped. Words
+        /// left empty are skipped. Null gives an empty list.
+        /// </summary>
+        private static List<string> SplitNameWords(string name)
+        {
+            var result = new List<string>();
+            if (string.IsNullOrWhiteSpace(name))
+            {
+                return result;
+            }
+            foreach (var word in name.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var cleaned = ToCodeText(word);
+                if (cleaned.Length > 0)
+                {
+                    result.Add(cleaned);
+                }
+            }
+            return result;
+        }
+
+        private static string ToCodeText(string text)
+        {
+            var unsign = Utilities.Utilities.ConvertStringTextToUnsign(text) ?? string.Empty;
+            // A second pass removes any mark the conversion left behind.
+            var decomposed = unsign.Replace('đ', 'd').Replace('Đ', 'D').Normalize(NormalizationForm.FormD);
+            var sb = new StringBuilder();
+            foreach (var c in decomposed)
+            {
+                if (c < 128 && char.IsLetterOrDigit(c))
+                {
+                    sb.Append(char.ToUpperInvariant(c));
+                }
+            }
+            return sb.ToString();
+        }
+
+        private static string NextRandomDigits(int digits)
+        {
+            var sb = new StringBuilder(digits);
+            lock (_randomLock)
+            {
+                for (var i = 0; i < digits; i++)
+                {
+                    sb.Append((char)('0' + _random.Next(10)));
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// DER SubjectPublicKeyInfo for an RSA public key: SEQUENCE { AlgorithmIdentifier
+        /// rsaEncryption with NULL parameters, BIT STRING { RSAPublicKey { modulus, exponent } } }.
+        /// Written by hand because the library targets netstandard2.0, which lacks
+        /// ExportSubjectPublicKeyInfo.
+        /// </summary>
+        private static byte[] EncodeSubjectPublicKeyInfo(RSAParameters parameters)
+        {
+            var rsaPublicKey = DerEncode(0x30, Concat(DerUnsignedInteger(parameters.Modulus), DerUnsignedInteger(parameters.Exponent)));
+            // 1.2.840.113549.1.1.1 (rsaEncryption) followed by NULL parameters.
+            var algorithmIdentifier = new byte[] { 0x30, 0x0D, 0x06, 0x09, 0x2A, 0x86, 0x48, 0x86, 0xF7, 0x0D, 0x01, 0x01, 0x01, 0x05, 0x00 };
+            // The leading 0 of the BIT STRING content is the count of unused bits.
+            var bitString = DerEncode(0x03, Concat(new byte[] { 0x00 }, rsaPublicKey));
+            return DerEncode(0x30, Concat(algorithmIdentifier, bitString));
+        }
+
+        private static byte[] DerUnsignedInteger(byte[] value)
+        {
+            var start = 0;
+            while (start < value.Length - 1 && value[start] == 0)
+            {
+                start++;
+            }
+            var trimmed = value.Skip(start).ToArray();
+            if (trimmed.Length == 0)
+            {
+                trimmed = new byte[] { 0x00 };
+            }
+            // A set high bit would read as negative, so a 0 byte is put in front.
+            if ((trimmed[0] & 0x80) != 0)
+            {
+                trimmed = Concat(new byte[] { 0x00 }, trimmed);
+            }
+            return DerEncode(0x02, trimmed);
+        }
+
+        private static byte[] DerEncode(byte tag, byte[] content)
+        {
+            var length = content.Length;
+            byte[] lengthBytes;
+            if (length < 0x80)
+            {
+                lengthBytes = new byte[] { (byte)length };
+            }
+            else
+            {
+                var bytes = new List<byte>();
+                while (length > 0)
+                {
+                    bytes.Insert(0, (byte)(length & 0xFF));
+                    length >>= 8;
+                }
+                bytes.Insert(0, (byte)(0x80 | bytes.Count));
+                lengthBytes = bytes.ToArray();
+            }
+            return Concat(new byte[] { tag }, lengthBytes, content);
+        }
+
+        private static byte[] Concat(params byte[][] parts)
+        {
+            var result = new byte[parts.Sum(p => p.Length)];
+            var offset = 0;
+            foreach (var part in parts)
+            {
+                Buffer.BlockCopy(part, 0, result, offset, part.Length);
+                offset += part.Length;
+            }
+            return result;
         }
 
     }

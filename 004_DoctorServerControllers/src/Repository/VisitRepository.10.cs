@@ -1,6 +1,5 @@
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
-using DoctorServer.Utilities.Interface;
 using log4net;
 using MongoDB.Bson;
 using MongoDB.Driver;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
 using DoctorServer.Utilities;
-using DoctorServer.Models.Response.CommonResponse;
 using DoctorServer.Controllers.Repository;
 using MongoDB.Bson;
 using MongoDB.Driver;

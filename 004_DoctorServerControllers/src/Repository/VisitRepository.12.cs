@@ -1,4 +1,3 @@
-using DoctorServer.Constants;
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
 using DoctorServer.Models.Request;

@@ -1,5 +1,4 @@
 using DoctorServer.Controllers.Interface;
-using DoctorServer.Controllers.Utils;
 using DoctorServer.Models;
 using DoctorServer.Models.Utility;
 using log4net;
@@ -11,7 +10,6 @@ using DoctorConstants = DoctorServer.Utilities.Constants;
 using MongoDB.Bson;
 using DoctorServer.Utilities;
 using MongoDB.Driver.Linq;
-using DoctorServer.Controllers.Model;
 using EnvironmentVariableKey = DoctorServer.Controllers.Constants.EnvironmentVariableKeys;
 
 namespace DoctorServer.Controllers.Repository

@@ -19,10 +19,8 @@ namespace DoctorServer.Controllers.Repository
     /// Reads visits from MongoDB and limits them to what a doctor may see: visits in the doctor's
     /// groups, including nested ones, plus visits shared with the doctor through DoctorVisits.
     /// </summary>
-    public class VisitRepository : IVisitRepository
+    public partial class VisitRepository : IVisitRepository
     {
-        private readonly DatabaseContext _context;
-        private readonly IGroupMemberRepository _groupMemberRepository;
 
         /// <summary>
         /// Builds one filter from every non-empty criterion and pages the matches in memory. The

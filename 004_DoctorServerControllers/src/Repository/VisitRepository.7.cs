@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
-using DoctorServer.Models.Dto;
 using DoctorServer.Models.Request;
 using DoctorServer.Utilities;
 using DynamicExpresso;

@@ -14,8 +14,6 @@ namespace DoctorServer.Controllers.Repository
 {
     public partial class VisitRepository : IVisitRepository
     {
-        private readonly DatabaseContext _context;
-        private readonly IGroupMemberRepository _groupMemberRepository;
         /// <summary>
         /// Finds visits the doctor can see that share the given name, date-of-birth string and sex.
         /// An ID number or phone, when given, narrows the match further.

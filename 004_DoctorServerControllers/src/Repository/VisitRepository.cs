@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Group = DoctorServer.Models.Group;
 using DoctorServer.Utilities;
 using Microsoft.Extensions.Options;
 
