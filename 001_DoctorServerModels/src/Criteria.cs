@@ -88,5 +88,21 @@ namespace DoctorServer.Models
                     return "";
             }
         }
+        /// <summary>
+        /// Symbol form of a logical operator, for joining criteria in an expression. Unlisted values
+        /// return an empty string.
+        /// </summary>
+        public static string LogicalOperatorWithMath(this LogicalOperator cat)
+        {
+            switch (cat)
+            {
+                case LogicalOperator.AND:
+                    return "&&";
+                case LogicalOperator.OR:
+                    return "||";
+                default:
+                    return "";
+            }
+        }
     }
 }

@@ -3,7 +3,8 @@ using System;
 namespace DoctorServer.Models
 {
     /// <summary>
-    /// No member is 0. Age stands apart at 99, leaving 12 to 98 unused.
+    /// No member is 0. Age stands apart at 99, leaving 13 to 98 unused. ContinuousNumber is a
+    /// number read only against the type's ExtraRanges, unlike Number.
     /// </summary>
     public enum DataType
     {
@@ -18,6 +19,7 @@ namespace DoctorServer.Models
         SingleChoice = 9,
         MultipleChoice = 10,
         PositiveNegative = 11,
+        ContinuousNumber = 12,
         Age = 99
 
     }

@@ -11,7 +11,7 @@ namespace DoctorServer.Models
 	/// <summary>
 	/// One recorded reading of an ObservationType (OTId) for a patient in a visit; stored in the
 	/// "Observation" collection. The reading sits in the typed Value* field chosen by DataType; a
-	/// DISCRETE_NUMBER range keeps its lower bound in ValueInteger and its upper bound in
+	/// Number range keeps its lower bound in ValueInteger and its upper bound in
 	/// ValueIntegerRangeMax. Name and OTCode are copies of the type's fields. Unit and Description
 	/// (from the type) and LoincCode (from OTCode) are filled when the readings of a visit are read.
 	/// </summary>

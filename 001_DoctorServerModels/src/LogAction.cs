@@ -19,10 +19,15 @@ namespace DoctorServer.Models
         InviteAccept = 109,
         CloseGroupDone = 110,
         LinkAccount = 111,
+        ChangeDisplayName = 112,
+        RmAdmin = 113,
+        AcceptToJoin = 114,
+        Leave = 115,
 
         AddPatient2Group = 200,
         RemovePatient = 201,
         EditPatient = 202,
+        UpdatePatient = 203,
 
         AddVisit = 300,
         AddNotePublic = 301,
@@ -40,6 +45,16 @@ namespace DoctorServer.Models
         AddTreatment = 310,
         EditTreatment = 311,
 
-        EditVisit = 312
+        EditVisit = 312,
+        DiagnosisAuto = 313,
+        DiagnosisManual = 314,
+        SelectResultFromIndications = 315,
+        DeselectResultFromIndications = 316,
+        SelectResultFromSymptom = 317,
+        DeselectResultFromSymptom = 318,
+        ChangeConfidenceIndex = 319,
+        ConsultationTreatment = 320,
+        WriteImageResult = 321,
+        CreateTreatmentIndicationForTest = 322
     }
 }

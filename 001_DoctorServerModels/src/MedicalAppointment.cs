@@ -104,10 +104,9 @@ namespace DoctorServer.Models
 		}
 
 		/// <summary>
-		/// This is a plain static method, not an extension. The cast to int does nothing, since
-		/// item is already an int.
+		/// The cast to int does nothing, since item is already an int.
 		/// </summary>
-		public static string ToLabelStringPriority(int item)
+		public static string ToLabelStringPriority(this int item)
 		{
 			switch ((int)item)
 			{

@@ -1,7 +1,7 @@
 namespace DoctorServer.Models
 {
     /// <summary>
-    /// Declaration order isn't numeric. Values fall in bands 0 to 4, 10 to 17 and 20 to 27, plus
+    /// Declaration order isn't numeric. Values fall in bands 0 to 4, 10 to 17 and 20 to 29, plus
     /// KickGroup at 99, leaving 5 to 9 and 18 to 19 unused. Visit is 0, so an unset type reads as
     /// Visit. InviteGroup, InviteRoom, InviteRoomTimer and InviteRoomTimerStart share one summary
     /// text, so go by name and number rather than the summary.
@@ -100,6 +100,14 @@ namespace DoctorServer.Models
         /// <summary>
         /// kích hoạt điều kiện CDS rule - hỗ trợ lâm sàng
         /// </summary>
-        CDSRule = 27
+        CDSRule = 27,
+        /// <summary>
+        /// thêm chỉ định thất bại
+        /// </summary>
+        AddClinicalResultFail = 28,
+        /// <summary>
+        /// xóa chỉ định thất bại
+        /// </summary>
+        DeleleCLSFail = 29
     }
 }

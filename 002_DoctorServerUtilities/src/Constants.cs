@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DoctorServer.Models.Errors;
 
 namespace DoctorServer.Utilities
 {
@@ -299,6 +300,16 @@ namespace DoctorServer.Utilities
             public const string UpdateDoctorInfoHIS = "UpdateDoctorInfoHIS";
             public const string UpdateSubClinicalResult2Pacs = "UpdateSubClinicalResult2Pacs";
             public const string OnAutoAddUserAccountPatient = "OnAutoAddUserAccountPatient";
+        }
+
+        /// <summary>
+        /// Sign-in failures. TokenRepository throws an Exception whose message is the Code as text,
+        /// so InValidKey gives "1" and Error gives "2".
+        /// </summary>
+        public static class SecurityError
+        {
+            public static ErrorInfo InValidKey = new ErrorInfo(1, "Invalid key");
+            public static ErrorInfo Error = new ErrorInfo(2, "Error");
         }
 
         public static class ReturnErrorsString

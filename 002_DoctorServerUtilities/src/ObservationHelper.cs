@@ -13,7 +13,7 @@ namespace DoctorServer.Utilities
         /// <summary>
         /// Formats an observation by its type's DataType. observationType and observation must not
         /// be null; GetStringValue2 returns "" for a null observation instead. Types without a case
-        /// give "", and so do empty values, except STRING, which returns ValueString unchanged and
+        /// give "", and so do empty values, except String, which returns ValueString unchanged and
         /// so may be null.
         /// </summary>
         public static string GetStringValue(HisObservation observation, ObservationType observationType)
@@ -21,13 +21,13 @@ namespace DoctorServer.Utilities
             string ValueString = "";
             switch (observationType.DataType)
             {
-                case DataType.BOOL:
+                case DataType.Boolean:
                     if (observation.ValueBoolean != null)
                     {
                         ValueString = observation.ValueBoolean.Value == true ? "Có" : "Không";
                     }
                     break;
-                case DataType.DATE:
+                case DataType.Date:
                     if (observation.ValueDateTime != null)
                     {
                         // In custom formats, '/' and ':' are replaced by the current culture's
@@ -35,14 +35,14 @@ namespace DoctorServer.Utilities
                         ValueString = observation.ValueDateTime.Value.ToString("dd/MM/yyyy");
                     }
                     break;
-                case DataType.DATE_TIME:
+                case DataType.DateTime:
                     if (observation.ValueDateTime != null)
                     {
                         ValueString = observation.ValueDateTime.Value.ToString("HH:mm - dd/MM/yyyy");
                     }
                     break;
 
-                case DataType.DYNAMIC_LIST:
+                case DataType.MultipleChoice:
                     if (observation.ValueSelections != null)
                     {
                         // Selections are matched to DataSource by Id. Unmatched ids are skipped,
@@ -60,22 +60,22 @@ namespace DoctorServer.Utilities
                         }
                     }
                     break;
-                case DataType.INTEGRAL:
+                case DataType.Number:
                     if (observation.ValueInteger.HasValue)
                     {
                         ValueString = observation.ValueInteger.Value.ToString();
                     }
                     break;
-                case DataType.STRING:
+                case DataType.String:
                     ValueString = observation.ValueString;
                     break;
-                case DataType.SWITCH:
+                case DataType.PositiveNegative:
                     if (observation.ValueBoolean != null)
                     {
                         ValueString = observation.ValueBoolean.Value == true ? "Có" : "Không";
                     }
                     break;
-                case DataType.LIST:
+                case DataType.SingleChoice:
                     if (observation.ValueSelections != null)
                     {
                         foreach (var valueId in observation.ValueSelections)
@@ -89,7 +89,7 @@ namespace DoctorServer.Utilities
                         }
                     }
                     break;
-                case DataType.TIME:
+                case DataType.Time:
                     if (observation.ValueDateTime != null)
                     {
                         ValueString = observation.ValueDateTime.Value.ToString("HH:mm");
@@ -101,7 +101,7 @@ namespace DoctorServer.Utilities
         }
         /// <summary>
         /// Same as GetStringValue, except that a null observation gives "", list selections are
-        /// matched by ValueNumber instead of Id, and LIST keeps a single text.
+        /// matched by ValueNumber instead of Id, and SingleChoice keeps a single text.
         /// </summary>
         public static string GetStringValue2(HisObservation observation, ObservationType observationType)
         {
@@ -112,26 +112,26 @@ namespace DoctorServer.Utilities
             string ValueString = "";
             switch (observationType.DataType)
             {
-                case DataType.BOOL:
+                case DataType.Boolean:
                     if (observation.ValueBoolean != null)
                     {
                         ValueString = observation.ValueBoolean.Value == true ? "Có" : "Không";
                     }
                     break;
-                case DataType.DATE:
+                case DataType.Date:
                     if (observation.ValueDateTime != null)
                     {
                         ValueString = observation.ValueDateTime.Value.ToString("dd/MM/yyyy");
                     }
                     break;
-                case DataType.DATE_TIME:
+                case DataType.DateTime:
                     if (observation.ValueDateTime != null)
                     {
                         ValueString = observation.ValueDateTime.Value.ToString("HH:mm - dd/MM/yyyy");
                     }
                     break;
 
-                case DataType.DYNAMIC_LIST:
+                case DataType.MultipleChoice:
                     if (observation.ValueSelections != null)
                     {
                         foreach (var selection in observation.ValueSelections)
@@ -150,22 +150,22 @@ namespace DoctorServer.Utilities
                         }
                     }
                     break;
-                case DataType.INTEGRAL:
+                case DataType.Number:
                     if (observation.ValueInteger.HasValue)
                     {
                         ValueString = observation.ValueInteger.Value.ToString();
                     }
                     break;
-                case DataType.STRING:
+                case DataType.String:
                     ValueString = observation.ValueString;
                     break;
-                case DataType.SWITCH:
+                case DataType.PositiveNegative:
                     if (observation.ValueBoolean != null)
                     {
                         ValueString = observation.ValueBoolean.Value == true ? "Có" : "Không";
                     }
                     break;
-                case DataType.LIST:
+                case DataType.SingleChoice:
                     if (observation.ValueSelections != null)
                     {
                         foreach (var selection in observation.ValueSelections)
@@ -184,7 +184,7 @@ namespace DoctorServer.Utilities
                         }
                     }
                     break;
-                case DataType.TIME:
+                case DataType.Time:
                     if (observation.ValueDateTime != null)
                     {
                         ValueString = observation.ValueDateTime.Value.ToString("HH:mm");

@@ -21,9 +21,9 @@ namespace DoctorServer.Utilities
         private static readonly HttpClient httpClient = new HttpClient();
 
         /// <summary>
-        /// POSTs json as application/json in UTF-8 and returns the reply body. A non-empty key is sent
-        /// in the Constants.APIHL7_KEYNAME header. Throws on a network error or a non-2xx status,
-        /// so it never returns null.
+        /// POSTs json as application/json in UTF-8 and returns the reply body. A non-empty key is
+        /// sent in the Constants.APIHL7_KEYNAME ("ApiKey") header. Throws on a network error or a
+        /// non-2xx status, so it never returns null.
         /// </summary>
         public static string PostJsonString(string url, string json, string key)
         {
@@ -51,7 +51,7 @@ namespace DoctorServer.Utilities
         }
 
         /// <summary>
-        /// Reverses Base64Encode; null or empty gives "", and invalid base64 throws FormatException.
+        /// Reverses Base64Encode. Null or empty gives ""; invalid base64 throws FormatException.
         /// </summary>
         public static string Base64Decode(string base64)
         {
@@ -71,22 +71,28 @@ namespace DoctorServer.Utilities
 
         /// <summary>
         /// Removes Vietnamese diacritics and keeps letter case, for search text. For example,
-        /// "Nguyễn Văn Đức" gives "Nguyen Van Duc". Null gives "", so callers can chain ToUpper. Also
-        /// callable as an extension, text.ConvertStringTextToUnsign().
+        /// "Nguyễn Văn Đức" gives "Nguyen Van Duc". Null gives "", so callers can chain ToUpper.
+        /// Also callable as an extension, text.ConvertStringTextToUnsign().
         /// </summary>
         public static string ConvertStringTextToUnsign(this string text)
         {
             if (string.IsNullOrEmpty(text)) return "";
-            // FormD splits each accented letter into its base letter and combining marks, which
-            // are then dropped. Đ has no decomposition, so it is mapped by hand.
+            // A lookup table rather than Unicode normalization, which does nothing where .NET runs
+            // in globalization-invariant mode. Combining marks from decomposed input are dropped.
             var sb = new StringBuilder(text.Length);
-            foreach (var c in text.Normalize(NormalizationForm.FormD))
+            foreach (var c in text)
             {
                 if (CharUnicodeInfo.GetUnicodeCategory(c) == UnicodeCategory.NonSpacingMark) continue;
-                sb.Append(c == 'đ' ? 'd' : c == 'Đ' ? 'D' : c);
+                int i = VietnameseSigned.IndexOf(c);
+                sb.Append(i >= 0 ? VietnameseUnsigned[i] : c);
             }
-            return sb.ToString().Normalize(NormalizationForm.FormC);
+            return sb.ToString();
         }
+
+        private const string VietnameseSigned = "àáảãạăằắẳẵặâầấẩẫậèéẻẽẹêềếểễệìíỉĩịòóỏõọôồốổỗộơờớởỡợùúủũụưừứửữựỳýỷỹỵđ"
+            + "ÀÁẢÃẠĂẰẮẲẴẶÂẦẤẨẪẬÈÉẺẼẸÊỀẾỂỄỆÌÍỈĨỊÒÓỎÕỌÔỒỐỔỖỘƠỜỚỞỠỢÙÚỦŨỤƯỪỨỬỮỰỲÝỶỸỴĐ";
+        private const string VietnameseUnsigned = "aaaaaaaaaaaaaaaaaeeeeeeeeeeeiiiiiooooooooooooooooouuuuuuuuuuuyyyyyd"
+            + "AAAAAAAAAAAAAAAAAEEEEEEEEEEEIIIIIOOOOOOOOOOOOOOOOOUUUUUUUUUUUYYYYYD";
 
         /// <summary>
         /// Same as ConvertStringTextToUnsign.
@@ -97,8 +103,8 @@ namespace DoctorServer.Utilities
         }
 
         /// <summary>
-        /// Year of birth, or 0 when dob is null. A UTC value is first turned into server local time,
-        /// so a local-midnight 1 January read back as UTC keeps its year.
+        /// Year of birth, or 0 when dob is null. A UTC value is first turned into server local
+        /// time, so a local-midnight 1 January read back as UTC keeps its year.
         /// </summary>
         public static int GetYOB(DateTime? dob)
         {
@@ -160,8 +166,8 @@ namespace DoctorServer.Utilities
         }
 
         /// <summary>
-        /// Random letters and digits from a cryptographic generator, so the result is also safe in
-        /// a URL. length below 1 gives "".
+        /// length random letters and digits, without look-alikes such as 0/O and 1/l/I, from a
+        /// cryptographic generator; safe in a URL. A length below 1 gives "".
         /// </summary>
         public static string RandomPasswordGenerator(int length = 8)
         {
@@ -185,7 +191,7 @@ namespace DoctorServer.Utilities
         /// <summary>
         /// SOS level of an observation by its type's SOSRange: the highest level whose condition
         /// matches, or 0 when none does or SOSRange is empty. SOSRange holds "level:condition"
-        /// entries separated by ';', '|' or line breaks, for example "1:>=96;2:94-95;3:<94". A
+        /// entries separated by ';', '|' or line breaks, for example "1:>=96;2:94-95;3:&lt;94". A
         /// numeric condition ("a-b" inclusive, "&lt;x", "&lt;=x", "&gt;x", "&gt;=x" or a number) is
         /// tested on ValueInteger; any other text is compared, ignoring case, with ValueBoolean
         /// ("true"/"false"), each of ValueSelections and ValueString.
@@ -260,7 +266,7 @@ namespace DoctorServer.Utilities
 
         /// <summary>
         /// Reverses RSAEncrypt with the private XML key. Returns false, with plainText "", on a bad
-        /// key, invalid base64 or a value not encrypted for this key.
+        /// key, invalid base64, or a value not encrypted for this key or not UTF-8 text.
         /// </summary>
         public static bool RSADecrypt(string privateKeyXml, string cipherText, out string plainText)
         {
@@ -270,7 +276,9 @@ namespace DoctorServer.Utilities
                 using (var rsa = new RSACryptoServiceProvider())
                 {
                     rsa.FromXmlString(privateKeyXml);
-                    plainText = Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(cipherText.Trim()), false));
+                    // Strict UTF-8, so the bytes of a wrong key or value fail here even where
+                    // the padding check lets them through, as Mono's sometimes does.
+                    plainText = new UTF8Encoding(false, true).GetString(rsa.Decrypt(Convert.FromBase64String(cipherText.Trim()), false));
                     return true;
                 }
             }
@@ -281,9 +289,10 @@ namespace DoctorServer.Utilities
         }
 
         /// <summary>
-        /// RSADecrypt for a base64 value that came through a URL with its '/' replaced. '_' and a
-        /// space (a '+' decoded from a query string) are turned back, '%' escapes are decoded and
-        /// missing '=' padding is added. '-' is tried as '+' (base64url) and then as '/'.
+        /// RSADecrypt for a base64 value that came through a URL with its '/' replaced. '%' escapes
+        /// are decoded, a space (a '+' decoded from a query string) and '_' are turned back into
+        /// '+' and '/', and missing '=' padding is added. '-' is read as '/' when a '+' is present
+        /// (only '/' was replaced); otherwise as '+' (base64url), then as '/' if that fails.
         /// </summary>
         public static bool RSADecryptNoSlash(string privateKeyXml, string cipherText, out string plainText)
         {
@@ -291,6 +300,7 @@ namespace DoctorServer.Utilities
             if (string.IsNullOrWhiteSpace(cipherText)) return false;
             var s = Uri.UnescapeDataString(cipherText.Trim()).Replace(' ', '+').Replace('_', '/');
             s = s.PadRight(s.Length + (4 - s.Length % 4) % 4, '=');
+            if (s.Contains("+")) return RSADecrypt(privateKeyXml, s.Replace('-', '/'), out plainText);
             return RSADecrypt(privateKeyXml, s.Replace('-', '+'), out plainText)
                 || (s.Contains("-") && RSADecrypt(privateKeyXml, s.Replace('-', '/'), out plainText));
         }

@@ -1280,18 +1280,18 @@ namespace DoctorServer.ProcessWebHookQueue
                             catch (Exception) { };
                             //visit
                             var visit = visitRepository.GetVisit(visitId);
-                            var message = GenerateADTA08v27(patient, visit, weight, height);
+                            var adtMessage = GenerateADTA08v27(patient, visit, weight, height);
                             var generator = new PipeParser();
-                            string encodedMessage = generator.Encode(message);
+                            string encodedMessage = generator.Encode(adtMessage);
                             log.Info("Webhook: update UpdatePatientVisitHL7 -> " + encodedMessage);
                             content = Utilities.Utilities.Base64Encode(encodedMessage);
                         }
                         else
                         {
                             //create patient
-                            var message = GenerateADTA01v27(patient);
+                            var adtMessage = GenerateADTA01v27(patient);
                             var generator = new PipeParser();
-                            string encodedMessage = generator.Encode(message);
+                            string encodedMessage = generator.Encode(adtMessage);
                             log.Info("Webhook: update UpdatePatientVisitHL7 -> " + encodedMessage);
                             content = Utilities.Utilities.Base64Encode(encodedMessage);
                         }
@@ -1636,7 +1636,7 @@ namespace DoctorServer.ProcessWebHookQueue
                             log.Info("Webhook: url -> " + url);
                             log.Info("Webhook: update UpdateVisitDisease -> " + strRefId);
 
-                            var observations = observationRepository.GetObservationOfVisits(new List<ObjectId>() { visitId }, (int)Sources.Device);
+                            var observations = observationRepository.GetObservationOfVisits(new List<ObjectId>() { visitId }, (int)ObservationCategory.vital_signs);
                             var lstVitalSign = new List<ObservationHIS>();
                             foreach (var obs in observations)
                             {
@@ -1890,9 +1890,9 @@ namespace DoctorServer.ProcessWebHookQueue
                                             log.Info("Webhook PACS: " + pacsRESTfulUrl);
                                             GroupWebhookHistory history = new GroupWebhookHistory()
                                             {
-                                                TriggerId = webhookTrigger.Id,
-                                                EventName = webhookTrigger.EventName,
-                                                GroupId = webhookTrigger.GroupId,
+                                                TriggerId = pacsWebhookTrigger.Id,
+                                                EventName = pacsWebhookTrigger.EventName,
+                                                GroupId = pacsWebhookTrigger.GroupId,
                                                 Url = url,
                                                 SecretKey = secretKey,
                                                 RequestData = jsonData
@@ -2144,7 +2144,7 @@ namespace DoctorServer.ProcessWebHookQueue
             //thêm notify 
             Notification notification = new Notification();
             notification.UserId = doctor.Id;
-            notification.Type = NotificationType.DeleleCLSFail;
+            notification.Type = notificationType;
             notification.ContentHtml = message;
             notification.ReferenceInfo = strRefId;
             notification.ReferenceName = referName;

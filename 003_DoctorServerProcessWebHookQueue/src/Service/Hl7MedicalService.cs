@@ -30,8 +30,8 @@ namespace DoctorServer.ProcessWebHookQueue.Service
             fhirMedical.Date = prescription.CreatedDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture);
             fhirMedical.Entry = new List<List.EntryComponent>();
             Annotation annotation = new Annotation();
-            annotation.Text = new Markdown();
-            annotation.Text.Value = prescription.DoctorComment;
+            annotation.TextElement = new Markdown();
+            annotation.TextElement.Value = prescription.DoctorComment;
             fhirMedical.Note = new List<Annotation>();
             fhirMedical.Note.Add(annotation);
 
@@ -54,23 +54,23 @@ namespace DoctorServer.ProcessWebHookQueue.Service
                     new Identifier ( "PMR", item.MedicationCode)
                 };
                 medicationRequest.Language = "Vi-vn";
-                MedicationRequest.medicationrequestStatus  medicationrequestStatus = MedicationRequest.medicationrequestStatus.Active;
+                MedicationRequest.MedicationrequestStatus  medicationrequestStatus = MedicationRequest.MedicationrequestStatus.Active;
                 // Status comes from the prescription, not the line, so deleting a prescription
                 // cancels every one of its lines together.
                 if (prescription.IsDeleted)
                 {
-                    medicationrequestStatus = MedicationRequest.medicationrequestStatus.Cancelled;
+                    medicationrequestStatus = MedicationRequest.MedicationrequestStatus.Cancelled;
                 }
                 medicationRequest.Status = medicationrequestStatus;
-                medicationRequest.Intent = MedicationRequest.medicationRequestIntent.Order;
+                medicationRequest.Intent = MedicationRequest.MedicationRequestIntent.Order;
                 medicationRequest.Category = new List<CodeableConcept>()
                 {
                     new CodeableConcept("PMR","community","Uống tại nhà")
                 };
                 medicationRequest.Priority = RequestPriority.Asap;
                 Annotation annotation = new Annotation();
-                annotation.Text = new Markdown();
-                annotation.Text.Value = item.Text;
+                annotation.TextElement = new Markdown();
+                annotation.TextElement.Value = item.Text;
                 medicationRequest.Note = new List<Annotation>();
                 medicationRequest.Note.Add(annotation);
                 MedicationRequest.DispenseRequestComponent dispenseRequestComponent = new MedicationRequest.DispenseRequestComponent();

@@ -108,7 +108,7 @@ namespace DoctorServer.Controllers.Repository
 
             // get all my rules that are privacy = private
             var myRulePrivateFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Eq(en => en.CreatorId, curUserId);
-            var myRulePrivateActiveFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private);
+            var myRulePrivateActiveFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe);
             var myPrivateRuleFilter = MongoDB.Driver.Builders<CDSRule>.Filter.And(myRulePrivateFilter, myRulePrivateActiveFilter);
             // get rules shared with the group
             var listRuleIds = GetListCDSRuleByGroupId(groupId).Select(en => en.Id);
@@ -121,7 +121,7 @@ namespace DoctorServer.Controllers.Repository
             if (!fromAdminPage)
             {
                 // get rule share to every one
-                var everRuleFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public);
+                var everRuleFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
 
                 var fullFilter = MongoDB.Driver.Builders<CDSRule>.Filter.Or(myPrivateRuleFilter, serverGroupRuleFilter, everRuleFilter);
                 filter = MongoDB.Driver.Builders<CDSRule>.Filter.And(filter, fullFilter);
@@ -178,9 +178,9 @@ namespace DoctorServer.Controllers.Repository
                         // add logic operator for criteria
                         if (!firstCriteria)
                         {
-                            expressStr += criteria.LogicalOperator.LogicalOperatorToLabelString() + " ";
-                            firstCriteria = false;
+                            expressStr += " " + criteria.LogicalOperator.LogicalOperatorWithMath() + " ";
                         }
+                        firstCriteria = false;
                         // check if source is Patient
                         if (criteria.ParameterSource == "Patient" && patient != null)
                         {
@@ -194,7 +194,7 @@ namespace DoctorServer.Controllers.Repository
                                     + criteria.Operator.OperatorWithMath() + Bind(parameters, ToLiteral(criteria.ParameterValue)));
                             }
 
-                            else if (criteria.Parameter == "fullName" && criteria.Operator == Operator.Contains_with)
+                            else if (criteria.Parameter == "fullName" && criteria.Operator == Operator.Contain)
                             {
                                 // Contains is checked here in C#, which is case-sensitive and
                                 // ordinal, and only its result goes into the expression as a
@@ -234,7 +234,7 @@ namespace DoctorServer.Controllers.Repository
 
                             }
 
-                            else if (criteria.Parameter == "phoneNo" && criteria.Operator == Operator.Contains_with)
+                            else if (criteria.Parameter == "phoneNo" && criteria.Operator == Operator.Contain)
                             {
                                 if (patient.PhoneNo.Contains(criteria.ParameterValue))
                                 {
@@ -255,7 +255,7 @@ namespace DoctorServer.Controllers.Repository
                                 continue;
                             }
 
-                            else if (criteria.Parameter == "code" && criteria.Operator == Operator.Contains_with)
+                            else if (criteria.Parameter == "code" && criteria.Operator == Operator.Contain)
                             {
                                 if (patient.Code.Contains(criteria.ParameterValue))
                                 {
@@ -369,7 +369,7 @@ namespace DoctorServer.Controllers.Repository
                     CommonInfo commonInfo = commonInfos.FirstOrDefault(o => o.DefaultField == cri.Parameter);
                     if (commonInfo != null)
                     {
-                        if (cri.DataType == DataType.List)
+                        if (cri.DataType == DataType.SingleChoice)
                         {
                             // For list criteria the stored value is a number that selects the
                             // display text. float.Parse throws when the value is not numeric in

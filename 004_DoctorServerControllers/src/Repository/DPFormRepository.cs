@@ -78,11 +78,11 @@ namespace DoctorServer.Controllers.Repository
 
 
                 FilterDefinition<DPForm> filterOrQuery = FilterDefinition<DPForm>.Empty;
-                var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL);
-                var filterSharedOfDoctorQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL_DOCTORS);
+                var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.Patient);
+                var filterSharedOfDoctorQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.AllDoctor);
 
-                // With a group, the match is that group's forms of any sharing, SHARE_ALL_DOCTORS
-                // forms, and the user's own SHARE_ALL forms. SHARE_ALL forms from other creators
+                // With a group, the match is that group's forms of any sharing, AllDoctor
+                // forms, and the user's own Patient forms. Patient forms from other creators
                 // are not included.
                 if (groupId != ObjectId.Empty)
                 {
@@ -162,11 +162,11 @@ namespace DoctorServer.Controllers.Repository
                 filterQuery = Builders<DPForm>.Filter.Or(filterNameUnsignQuery, filterQuery);
             }
 
-            var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL);
+            var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.Patient);
             var filterSharedOfDoctorQuery = Builders<DPForm>.Filter.Eq(t => t.CreatorId, userId);
             var filterOwnerSharedAllQuery = Builders<DPForm>.Filter.And(filterSharedOfDoctorQuery, filterSharedAllQuery);
-            var filterSharedOfDoctorLikeOtherGroupdQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL_DOCTORS);
-            var filterSharedAsOtherQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.PRIVATE);
+            var filterSharedOfDoctorLikeOtherGroupdQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.AllDoctor);
+            var filterSharedAsOtherQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.OnlyMe);
 
             if (groupId != ObjectId.Empty)
             {
@@ -175,8 +175,8 @@ namespace DoctorServer.Controllers.Repository
             }
             else
             {
-                // Without a group, the match is the user's own SHARE_ALL forms, SHARE_ALL_DOCTORS
-                // forms, or PRIVATE forms.
+                // Without a group, the match is the user's own Patient forms, AllDoctor
+                // forms, or OnlyMe forms.
                 filterOrQuery = Builders<DPForm>.Filter.Or(filterOwnerSharedAllQuery, filterSharedOfDoctorLikeOtherGroupdQuery, filterSharedAsOtherQuery);//lấy Form theo share public or theo group mà người tạo đang manager
             }
 
@@ -378,7 +378,7 @@ namespace DoctorServer.Controllers.Repository
                     var filterNameUnsignQuery = Builders<DPForm>.Filter.Regex(en => en.UnsignName, new BsonRegularExpression(new System.Text.RegularExpressions.Regex(search, System.Text.RegularExpressions.RegexOptions.IgnoreCase)));
                     filterQuery = Builders<DPForm>.Filter.Or(filterNameUnsignQuery, filterQuery);
                 }
-                var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL);
+                var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.Patient);
                 var filterSharedOfDoctorQuery = Builders<DPForm>.Filter.Eq(t => t.CreatorId, userId);
                 var filterOwnerSharedAllQuery = Builders<DPForm>.Filter.And(filterSharedOfDoctorQuery, filterSharedAllQuery);//form đc tạo bởi dr và share for all
 
@@ -387,8 +387,8 @@ namespace DoctorServer.Controllers.Repository
                 if (infoCreator != null)
                 {
                     FilterDefinition<DPForm> filterOwnerOrAdminOrManagerQuery = FilterDefinition<DPForm>.Empty;
-                    // ROOT and ADMIN members get every form of the group plus their own SHARE_ALL
-                    // forms. Other members get only their own SHARE_ALL forms.
+                    // ROOT and ADMIN members get every form of the group plus their own Patient
+                    // forms. Other members get only their own Patient forms.
                     if (infoCreator.RoleType == RoleType.ROOT || infoCreator.RoleType == RoleType.ADMIN)
                     {
                         var filterPublicForOtherGroupdQuery = Builders<DPForm>.Filter.Eq(en => en.GroupId, groupId);
@@ -397,10 +397,10 @@ namespace DoctorServer.Controllers.Repository
                     else
                         filterOwnerOrAdminOrManagerQuery = filterOwnerSharedAllQuery;
 
-                    // Doctor users also see SHARE_ALL_DOCTORS forms from any group.
+                    // Doctor users also see AllDoctor forms from any group.
                     if (user.UserType.Contains(UserType.Doctor))
                     {
-                        var filterOtherGroupCanSeeForm = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL_DOCTORS);
+                        var filterOtherGroupCanSeeForm = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.AllDoctor);
                         filterOwnerOrAdminOrManagerQuery = Builders<DPForm>.Filter.Or(filterOtherGroupCanSeeForm, filterOwnerOrAdminOrManagerQuery);
                     }
                     filterQuery = Builders<DPForm>.Filter.And(filterQuery, filterOwnerOrAdminOrManagerQuery, filterStatusQuery);
@@ -440,11 +440,11 @@ namespace DoctorServer.Controllers.Repository
                 filterQuery = Builders<DPForm>.Filter.Or(filterNameUnsignQuery, filterQuery);
             }
 
-            var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.SHARE_ALL_DOCTORS);
+            var filterSharedAllQuery = Builders<DPForm>.Filter.Eq(t => t.RangeSharing, PrivacyPolicy.AllDoctor);
             var filterGroupQuery = Builders<DPForm>.Filter.Eq(en => en.GroupId, groupId);
 
             // Forms of this group match with any sharing value. Forms from other groups match only
-            // when they are SHARE_ALL_DOCTORS.
+            // when they are AllDoctor.
             filterOrQuery = Builders<DPForm>.Filter.Or(filterGroupQuery, filterSharedAllQuery);
 
             filterQuery = Builders<DPForm>.Filter.And(filterQuery, filterOrQuery, filterStatusQuery);

@@ -180,7 +180,7 @@ namespace DoctorServer.Controllers.Repository
         public List<object> GetAllUser(string text, int skip, int take, out long total)
         {
             var result = new List<object>();
-            var users = context.Users.AsQueryable();
+            IQueryable<User> users = context.Users.AsQueryable();
             if (text == null)
             {
                 text = string.Empty;

@@ -59,7 +59,7 @@ namespace DoctorServer.Controllers.Repository
 
         public List<DoctorVisit> GetDoctorVisitShareByVisitId(ObjectId visitId)
         {
-            return _context.DoctorVisits.AsQueryable().Where(t => t.VisitId.Equals(visitId) && t.Type == DoctorVisitType.VisitShareLink).ToList();
+            return _context.DoctorVisits.AsQueryable().Where(t => t.VisitId.Equals(visitId) && t.Type == DoctorVisitType.ShareLink).ToList();
         }
 
         public DoctorVisit GetDoctorVisitShareByLink(ObjectId id)
@@ -69,7 +69,7 @@ namespace DoctorServer.Controllers.Repository
 
         public List<DoctorVisit> GetShareGroupVisitById(ObjectId visitId)
         {
-            return _context.DoctorVisits.AsQueryable().Where(t => t.VisitId==visitId && t.Type== DoctorVisitType.VisitShareGroup).ToList();
+            return _context.DoctorVisits.AsQueryable().Where(t => t.VisitId==visitId && t.Type== DoctorVisitType.ShareGroup).ToList();
         }
 
         public async Task OnOffShareLink(ObjectId Id)

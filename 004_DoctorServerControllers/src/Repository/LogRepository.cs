@@ -90,7 +90,7 @@ namespace DoctorServer.Controllers.Repository
             var targetUser = new User();
             // ObjectId is read as a user id only for the two removal actions. For the other
             // actions it may name a different kind of object, so it is not looked up as a user.
-            if(Action == LogAction.RmMember || Action == LogAction.RmAdmin)
+            if(Action == LogAction.RemoveMember || Action == LogAction.RmAdmin)
             {
                 targetUser = _context.GetObjectById<User>(ObjectId, "User");
             }
@@ -105,7 +105,7 @@ namespace DoctorServer.Controllers.Repository
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName);
                     
                     break;
-                case LogAction.UpdateGroup:
+                case LogAction.EditGroup:
                    
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), OldValue, NewValue);
                     break;
@@ -113,7 +113,7 @@ namespace DoctorServer.Controllers.Repository
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, group == null ? "" : groupName);
                     break;
-                case LogAction.InviteMember:
+                case LogAction.InviteByEmail:
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, group == null ? "" : groupName);
                     break;
@@ -121,15 +121,15 @@ namespace DoctorServer.Controllers.Repository
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, NewValue);
                     break;
-                case LogAction.RmMember:
+                case LogAction.RemoveMember:
                     
-                    displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), group == null ? "" : groupName, targetUser.GetFullName());
+                    displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), targetUser.GetFullName(), group == null ? "" : groupName);
                     break;
                 case LogAction.RmAdmin:
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), group == null ? "" : groupName, targetUser.GetFullName());
                     break;
-                case LogAction.SetAdmin:
+                case LogAction.AssignGroupAdmin:
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, group == null ? "" : groupName);
                     break;
@@ -141,7 +141,7 @@ namespace DoctorServer.Controllers.Repository
                    
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, group == null ? "" : groupName);
                     break;
-                case LogAction.CreatePatient:
+                case LogAction.AddPatient2Group:
                    
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), patient == null ? "" : patient.Code, group == null ? "" : groupName);
                     break;
@@ -149,11 +149,11 @@ namespace DoctorServer.Controllers.Repository
                    
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, group == null ? "" : groupName);
                     break;
-                case LogAction.UpdateProfile:
+                case LogAction.EditPatient:
                     
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action),user == null ? "" : user.GetFullName(), ObjectName, patient == null ? "" : patient.Code, OldValue, NewValue);
                     break;
-                case LogAction.CreateVisit:
+                case LogAction.AddVisit:
                    
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(),patient == null ? "" : patient.Code , visit == null ? "" : visit.VisitType.ToLabelString());
                     break;
@@ -192,7 +192,7 @@ namespace DoctorServer.Controllers.Repository
                 case LogAction.WriteImageResult:
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), ObjectName, patient == null ? "" : patient.Code, visit == null ? "" : visit.VisitDate.ToString("dd/MM"));
                     break;
-                case LogAction.WriteTestResult:
+                case LogAction.AddTestResult:
                     displayLog = String.Format(LogsExtension.GetTemplateLog(Action), user == null ? "" : user.GetFullName(), patient == null ? "" : patient.Code, visit == null ? "" : visit.VisitDate.ToString("dd/MM"));
                     break;
                 case LogAction.CreateTreatmentIndicationForTest:

@@ -59,9 +59,9 @@ namespace DoctorServer.Controllers.Repository
                 order.ExecutorId = executorId;
                 order.ExecuteDate = executeDate;
                 order.CreatedDate = DateTime.Now;
-                // Every new visit order starts as Nonexecutive with an empty history. Entries are
+                // Every new visit order starts as Pending with an empty history. Entries are
                 // added only by UpdateMedicalOrder2Visit.
-                order.Status = MedicalOrderStatus.Nonexecutive;
+                order.Status = MedicalOrderStatus.Pending;
                 order.OrderResponse = new List<MedicalOrderResponse>();
 
                 await _context.MedicalOrderVisits.InsertOneAsync(order);
@@ -141,17 +141,17 @@ namespace DoctorServer.Controllers.Repository
         public List<MedicalOrder> GetMedicalOrderByGroupId(ObjectId groupId)
         {
             // With an empty group id, only public templates that are not deleted are returned.
-            var entities = _context.MedicalOrders.AsQueryable().Where(t => !t.IsDeleted && t.Privacy == OrderPrivacy.Public);
+            var entities = _context.MedicalOrders.AsQueryable().Where(t => !t.IsDeleted && t.Privacy == OrderPrivacy.All);
 
             #region Filter GroupId
-            // A non-empty group id replaces the public-only query. It also admits InGroup
+            // A non-empty group id replaces the public-only query. It also admits Internal
             // templates whose GroupIds contain that group.
             if (groupId != ObjectId.Empty)
             {
                 entities = _context.MedicalOrders.AsQueryable()
                     .Where(t => !t.IsDeleted 
-                    && (t.Privacy == OrderPrivacy.Public 
-                    || (t.Privacy == OrderPrivacy.InGroup && t.GroupIds.Contains(groupId))));
+                    && (t.Privacy == OrderPrivacy.All 
+                    || (t.Privacy == OrderPrivacy.Internal && t.GroupIds.Contains(groupId))));
             }
             #endregion
 
@@ -246,9 +246,9 @@ namespace DoctorServer.Controllers.Repository
         {
             switch (status)
             {
-                case MedicalOrderStatus.Nonexecutive:
+                case MedicalOrderStatus.Pending:
                     return "Chưa thực hiện";
-                case MedicalOrderStatus.Executive:
+                case MedicalOrderStatus.Completed:
                     return "Đã thực hiện";
                 case MedicalOrderStatus.Cancelled:
                     return "Đã hủy";

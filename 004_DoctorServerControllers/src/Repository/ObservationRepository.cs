@@ -81,7 +81,7 @@ namespace DoctorServer.Controllers.Repository
         /// </summary>
         public object GetValue(HisObservation obser)
         {
-            if (obser.DataType == DataType.DISCRETE_NUMBER)
+            if (obser.DataType == DataType.Number)
             {
                 if (obser.ValueInteger.HasValue)
                 {
@@ -102,23 +102,23 @@ namespace DoctorServer.Controllers.Repository
                 // With no range upper bound this is the nullable number itself, so it can be null.
                 return obser.ValueInteger;
             }
-            if (obser.DataType == DataType.BOOLEAN)
+            if (obser.DataType == DataType.Boolean)
             {
                 return obser.ValueBoolean;
             }
-            if (obser.DataType == DataType.STRING)
+            if (obser.DataType == DataType.String)
             {
                 return obser.ValueString;
             }
-            if (obser.DataType == DataType.SINGLE_SELECTION || obser.DataType == DataType.MULITPLE_SELECTION)
+            if (obser.DataType == DataType.SingleChoice || obser.DataType == DataType.MultipleChoice)
             {
                 return obser.ValueSelections;
             }
-            if (obser.DataType == DataType.DATETIME || obser.DataType == DataType.DATE)
+            if (obser.DataType == DataType.DateTime || obser.DataType == DataType.Date)
             {
                 return obser.ValueDateTime;
             }
-            if (obser.DataType == DataType.POSITIVE_NEGATIVE)
+            if (obser.DataType == DataType.PositiveNegative)
             {
                 return obser.ValueBoolean;
             }
@@ -133,7 +133,7 @@ namespace DoctorServer.Controllers.Repository
         public HisObservation SetValue(HisObservation obser, string value)
         {
             HisObservation ob = new HisObservation();
-            if (obser.DataType == DataType.DISCRETE_NUMBER)
+            if (obser.DataType == DataType.Number)
             {
                 // A plain number is tried first, and range notation only when that parse fails.
                 try
@@ -161,23 +161,23 @@ namespace DoctorServer.Controllers.Repository
                     }
                 }
             }
-            else if (obser.DataType == DataType.BOOLEAN)
+            else if (obser.DataType == DataType.Boolean)
             {
                 //Set standard value
                 ob.ValueBoolean = bool.Parse(value);
             }
-            else if (obser.DataType == DataType.STRING)
+            else if (obser.DataType == DataType.String)
             {
                 ob.ValueString = value;
             }
-            else if (obser.DataType == DataType.SINGLE_SELECTION || obser.DataType == DataType.MULITPLE_SELECTION)
+            else if (obser.DataType == DataType.SingleChoice || obser.DataType == DataType.MultipleChoice)
             {
             }
-            else if (obser.DataType == DataType.DATETIME || obser.DataType == DataType.DATE)
+            else if (obser.DataType == DataType.DateTime || obser.DataType == DataType.Date)
             {
                 ob.ValueDateTime = DateTime.Parse(value);
             }
-            else if (obser.DataType == DataType.POSITIVE_NEGATIVE)
+            else if (obser.DataType == DataType.PositiveNegative)
             {
                 //Set standard value
                 ob.ValueBoolean = bool.Parse(value);
@@ -410,7 +410,7 @@ namespace DoctorServer.Controllers.Repository
         public OTMetadata ObservationToOTMetadata(HisObservation observation, string otCode, DataType dataType)
         {
             string valueSelection = "";
-            if(dataType == DataType.MULITPLE_SELECTION || dataType == DataType.SINGLE_SELECTION)
+            if(dataType == DataType.MultipleChoice || dataType == DataType.SingleChoice)
             {
                 foreach(string text in observation.ValueSelections)
                 {
@@ -540,7 +540,7 @@ namespace DoctorServer.Controllers.Repository
             maxValue = null;
             try
             {
-                if(oT.DataType == DataType.CONTINUOUS_NUMBER || oT.DataType == DataType.DISCRETE_NUMBER)
+                if(oT.DataType == DataType.ContinuousNumber || oT.DataType == DataType.Number)
                 {
                     // Extra ranges are ignored unless at least one has both bounds. The reading is
                     // then checked against ValidMinValue and ValidMaxValue instead.
@@ -577,7 +577,7 @@ namespace DoctorServer.Controllers.Repository
                                     // never turns true again.
                                     foreach (OTRangeProperty interPercription in lstOTFilter)
                                     {
-                                        if (interPercription.Type == OTRangePropertyType.SEX)
+                                        if (interPercription.Type == OTRangePropertyType.Gender)
                                         {
                                             if (interPercription.PropertyCode == "248153007" && patient.Sex != Sex.Male)
                                             {
@@ -592,7 +592,7 @@ namespace DoctorServer.Controllers.Repository
                                             }
                                         }
 
-                                        if (interPercription.Type == OTRangePropertyType.TIME_DURATION)
+                                        if (interPercription.Type == OTRangePropertyType.CurrentTime)
                                         {
                                             // The hour is rounded up when minutes are non-zero,
                                             // and seconds are ignored. 11:30 counts as 12 and
@@ -647,9 +647,9 @@ namespace DoctorServer.Controllers.Repository
                         return null;
                     }
 
-                    // Only DISCRETE_NUMBER single values are checked against the valid bounds
-                    // here. CONTINUOUS_NUMBER without extra ranges ends in null.
-                    if (oT.DataType == DataType.DISCRETE_NUMBER && !observation.ValueIntegerRangeMax.HasValue)
+                    // Only Number single values are checked against the valid bounds
+                    // here. ContinuousNumber without extra ranges ends in null.
+                    if (oT.DataType == DataType.Number && !observation.ValueIntegerRangeMax.HasValue)
                     {
                         minValue = oT.ValidMinValue;
                         maxValue = oT.ValidMaxValue;
@@ -665,7 +665,7 @@ namespace DoctorServer.Controllers.Repository
                 // gives -1 when its top is below ValidMinValue and 1 when its bottom is above
                 // ValidMaxValue. Partial overlap gives null. With valid 10 to 20: 12-15 gives 0,
                 // 5-8 gives -1, and 8-15 gives null.
-                if (oT.DataType == DataType.DISCRETE_NUMBER)
+                if (oT.DataType == DataType.Number)
                 {
                     if (observation.ValueIntegerRangeMax != null)
                     {

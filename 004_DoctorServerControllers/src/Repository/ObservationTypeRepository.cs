@@ -187,12 +187,12 @@ namespace DoctorServer.Controllers.Repository
                 // Group-level entry not linked to this group stays hidden.
                 var otGroup = _otGroupRepository.getListObservationType(groupId).Select(en => en.ObservationTypeId);
                 var base1 = Builders<ObservationType>.Filter.Eq(en => en.CreatorId, userOnlineId);
-                var w11 = Builders<ObservationType>.Filter.And(base1, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private));
+                var w11 = Builders<ObservationType>.Filter.And(base1, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
 
                 var w21 = Builders<ObservationType>.Filter.In(en => en.Id, otGroup);
                 var w22 = Builders<ObservationType>.Filter.And(w21, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
 
-                var w25 = Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public);
+                var w25 = Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
 
                 // Another user's private entry never matches any branch, whatever group the user
                 // is in.
@@ -270,7 +270,7 @@ namespace DoctorServer.Controllers.Repository
                 var w21 = Builders<ObservationType>.Filter.In(en => en.Id, otGroup);
                 var w22 = Builders<ObservationType>.Filter.And(w21, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
 
-                var w25 = Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public);
+                var w25 = Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
 
                 var w3 = Builders<ObservationType>.Filter.Or(w22, w25);
 
@@ -355,13 +355,13 @@ namespace DoctorServer.Controllers.Repository
                     if (!isAdminGroup)
                     {
                         var filterCreatorId = Builders<ObservationType>.Filter.Eq(en => en.CreatorId, userOnlineId);
-                        base1 = Builders<ObservationType>.Filter.And(filterCreatorId, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private));
+                        base1 = Builders<ObservationType>.Filter.And(filterCreatorId, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
                     }
                     else
                     {
                         var otGroup = _otGroupRepository.getListObservationType(groupId).Select(en => en.ObservationTypeId);
                         var w11 = Builders<ObservationType>.Filter.Eq(en => en.CreatorId, userOnlineId);
-                        var w12 = Builders<ObservationType>.Filter.And(w11, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private));
+                        var w12 = Builders<ObservationType>.Filter.And(w11, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
 
                         var w21 = Builders<ObservationType>.Filter.In(en => en.Id, otGroup);
                         var w22 = Builders<ObservationType>.Filter.And(w21, Builders<ObservationType>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
@@ -431,14 +431,14 @@ namespace DoctorServer.Controllers.Repository
                     filter = Builders<ObservationType>.Filter.And(filter, where);
                 }
 
-                var staticPublic = Builders<ObservationType>.Filter.Eq(ot => ot.PrivacyUse, PrivacyUse.Public);
+                var staticPublic = Builders<ObservationType>.Filter.Eq(ot => ot.PrivacyUse, PrivacyUse.System);
                 var base1 = staticPublic;
                 // With no group, only public entries are offered. With a group, the user's own
                 // private entries and linked group-shared entries are offered as well.
                 if (groupId != ObjectId.Empty)
                 {
                     #region member private
-                    var w1 = Builders<ObservationType>.Filter.Eq(ot => ot.PrivacyUse, PrivacyUse.Private);
+                    var w1 = Builders<ObservationType>.Filter.Eq(ot => ot.PrivacyUse, PrivacyUse.OnlyMe);
                     var w11 = Builders<ObservationType>.Filter.Eq(ot => ot.CreatorId, userId);
                     var w12 = Builders<ObservationType>.Filter.And(w1, w11);
                     #endregion

@@ -314,7 +314,7 @@ namespace DoctorServer.Controllers.Repository
             // true" also matches documents where the field is false or null. Both window ends are
             // inclusive.
             return _context.Reminders.AsQueryable().Where(t => t.TimeRemindBefore == null && t.ActiveDate >= from &&
-            t.ActiveDate <= to && t.Status == ReminderStatus.Active && t.IsDeleted == false && t.IsReminded != true).ToList();
+            t.ActiveDate <= to && t.Status == ReminderStatus.Doing && t.IsDeleted == false && t.IsReminded != true).ToList();
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace DoctorServer.Controllers.Repository
             // Both ends of the window are inclusive. A reminder stays eligible here until
             // UpdateIsRemindedBefore clears its TimeRemindBefore.
             return _context.Reminders.AsQueryable().Where(t => t.TimeRemindBefore != null && t.TimeRemindBefore >= from &&
-            t.TimeRemindBefore <= to && t.Status == ReminderStatus.Active && t.IsDeleted == false && t.IsReminded != true).ToList();
+            t.TimeRemindBefore <= to && t.Status == ReminderStatus.Doing && t.IsDeleted == false && t.IsReminded != true).ToList();
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace DoctorServer.Controllers.Repository
         public List<SubClinicalOrderGroup> GetSubClinicalOrderGroups(ObjectId groupId, ObjectId curUserId, int skip, int take, out int total)
         {
             // Every match is loaded into memory before paging.
-            var conditions = _context.SubClinicalOrderGroups.AsQueryable().Where(t => t.GroupId == groupId && t.IsDeleted == false && (t.Privacy == SubClinicalOrderGroupPrivacy.Public || t.CreatorId == curUserId)).OrderByDescending(t => t.CreatedDate).ToList();
+            var conditions = _context.SubClinicalOrderGroups.AsQueryable().Where(t => t.GroupId == groupId && t.IsDeleted == false && (t.Privacy == SubClinicalOrderGroupPrivacy.InGroup || t.CreatorId == curUserId)).OrderByDescending(t => t.CreatedDate).ToList();
             total = 0;
             // A take of zero or less returns all matches and leaves total at 0.
             if (take > 0)
@@ -96,7 +96,7 @@ namespace DoctorServer.Controllers.Repository
                 var sc = BsonSerializer.Deserialize<SubClinicalOrderGroup>(obs);
                 // Privacy is checked after Skip/Limit, so a page can hold fewer than Take items.
                 // Total counts only the items returned here.
-                if(sc.Privacy == SubClinicalOrderGroupPrivacy.Public || sc.CreatorId == searchFilter.CurUserId) {
+                if(sc.Privacy == SubClinicalOrderGroupPrivacy.InGroup || sc.CreatorId == searchFilter.CurUserId) {
                     orderGroups.Add(sc);
                 }
             }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
 using DoctorServer.Models.Utility;
-using DoctorServer.Utilities.Constants;
+using static DoctorServer.Utilities.Constants;
 using Microsoft.Extensions.Options;
 using MongoDB.Bson;
 using MongoDB.Driver;
@@ -520,9 +520,9 @@ namespace DoctorServer.Controllers.Repository
 
         public List<SubClinicalVisit> GetNotSyncByVisitId(ObjectId id, bool status )
         {
-            // Records already marked AVAILABLE_ON_LIS are left out. The status argument selects
+            // Records already marked Sync are left out. The status argument selects
             // deleted or active records.
-            var data = _context.SubClinicalVisits.AsQueryable().Where(t => t.VisitId == id && t.IsDeleted == status && t.SyncStatus != SubClinicalVisitSync.AVAILABLE_ON_LIS).ToList();
+            var data = _context.SubClinicalVisits.AsQueryable().Where(t => t.VisitId == id && t.IsDeleted == status && t.SyncStatus != SubClinicalVisitSync.Sync).ToList();
             return data;
         }
 

@@ -201,9 +201,9 @@ namespace DoctorServer.Controllers.Repository
                     return null;
                 }
 
-                // Only observations of this visit in the PatientModelKeyValue category count
+                // Only observations of this visit in the vital_signs category count
                 // towards the score.
-                var lstObservation = _context.Observations.AsQueryable().Where(t => t.VisitId.Equals(currentVisit) && t.ObservationCategory == JSonObject.OTValue.EObservationCategory.PatientModelKeyValue).ToList();
+                var lstObservation = _context.Observations.AsQueryable().Where(t => t.VisitId.Equals(currentVisit) && t.ObservationCategory == ObservationCategory.vital_signs).ToList();
                 var maxObservation = new HisObservation();
                 // The running maximum starts at MinSOSRange, so the stored SOSRange never falls
                 // below that floor. For example, with MinSOSRange 2, observation values 1 and 3

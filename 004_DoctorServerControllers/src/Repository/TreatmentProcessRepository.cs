@@ -65,10 +65,10 @@ namespace DoctorServer.Controllers.Repository
                 // filter. If the group has no plans, that branch matches nothing, leaving only own
                 // private and public plans.
                 var treatmentIdsInGroup = GetListTreatmentProccessByGroupId(groupId).Select(en => en.Id);
-                var filterPrivacySharedGroup = Builders<TreatmentProcess>.Filter.And(Builders<TreatmentProcess>.Filter.In(en => en.Id, treatmentIdsInGroup), Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.SharedGroup)); // lấy những bài viết chế độ SharedGroup
-                var filterPublic = Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public);
-                // A plan is visible if it is the caller's own OnlyMe plan, a SharedGroup plan
-                // tagged with the caller's group, or Public.
+                var filterPrivacySharedGroup = Builders<TreatmentProcess>.Filter.And(Builders<TreatmentProcess>.Filter.In(en => en.Id, treatmentIdsInGroup), Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group)); // lấy những bài viết chế độ Group
+                var filterPublic = Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
+                // A plan is visible if it is the caller's own OnlyMe plan, a Group plan
+                // tagged with the caller's group, or System.
                 var filterPrivacy = Builders<TreatmentProcess>.Filter.Or(filterMe, filterPrivacySharedGroup, filterPublic);
                 filters = Builders<TreatmentProcess>.Filter.And(filters, filterPrivacy);
                 result = _context.GetListObjectByQuery(filters, "TreatmentProcess");
@@ -91,8 +91,8 @@ namespace DoctorServer.Controllers.Repository
             var filters = Builders<TreatmentProcess>.Filter.Eq(en => en.Disabled, false);
             var filterMe = Builders<TreatmentProcess>.Filter.And(Builders<TreatmentProcess>.Filter.Eq(en => en.CreatorId, curUserId), Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
             var treatmentIdsInGroup = GetListTreatmentProccessByGroupId(groupId).Select(en => en.Id);
-            var filterPrivacySharedGroup = Builders<TreatmentProcess>.Filter.And(Builders<TreatmentProcess>.Filter.In(en => en.Id, treatmentIdsInGroup), Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.SharedGroup)); // lấy những bài viết chế độ SharedGroup
-            var filterPublic = Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public);
+            var filterPrivacySharedGroup = Builders<TreatmentProcess>.Filter.And(Builders<TreatmentProcess>.Filter.In(en => en.Id, treatmentIdsInGroup), Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group)); // lấy những bài viết chế độ Group
+            var filterPublic = Builders<TreatmentProcess>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
             var filterPrivacy = Builders<TreatmentProcess>.Filter.Or(filterMe, filterPrivacySharedGroup, filterPublic);
             filters = Builders<TreatmentProcess>.Filter.And(filters, filterPrivacy);
             // Each plan is reduced to its id as a string and its Title.

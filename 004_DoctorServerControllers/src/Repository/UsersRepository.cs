@@ -935,7 +935,8 @@ namespace DoctorServer.Controllers.Repository
 
         /// <summary>
         /// Splits a name on white space and turns each word into upper-case ASCII letters and
-        /// digits: accents are removed (đ becomes D) and any other character is dropped. Words
+        /// digits: accents are removed with Utilities.ConvertStringTextToUnsign (đ becomes D) and
+        /// any other character is dropped. Words
         /// left empty are skipped. Null gives an empty list.
         /// </summary>
         private static List<string> SplitNameWords(string name)
@@ -959,10 +960,11 @@ namespace DoctorServer.Controllers.Repository
         private static string ToCodeText(string text)
         {
             var unsign = Utilities.Utilities.ConvertStringTextToUnsign(text) ?? string.Empty;
-            // A second pass removes any mark the conversion left behind.
-            var decomposed = unsign.Replace('đ', 'd').Replace('Đ', 'D').Normalize(NormalizationForm.FormD);
             var sb = new StringBuilder();
-            foreach (var c in decomposed)
+            // Anything the conversion could not map to ASCII (other scripts, punctuation) is
+            // dropped. String.Normalize is not used: it may be unavailable in
+            // globalization-invariant mode.
+            foreach (var c in unsign)
             {
                 if (c < 128 && char.IsLetterOrDigit(c))
                 {

@@ -35,7 +35,7 @@ namespace DoctorServer.Controllers.Repository
                     {
                         // History is logged only for visits that have a doctor assigned. The
                         // conclusion itself is saved either way.
-                        string visitLog = LogEnum.DOCTOR_UPDATE_SAVE_CONCLUSION.getDescription();
+                        string visitLog = LogEnum.EDIT_CONCLUSION.getDescription();
                         DateTime lastTime = DateTime.Now.AddMinutes(-60);
                         // A log entry is written only if this user has logged no conclusion save
                         // for this visit in the last 60 minutes, judged by the log's ModifiedDate.
@@ -44,7 +44,7 @@ namespace DoctorServer.Controllers.Repository
                         var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(visitLog) && t.ReferId == visitId).FirstOrDefault();
                         if (isExists == null)
                         {
-                            SaveLogVisit(visiInfo, modifyBy, LogEnum.DOCTOR_UPDATE_SAVE_CONCLUSION.getDescription(), "", LogEnum.DOCTOR_UPDATE_SAVE_CONCLUSION);
+                            SaveLogVisit(visiInfo, modifyBy, LogEnum.EDIT_CONCLUSION.getDescription(), "", LogEnum.EDIT_CONCLUSION);
                         }
                     }
                 }

@@ -1,6 +1,7 @@
 using DoctorServer.Controllers.Interface;
 using DoctorServer.Models;
 using DoctorServer.Models.Request;
+using DoctorServer.Models.Utility;
 using MongoDB.Bson;
 using MongoDB.Driver;
 using System;
@@ -225,8 +226,8 @@ namespace DoctorServer.Controllers.Repository
                     query = query.Where(t => t.DOB < minDate);
                 }
             }
-            // Gender.Default applies no gender filter.
-            if (searchFulltextVisitFilter.Gender != Gender.Default)
+            // Sex.All applies no gender filter.
+            if (searchFulltextVisitFilter.Gender != Sex.All)
             {
                 query = query.Where(t => t.Sex == searchFulltextVisitFilter.Gender);
             }

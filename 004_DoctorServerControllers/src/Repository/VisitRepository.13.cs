@@ -10,7 +10,6 @@ using DoctorConstants = DoctorServer.Utilities.Constants;
 using MongoDB.Bson;
 using DoctorServer.Utilities;
 using MongoDB.Driver.Linq;
-using EnvironmentVariableKey = DoctorServer.Controllers.Constants.EnvironmentVariableKeys;
 
 namespace DoctorServer.Controllers.Repository
 {

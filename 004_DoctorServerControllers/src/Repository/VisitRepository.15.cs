@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using DoctorServer.Models;
+using DoctorServer.Models.Utility;
 using MongoDB.Bson;
 using MongoDB.Driver;
 using System.Linq.Expressions;
@@ -67,7 +68,7 @@ namespace DoctorServer.Controllers.Repository
                     // update and the treatment date touch happen regardless.
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        var content = LogEnum.UpdateDiagnoseInit.getDescription();
+                        var content = LogEnum.EDIT_DIAGNOSEINIT.getDescription();
                         // Diagnosis edits are logged at most once per hour for the same user,
                         // visit and content. With edits at 9:00 and 9:40 only the first is logged;
                         // an edit at 10:05 logs again because the 9:00 entry is older than 60
@@ -77,7 +78,7 @@ namespace DoctorServer.Controllers.Repository
                                             && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visitId).FirstOrDefault();
                         if (isExist == null)
                         {
-                            SaveLogVisit(visit, modifyBy, LogEnum.UpdateDiagnoseInit.getDescription(), "", LogEnum.UpdateDiagnoseInit);
+                            SaveLogVisit(visit, modifyBy, LogEnum.EDIT_DIAGNOSEINIT.getDescription(), "", LogEnum.EDIT_DIAGNOSEINIT);
                         }
                     }
                    
@@ -141,7 +142,7 @@ namespace DoctorServer.Controllers.Repository
             // returns completed visits with appointments on the 11th or the 15th.
             var now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             var list = _context.Visits.AsQueryable().Where(en => en.IsDeleted != true
-                                                                 && (int)en.Status == (int)EnumVisitStatus.Completed
+                                                                 && (int)en.Status == (int)VisitStatus.Finished
                                                                  && en.NextAppointmentDate.HasValue && ((en.NextAppointmentDate.Value >= now.AddDays(1) && en.NextAppointmentDate.Value < now.AddDays(2)) || (en.NextAppointmentDate.Value >= now.AddDays(5) && en.NextAppointmentDate.Value < now.AddDays(6)))).ToList();
             return list;
         }
@@ -154,7 +155,7 @@ namespace DoctorServer.Controllers.Repository
             // 0 means today.
             var timeago = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day).AddDays(-daysago);
             var list = _context.Visits.AsQueryable().Where(en => en.IsDeleted != true
-                                                                 && (int)en.Status == (int)EnumVisitStatus.Completed
+                                                                 && (int)en.Status == (int)VisitStatus.Finished
                                                                  && en.VisitEndDate > DateTime.MinValue
                                                                  && en.VisitEndDate >= timeago && en.VisitEndDate < timeago.AddDays(1)).ToList();
             return list;

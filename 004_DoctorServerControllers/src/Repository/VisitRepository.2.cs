@@ -39,8 +39,8 @@ namespace DoctorServer.Controllers.Repository
             // expired. The time is read once, so every row is compared against the same instant.
             var listVisitShareIdByQuery = _context.DoctorVisits.AsQueryable()
                                        .Where(t => t.DoctorId.Equals(visitByUserFilter.UserId)
-                                           && ((int)t.Type == (int)VisitType.Share
-                                           || (t.ExpireDate >= nowDate && (int)t.State == (int)VisitState.Active)));
+                                           && ((int)t.Type == (int)DoctorVisitType.ShareDoctor
+                                           || (t.ExpireDate >= nowDate && (int)t.State == (int)DoctorVisitState.active)));
             List<ObjectId> listVisitId = new List<ObjectId>();
             List<ObjectId> filterByGroupId = new List<ObjectId>();
 
@@ -228,8 +228,8 @@ namespace DoctorServer.Controllers.Repository
             var visitGroupList = listVisitByPatient.Where(v => lstGroupIdNested.Contains(v.GroupId));
             var listVisitShareIdByQuery = _context.DoctorVisits.AsQueryable()
                                        .Where(t => t.DoctorId.Equals(userId)
-                                           && ((int)t.Type == (int)VisitType.Share
-                                           || (t.ExpireDate >= DateTime.Now && (int)t.State == (int)VisitState.Active))).ToList();
+                                           && ((int)t.Type == (int)DoctorVisitType.ShareDoctor
+                                           || (t.ExpireDate >= DateTime.Now && (int)t.State == (int)DoctorVisitState.active))).ToList();
             var listVisitShareId = listVisitShareIdByQuery.Select(dv => dv.VisitId).Distinct().ToList();
             var visitShareList = listVisitByPatient.Where(en => listVisitShareId.Contains(en.Id));
 

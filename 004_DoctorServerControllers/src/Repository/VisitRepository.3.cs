@@ -30,11 +30,11 @@ namespace DoctorServer.Controllers.Repository
             var patientName = searchFulltextVisitFilter.FullName.Trim().ToLower();
             var phone = searchFulltextVisitFilter.Phone.Trim();
             var date = DateTime.Now;
-            // Own visits count when the grant type is ORG, or when it is approved and not yet
+            // Own visits count when the grant type is ShareDoctor, or when it is active and not yet
             // expired at the current time.
             var doctorVisit = _context.DoctorVisits.AsQueryable()
                 .Where(t => t.DoctorId.Equals(searchFulltextVisitFilter.UserId) 
-                    && (t.Type == DoctorVisitType.ORG || (t.ExpireDate >= date && t.State == DoctorvisitStates.APPROVED)));
+                    && (t.Type == DoctorVisitType.ShareDoctor || (t.ExpireDate >= date && t.State == DoctorVisitState.active)));
             List<ObjectId> visitIds = new List<ObjectId>();
             List<ObjectId> gIds = new List<ObjectId>();
             // With a GroupId, only that group plus the doctor's own visits are searched. Without

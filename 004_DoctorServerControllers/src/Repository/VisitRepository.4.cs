@@ -47,7 +47,7 @@ namespace DoctorServer.Controllers.Repository
                     // leaves both untouched.
                     _context.Visits.UpdateOne(t => t.Id == visitId, update);
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
-                    SaveLogVisit(visit, modifyBy, (LogEnum.PdfRemoved).getDescription(), "", LogEnum.PdfRemoved);
+                    SaveLogVisit(visit, modifyBy, (LogEnum.DELETE_PDF).getDescription(), "", LogEnum.DELETE_PDF);
                 }
 
             }
@@ -85,7 +85,7 @@ namespace DoctorServer.Controllers.Repository
                     // Logged only when the visit has a doctor; the removal itself always happens.
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        SaveLogVisit(visit, modifyBy, (LogEnum.DocumentRemoved).getDescription(), "", LogEnum.DocumentRemoved);
+                        SaveLogVisit(visit, modifyBy, (LogEnum.DELETE_DOCUMENT).getDescription(), "", LogEnum.DELETE_DOCUMENT);
                     }
                     
                 }
@@ -139,7 +139,7 @@ namespace DoctorServer.Controllers.Repository
 
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
                     // Logged under userId; modifyBy is only checked for emptiness.
-                    SaveLogVisit(visit, userId, (LogEnum.VisitChanged).getDescription(), "", LogEnum.VisitChanged);
+                    SaveLogVisit(visit, userId, (LogEnum.ADD_OR_EDIT_IMAGE).getDescription(), "", LogEnum.ADD_OR_EDIT_IMAGE);
                 }
             }
             catch (Exception ex)
@@ -182,7 +182,7 @@ namespace DoctorServer.Controllers.Repository
                                                 .Set(t => t.PdfDocuments, visit.PdfDocuments);
                     _context.Visits.UpdateOne(t => t.Id == visitId, update);
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
-                    SaveLogVisit(visit, userId, (LogEnum.DocumentChanged).getDescription(), "", LogEnum.DocumentChanged);
+                    SaveLogVisit(visit, userId, (LogEnum.ADD_OR_EDIT_PDF).getDescription(), "", LogEnum.ADD_OR_EDIT_PDF);
                 }
             }
             catch (Exception ex)
@@ -230,18 +230,18 @@ namespace DoctorServer.Controllers.Repository
                     // marked modified; only the log entry is skipped.
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        string content = LogEnum.DiseaseChanged.getDescription();
+                        string content = LogEnum.ADD_EDIT_DISEASE.getDescription();
                         // DateTime.Now is local time, so this cutoff only lines up with log dates
                         // written in the same local clock.
                         DateTime lastTime = DateTime.Now.AddMinutes(-60);
-                        // Logs only if this user has no DiseaseChanged entry for this visit newer
+                        // Logs only if this user has no ADD_EDIT_DISEASE entry for this visit newer
                         // than an hour. With an entry at 10:00, a second save at 10:30 is not
                         // logged, but one at 11:01 is.
                         if (_context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime
                             && t.ModifiedBy.Equals(modifyBy) && t.Content.Equals(content)
                             && t.ReferId == visitId).FirstOrDefault() == null)
                         {
-                            SaveLogVisit(visit, modifyBy, (LogEnum.DiseaseChanged).getDescription(), "", LogEnum.DiseaseChanged);
+                            SaveLogVisit(visit, modifyBy, (LogEnum.ADD_EDIT_DISEASE).getDescription(), "", LogEnum.ADD_EDIT_DISEASE);
                         }
                     }
                 }

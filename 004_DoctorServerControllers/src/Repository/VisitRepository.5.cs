@@ -39,7 +39,7 @@ namespace DoctorServer.Controllers.Repository
                         _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
                         // A log entry is written only when the visit has a doctor assigned.
                         if (visit.DoctorId != ObjectId.Empty)
-                            SaveLogVisit(visit, modifyBy, LogEnum.addDocument.getDescription(), "", LogEnum.addDocument);
+                            SaveLogVisit(visit, modifyBy, LogEnum.ADD_DOCUMENT.getDescription(), "", LogEnum.ADD_DOCUMENT);
                     }
                 }
                 else
@@ -64,7 +64,7 @@ namespace DoctorServer.Controllers.Repository
                                 var updateDef = Builders<Visit>.Update.Set(t => t.Documents, visit.Documents);
                                 _context.Visits.UpdateOne(t => t.Id == visitId, updateDef);
                                 if (visit.DoctorId != ObjectId.Empty)
-                                    SaveLogVisit(visit, modifyBy, LogEnum.editDocument.getDescription(), "", LogEnum.editDocument);
+                                    SaveLogVisit(visit, modifyBy, LogEnum.EDIT_DOCUMENT.getDescription(), "", LogEnum.EDIT_DOCUMENT);
                             }
                         }
                     }
@@ -90,7 +90,7 @@ namespace DoctorServer.Controllers.Repository
                 {
                     if (visit.Diseases != null)
                     {
-                        var dis = visit.Diseases.FirstOrDefault(t => t.DiseaseId == diseaseId);
+                        var dis = visit.Diseases.FirstOrDefault(t => t.Id == diseaseId);
                         if (dis != null)
                         {
                             visit.Diseases.Remove(dis);
@@ -103,7 +103,7 @@ namespace DoctorServer.Controllers.Repository
                     updateDef = updateDef.Set(t => t.Diseases, visit.Diseases);
                     _context.Visits.UpdateOne(t => t.Id == visitId, updateDef);
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
-                    SaveLogVisit(visit, modifyBy, LogEnum.editDocument.getDescription(), "", LogEnum.editDocument);
+                    SaveLogVisit(visit, modifyBy, LogEnum.DELETE_DISEASE.getDescription(), "", LogEnum.DELETE_DISEASE);
                 }
             }
             catch (Exception ex)
@@ -121,8 +121,8 @@ namespace DoctorServer.Controllers.Repository
             // Soft-deleted visits are never listed or counted.
             var epmQuery = _context.Visits.AsQueryable().Where(t => t.PatientId == patientId && t.IsDeleted == false);
 
-            // VisitType.None means no type filter.
-            if (visitType != VisitType.None)
+            // VisitType.KhongChon means no type filter.
+            if (visitType != VisitType.KhongChon)
                 epmQuery = epmQuery.Where(t => t.VisitType == visitType);
 
             // The count is taken before paging, so it covers every match. For example, with 25

@@ -80,10 +80,10 @@ namespace DoctorServer.Controllers.Repository
                     // raw modifyBy text is logged.
                     if (pUser == null)
                     {
-                        this.SaveLogVisit(visit.Id, modifyBy, LogEnum.UpdateInfoVisit.getDescription(), LogEnum.UpdateInfoVisit);
+                        this.SaveLogVisit(visit.Id, modifyBy, LogEnum.EDIT_VISIT_INFO.getDescription(), LogEnum.EDIT_VISIT_INFO);
                     } else
                     {
-                        this.SaveLogVisit(visit, pUser.Id, LogEnum.UpdateInfoVisit.getDescription(), "", LogEnum.UpdateInfoVisit);
+                        this.SaveLogVisit(visit, pUser.Id, LogEnum.EDIT_VISIT_INFO.getDescription(), "", LogEnum.EDIT_VISIT_INFO);
                     }
                 }
             }

@@ -176,9 +176,9 @@ namespace DoctorServer.Controllers.Repository
             var listGroupNested = _groupMemberRepository.GetListGroupDoctorNested(userId);
             IEnumerable<Visit> visitByGroupNestedIds = afListVisit.Where(t => listGroupNested.Contains(t.GroupId));
             List<ObjectId> listVisitShareId;
-            // A share counts if it is of Shared type, not yet expired, or has ExpireTime 9999 and
-            // was accepted.
-            var fbListDoctorVisit = Builders<DoctorVisit>.Filter.Where(dv => dv.DoctorId == userId && (dv.Type == DoctorVisitType.Shared || dv.ExpireDate >= DateTime.Now || (dv.ExpireTime == 9999 && dv.State == DoctorVisitAcceptState.Yes)));
+            // A share counts if it is of ShareDoctor type, not yet expired, or has ExpireTime 9999
+            // and was accepted.
+            var fbListDoctorVisit = Builders<DoctorVisit>.Filter.Where(dv => dv.DoctorId == userId && (dv.Type == DoctorVisitType.ShareDoctor || dv.ExpireDate >= DateTime.Now || (dv.ExpireTime == 9999 && dv.State == DoctorVisitState.active)));
             listVisitShareId = _context.GetListObjectByQuery<DoctorVisit>(fbListDoctorVisit, "DoctorVisit").Select(dv => dv.VisitId).Distinct().ToList();
             IEnumerable<Visit> visitByListShareIds = afListVisit.Where(en => listVisitShareId.Contains(en.Id));
             // Both sequences come from the same loaded list, so a visit reached both ways is one

@@ -143,7 +143,7 @@ namespace DoctorServer.Controllers.Repository
                 
 
             }
-            SaveLogVisit(visit.Id, modifyBy, LogEnum.ADD.getDescription());
+            SaveLogVisit(visit.Id, modifyBy, LogEnum.ADD_VISIT.getDescription());
 
             return true;
         }

@@ -193,5 +193,35 @@ namespace DoctorServer.Controllers.Repository
             return lisVisit;
         }
 
+        /// <summary>
+        /// Scores how closely the visit's patient name matches the searched name, both upper-cased.
+        /// The score adds up: 20 for the same name with its diacritics, 10 for the same name
+        /// without them, 5 when the unsigned name starts with the search and 3 when the name
+        /// contains the search as typed, diacritics included.
+        /// </summary>
+        private int GetSearchScore(Visit visit, string nameSearch, string nameSearchUnsign)
+        {
+            var score = 0;
+            var patientName = (visit.PatientName ?? "").Trim().ToUpper();
+            var patientNameUnsign = Utilities.Utilities.ConvertStringTextToUnsign(patientName);
+            if (patientName == nameSearch)
+            {
+                score += 20;
+            }
+            if (patientNameUnsign == nameSearchUnsign)
+            {
+                score += 10;
+            }
+            if (patientNameUnsign.StartsWith(nameSearchUnsign))
+            {
+                score += 5;
+            }
+            if (patientName.Contains(nameSearch))
+            {
+                score += 3;
+            }
+            return score;
+        }
+
     }
 }
