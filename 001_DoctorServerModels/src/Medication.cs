@@ -68,6 +68,11 @@ namespace DoctorServer.Models {
 		public List<MedicationGroupShare> SharedGroups { get; set; }
 		
 		public bool IsFunctionalFoods { get; set; }
+
+		/// <summary>
+		/// Nhà sản xuất
+		/// </summary>
+		public Manufacturer Manufacturer { get; set; }
 	}
 
 	/// <summary>
@@ -123,5 +128,16 @@ namespace DoctorServer.Models {
 		/// </summary>
 		public ObjectId GroupId { get; set; }
 		public string GroupName { get; set; }
+	}
+
+	/// <summary>
+	/// Nhà sản xuất, embedded in Medication with no Id of its own.
+	/// </summary>
+	public class Manufacturer
+	{
+		/// <summary>
+		/// Nước sản xuất
+		/// </summary>
+		public string Country { get; set; }
 	}
 }

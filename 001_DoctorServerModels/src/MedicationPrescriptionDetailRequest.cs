@@ -15,6 +15,7 @@ namespace DoctorServer.Models
         public ObjectId MedicationId { get; set; }
         public string MedicationName { get; set; }
         public string MedicationCode { get; set; }
+        public string BaseCode { get; set; }
         public string ActiveIngredient { get; set; }
         public string Content { get; set; }
         public string UnitName { get; set; }

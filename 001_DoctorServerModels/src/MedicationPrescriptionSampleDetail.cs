@@ -17,5 +17,9 @@ namespace DoctorServer.Models
         public int Amount { get; set; }
         public string Content { get; set; }
         public bool IsFunctionalFoods { get; set; }
+        /// <summary>
+        /// Manufacturer and country of the medication, copied when the template is created.
+        /// </summary>
+        public MedicationObject MedInfo { get; set; }
     }
 }

@@ -58,6 +58,43 @@ namespace DoctorServer.Models
         /// This is kept separately from Status. Nothing here updates it when Status changes.
         /// </summary>
         public PrescriptionStatus OldStatus { get; set; }
+        //Submitter, when sent for approval
+        public ObjectId SubmittedById { get; set; }
+        public string SubmittedBy { get; set; }
+        public string DeniedReason { get; set; } // ly do tu choi
+        //Examination
+        public string CurrentIllness { get; set; }
+        public string Conclusion { get; set; }
+        public string ExaminationValue { get; set; }
+        public string Symptom { get; set; }
+        public string Diag { get; set; }
+        public string ICDCode { get; set; }
+        public string ICD10Code { get; set; }
+        public string ICDName { get; set; }
+        public string ICDSubCode { get; set; }
+        public string ManagementMethod { get; set; }
+        public string Examiner { get; set; }
+        public string BloodPressure { get; set; }
+        public string Height { get; set; }
+        public string Weight { get; set; }
+        public DateTime? LabSampleCollectedDate { get; set; }
+        public int? DaysOffWorkRequested { get; set; }
+        public string ReExaminationNote { get; set; } // ghi chu tai kham
+        //Content and printing
+        public string GeneralInfo { get; set; }
+        public string DosageDescription { get; set; }
+        public string PrescriptionContent { get; set; }
+        public string PrescriptionPrintData { get; set; }
+        public string PrescriptionTemplateCode { get; set; }
+        public int PrescriptionType { get; set; }
+        public int Type { get; set; } // kieu in, copied to PrescriptionSample.PrintType
+        public string MedicationGroup { get; set; }
+        public string Unit { get; set; }
+        public string Action { get; set; }
+        public string StatusString { get; set; }
+        public bool IsEMR { get; set; }
+        public ObjectId IntendedForId { get; set; }
+        public string PatientName { get; set; }
 
     }
 }

@@ -15,6 +15,13 @@ namespace DoctorServer.Models
         public string CreatorName { get; set; }
         public string DoctorComment { get; set; }
         public List<MedicationPrescriptionSampleDetail> MedicationRequests { get; set; }
+        /// <summary>
+        /// 1 for a usable template, -1 once removed.
+        /// </summary>
+        public int Status { get; set; }
+        public int PrescriptionType { get; set; }
+        public int PrintType { get; set; }
+        public string MedicationGroup { get; set; }
     }
 
 }

@@ -14,6 +14,10 @@ namespace DoctorServer.Models
         Denied = 8,
         Approved = 9,
         Exported,
+        /// <summary>
+        /// Approved, with the examination still to come.
+        /// </summary>
+        ApprovedWaitingForExam = 11,
         Received = 15,
         Cancelled = 20
     }

@@ -215,6 +215,8 @@ namespace DoctorServer.Controllers
         public IMongoCollection<GroupUserRole> GroupUserRoles => _database.GetCollection<GroupUserRole>("GroupUserRole");
         public IMongoCollection<Prescription> Prescriptions => _database.GetCollection<Prescription>("Prescription");
         public IMongoCollection<PrescriptionSample> PrescriptionSamples => _database.GetCollection<PrescriptionSample>("PrescriptionSample");
+        public IMongoCollection<ForbidModifyPrecriptionEntity> ForbidModifyPrecriptionEntity => _database.GetCollection<ForbidModifyPrecriptionEntity>("ForbidModifyPrecriptionEntity");
+        public IMongoCollection<Practice> Practices => _database.GetCollection<Practice>("Practice");
         public IMongoCollection<VisitLog> VisitLogs => _database.GetCollection<VisitLog>("VisitLog");
 
         public IMongoCollection<MedicalLog> MedicalLogs => _database.GetCollection<MedicalLog>("MedicalLog");

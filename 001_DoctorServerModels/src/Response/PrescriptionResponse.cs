@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace DoctorServer.Models.Response
 {
     /// <summary>
-    /// VisitAgainAfter, ReExaminationDate and PaymentMethod are null when unset. The DateTime
-    /// members are not nullable.
+    /// VisitAgainAfter, ReExaminationDate, PaymentMethod, LabSampleCollectedDate and
+    /// DaysOffWorkRequested are null when unset. The DateTime members are not nullable.
     /// </summary>
     public class PrescriptionResponse
     {
@@ -60,6 +60,48 @@ namespace DoctorServer.Models.Response
         /// unless a value is set.
         /// </summary>
         public DateTime ApprovedDate { get; set; }
+        public string PatientId { get; set; }
+        public string SubmittedById { get; set; }
+        public string SubmittedBy { get; set; }
+        public string DenialCause { get; set; }
+        public string Message { get; set; }
+
+        #region examination
+        public string CurrentIllness { get; set; }
+        public string Conclusion { get; set; }
+        public string ExaminationValue { get; set; }
+        public string Symptom { get; set; }
+        public string Diag { get; set; }
+        public string ICDCode { get; set; }
+        public string ManagementMethod { get; set; }
+        public string Examiner { get; set; }
+        public string BloodPressure { get; set; }
+        public string Height { get; set; }
+        public string Weight { get; set; }
+        public DateTime? LabSampleCollectedDate { get; set; }
+        public int? DaysOffWorkRequested { get; set; }
+        #endregion
+
+        #region content and printing
+        public string DosageDescription { get; set; }
+        public string PrescriptionContent { get; set; }
+        public string PrescriptionPrintData { get; set; }
+        public string PrescriptionTemplateCode { get; set; }
+        public int PrescriptionType { get; set; }
+        public int Type { get; set; }
+        public string Unit { get; set; }
+        public string Action { get; set; }
+        public string StatusString { get; set; }
+        public bool IsEMR { get; set; }
+        public string IntendedForId { get; set; }
+        public string PatientName { get; set; }
+        /// <summary>
+        /// From the current practice; null and false when there is none.
+        /// </summary>
+        public string ConfirmationPrinterUri { get; set; }
+        public bool PromptPrintPrescription { get; set; }
+        public bool DoNotPrintConfirmation { get; set; }
+        #endregion
         public PrescriptionResponse() { }
     }
 

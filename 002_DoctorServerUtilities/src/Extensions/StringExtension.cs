@@ -16,5 +16,14 @@ namespace DoctorServer.Utilities
         {
             return string.Equals(text, other, StringComparison.OrdinalIgnoreCase);
         }
+
+        /// <summary>
+        /// Splits on a whole separator, as string.Split(string) does on frameworks newer than
+        /// netstandard2.0 and .NET Framework, which the callers were written for.
+        /// </summary>
+        public static string[] Split(this string text, string separator)
+        {
+            return text.Split(new[] { separator }, StringSplitOptions.None);
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace DoctorServer.Controllers.Interface
     public interface ITokenRepository
     {
         /// <summary>
-        /// Every member except ValidateSharePrescription returns a Task and must be awaited.
+        /// Every method except ValidateSharePrescription returns a Task and must be awaited.
         /// </summary>
         Task<Token> Login(LoginModel model);
         Task<Token> TokenLogin(string info1, string info2);
@@ -22,5 +22,9 @@ namespace DoctorServer.Controllers.Interface
         /// </summary>
         JwtSecurityToken ValidateSharePrescription(string token);
         Task<Token> GetShareToken(string id);
+        /// <summary>
+        /// Values of the current request, such as the practice id.
+        /// </summary>
+        RequestProperties RequestProperties { get; }
     }
 }

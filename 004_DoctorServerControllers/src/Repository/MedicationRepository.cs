@@ -15,9 +15,9 @@ using System.Text.RegularExpressions;
 namespace DoctorServer.Controllers.Repository
 {
     /// <summary>
-    /// MongoDB store for Medication documents. Visibility follows PrivacyUse: Private entries are
-    /// seen by their creator, Public ones through the groups they are linked to, and All by
-    /// everyone the queries let through.
+    /// MongoDB store for Medication documents. Visibility follows PrivacyUse: private (OnlyMe)
+    /// entries are seen by their creator, public (Group) ones through the groups they are linked
+    /// to, and all (System) ones by everyone the queries let through.
     /// </summary>
     public class MedicationRepository : IMedicationRepository
     {
@@ -85,7 +85,7 @@ namespace DoctorServer.Controllers.Repository
                 if (userOnlineId != ObjectId.Empty)
                 {
                     var medicationCreatorFilter = Builders<Medication>.Filter.Eq(en => en.CreatorId, userOnlineId);
-                    filterPublic = Builders<Medication>.Filter.And(medicationCreatorFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private));
+                    filterPublic = Builders<Medication>.Filter.And(medicationCreatorFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
                 }
                 if (groupId != ObjectId.Empty)
                 {
@@ -95,13 +95,13 @@ namespace DoctorServer.Controllers.Repository
                     if (medicationIds.Count() > 0)
                     {
                         var filterGroupId = Builders<Medication>.Filter.In(en => en.Id, medicationIds);
-                        var filterGroupPublic = Builders<Medication>.Filter.And(filterGroupId, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public));
+                        var filterGroupPublic = Builders<Medication>.Filter.And(filterGroupId, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
                         // Comparing against Empty tells whether a creator clause was already set.
                         // If it was, the group clause is ORed with it; otherwise it stands alone.
                         filterPublic = (filterPublic != Builders<Medication>.Filter.Empty) ? Builders<Medication>.Filter.Or(filterGroupPublic, filterPublic) : filterPublic = filterGroupPublic;
                     }
                 }
-                var filterForPublic = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.All);
+                var filterForPublic = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
                 filterPublic = (filterPublic != Builders<Medication>.Filter.Empty) ? Builders<Medication>.Filter.Or(filterForPublic, filterPublic) : filterPublic = filterForPublic;
                 // The final shape is Status 1 AND keyword AND (All OR the caller's own Private OR
                 // the group's Public). A Private entry from another user never matches here.
@@ -172,7 +172,7 @@ namespace DoctorServer.Controllers.Repository
             }
             // get medication by current user
             var creatorFilter = Builders<Medication>.Filter.Eq(en => en.CreatorId, currentUserId);
-            filterForUser = Builders<Medication>.Filter.And(creatorFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Private));
+            filterForUser = Builders<Medication>.Filter.And(creatorFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe));
             // The group-admin branch wins over the system-admin one. A system admin who also
             // passes a group and isAdminGroup sees only that group's Public entries plus All, not
             // those of their nested groups.
@@ -180,7 +180,7 @@ namespace DoctorServer.Controllers.Repository
             {
                 var medicationIds = _medicationGroupRepository.GetListMedication(groupId).Select(en => en.MedicationId);
                 var medicationIdFilter = Builders<Medication>.Filter.In(en => en.Id, medicationIds);
-                var filterGroupId = Builders<Medication>.Filter.And(medicationIdFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public));
+                var filterGroupId = Builders<Medication>.Filter.And(medicationIdFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
                 filterForUser = Builders<Medication>.Filter.Or(filterGroupId, filterForUser);
             }
             else if (isSystemAdmin == true)
@@ -193,14 +193,14 @@ namespace DoctorServer.Controllers.Repository
                 var lstGroupIds = _groupMemberRepository.GetListGroupDoctorNested(currentUserId, lstGroupType);
                 var medicationIds = _context.GetListObjectByQuery<MedicationGroup>(Builders<MedicationGroup>.Filter.In(v => v.GroupId, lstGroupIds), "MedicationGroup").Select(en => en.MedicationId);
                 var medicationIdFilter = Builders<Medication>.Filter.In(en => en.Id, medicationIds);
-                var filterGroupId = Builders<Medication>.Filter.And(medicationIdFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Public));
+                var filterGroupId = Builders<Medication>.Filter.And(medicationIdFilter, Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.Group));
                 filterForUser = Builders<Medication>.Filter.Or(filterGroupId, filterForUser);
             }
             // All entries are visible only to a system admin on this path.
             if (isSystemAdmin == true)
             {
                 // filter public
-                var filterPublic = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.All);
+                var filterPublic = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
                 filterForUser = Builders<Medication>.Filter.Or(filterPublic, filterForUser);
             }
 

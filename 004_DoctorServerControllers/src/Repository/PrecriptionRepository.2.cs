@@ -33,37 +33,37 @@ namespace DoctorServer.Controllers.Repository
             var builder = Builders<Prescription>.Update;
             switch (status)
             {
-                case PrescriptionStatus.NEW:
+                case PrescriptionStatus.New:
                     {
                         break;
                     }
-                case PrescriptionStatus.WAITING_FOR_APPROVAL:
+                case PrescriptionStatus.Querying:
                     {
                         // Submission records who submitted. Approval and denial record who
                         // completed it and when.
-                        update = builder.Set(s => s.Status, status).Set(s => s.SubmittedById, approver.Id).Set(s => s.SubmittedBy,approver.Fullname);
+                        update = builder.Set(s => s.Status, status).Set(s => s.SubmittedById, approver.Id).Set(s => s.SubmittedBy,approver.GetFullName());
                         break;
                     }
-                case PrescriptionStatus.APPROVED:
+                case PrescriptionStatus.Approved:
                     {
-                        update = builder.Set(s => s.Status, status).Set(s=>s.CompletedById,approver.Id).Set(s=>s.CompletedDate, DateTime.Now);
+                        update = builder.Set(s => s.Status, status).Set(s=>s.ApproverId,approver.Id).Set(s=>s.ApprovedDate, DateTime.Now);
                         break;
                     }
-                case PrescriptionStatus.APPROVED_WAITING_FOR_EXAM:
+                case PrescriptionStatus.ApprovedWaitingForExam:
                     {
-                        update = builder.Set(s => s.Status, status).Set(s => s.CompletedById, approver.Id).Set(s => s.CompletedDate, DateTime.Now);
+                        update = builder.Set(s => s.Status, status).Set(s => s.ApproverId, approver.Id).Set(s => s.ApprovedDate, DateTime.Now);
                         break;
                     }
                 // Message is only overwritten when a non-empty text is given. DeniedReason always
                 // takes the given value, even null or empty.
-                case PrescriptionStatus.DENIED:
+                case PrescriptionStatus.Denied:
                     {
                         update = builder.Set(s => s.Status, status);
                         if (!String.IsNullOrEmpty(message))
                         {
-                            update = update.Set(s => s.Message, message);
+                            update = update.Set(s => s.ApproverMessage, message);
                         }
-                        update = update.Set(s => s.DeniedReason, message).Set(s=> s.CompletedById, approver.Id).Set(s => s.CompletedDate, DateTime.Now);
+                        update = update.Set(s => s.DeniedReason, message).Set(s=> s.ApproverId, approver.Id).Set(s => s.ApprovedDate, DateTime.Now);
                         break;
                     }
 
@@ -146,7 +146,7 @@ namespace DoctorServer.Controllers.Repository
         {
             Note = Note == null ? "" : Note;
             var update = Builders<Prescription>.Update.Set(s => s.ReExaminationDate, ReExaminationDate).Set(s => s.ReExaminationNote, Note);
-            var result = await _context.Prescriptions.UpdateManyAsync(s => s.VisitId == visitId && s.Status == (int)PrescriptionStatus.APPROVED, update);
+            var result = await _context.Prescriptions.UpdateManyAsync(s => s.VisitId == visitId && s.Status == PrescriptionStatus.Approved, update);
             return true;
         }
 
@@ -198,8 +198,8 @@ namespace DoctorServer.Controllers.Repository
         {
             var sampleContent = new PrescriptionSample();
             
-            sampleContent.CreateUserId = creatorId;
-            sampleContent.CreateUserName = creatorName;
+            sampleContent.CreatorId = creatorId;
+            sampleContent.CreatorName = creatorName;
             sampleContent.Title = title;
             sampleContent.DoctorComment = item.DoctorComment;
             sampleContent.GroupId = groupId;
@@ -406,7 +406,7 @@ namespace DoctorServer.Controllers.Repository
         public async Task<int> CountApprovedPrescriptionInVisit(ObjectId visitId)
         {
             // Only APPROVED counts. APPROVED_WAITING_FOR_EXAM and other statuses are excluded.
-            var result = await _context.Prescriptions.Find(t => t.VisitId == visitId && t.Status == (int)PrescriptionStatus.APPROVED).CountAsync();
+            var result = await _context.Prescriptions.Find(t => t.VisitId == visitId && t.Status == PrescriptionStatus.Approved).CountAsync();
             return (int)result;
         }
 
@@ -422,22 +422,36 @@ namespace DoctorServer.Controllers.Repository
                 {
                     Action = item.Action,
                     BloodPressure = item.BloodPressure,
-                    CompletedById = item.CompletedById,
-                    CompletedDate = item.CompletedDate,
+                    ApproverId = item.ApproverId.ToString(),
+                    ApprovedDate = item.ApprovedDate,
                     CreatedDate = item.CreatedDate,
                     DaysOffWorkRequested = item.DaysOffWorkRequested,
-                    DenialCause = item.DenialCause,
+                    DenialCause = item.DeniedReason,
                     Diag = item.Diag,
                     DosageDescription = item.DosageDescription,
                     Examiner = item.Examiner,
                     Height = item.Height,
-                    Id = item.Id,
-                    IntendedForId = item.IntendedForId,
+                    Id = item.Id.ToString(),
+                    IntendedForId = item.IntendedForId.ToString(),
                     IsEMR = item.IsEMR,
                     LabSampleCollectedDate = item.LabSampleCollectedDate,
                     ManagementMethod = item.ManagementMethod,
-                    MedicationRequests = item.MedicationRequests,
-                    Message = item.Message,
+                    MedicationRequests = item.MedicationRequests?.Select(q => new MedicationPrescriptionDetailResponse
+                    {
+                        Id = q.Id.ToString(),
+                        MedicationId = q.MedicationId.ToString(),
+                        MedicationName = q.MedicationName,
+                        MedicationCode = q.MedicationCode,
+                        ActiveIngredient = q.ActiveIngredient,
+                        Content = q.Content,
+                        UnitName = q.UnitName,
+                        Amount = q.Amount,
+                        ExistingAmount = q.ExistingAmount,
+                        Text = q.Text,
+                        Order = q.Order,
+                        IsFunctionalFoods = q.IsFunctionalFoods
+                    }).ToList(),
+                    Message = item.ApproverMessage,
                     PatientName = item.PatientName,
                     PrescriptionContent = item.PrescriptionContent,
                     PrescriptionPrintData = item.PrescriptionPrintData,
@@ -445,12 +459,12 @@ namespace DoctorServer.Controllers.Repository
                     PrescriptionType = item.PrescriptionType,
                     Status = item.Status,
                     StatusString = item.StatusString,
-                    SubmittedById = item.SubmittedById,
+                    SubmittedById = item.SubmittedById.ToString(),
                     SubmittedBy = item.SubmittedBy,
                     Symptom = item.Symptom,
                     Type = item.Type,
                     Unit = item.Unit,
-                    VisitId = item.VisitId,
+                    VisitId = item.VisitId.ToString(),
                     Weight = item.Weight,
                     ICDCode = item.ICDCode
                 });

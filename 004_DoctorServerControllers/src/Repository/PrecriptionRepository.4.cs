@@ -62,11 +62,11 @@ namespace DoctorServer.Controllers.Repository
             int result;
             try
             {
-                // The >= test counts Registered and every status the enum orders after it.
+                // The >= test counts Saved and every status the enum orders after it.
                 // Soft-deleted prescriptions are left out.
                 result = _context.Prescriptions.AsQueryable()
                     .Where(t => t.VisitId == visitId
-                        && t.Status >= ePrescriptionStatus.Registered
+                        && t.Status >= PrescriptionStatus.Saved
                         && t.IsDeleted == false
                         ).Count();
             }
@@ -133,13 +133,13 @@ namespace DoctorServer.Controllers.Repository
             List<PrescriptionResponse> result;
             try
             {
-                // Only registered-or-later, non-deleted prescriptions with at least one medication
+                // Only saved-or-later, non-deleted prescriptions with at least one medication
                 // line are listed, newest change first. ToList runs the query before the
                 // projection, so the id-to-string mapping happens in memory.
                 result = _context.Prescriptions.AsQueryable()
                     .Where(t => t.VisitId == visitId
                         && t.MedicationRequests.Count > 0
-                        && t.Status >= ePrescriptionStatus.Registered
+                        && t.Status >= PrescriptionStatus.Saved
                         && t.IsDeleted == false)
                     .OrderByDescending(t => t.ModifiedDate).ToList()
                     .Select(t => new PrescriptionResponse
@@ -202,12 +202,12 @@ namespace DoctorServer.Controllers.Repository
             List<PrescriptionResponse> result;
             try
             {
-                // The status must match exactly: approved picks only Approvedup, otherwise only
-                // Registered. Unlike the visit listing, prescriptions with no medication lines are
+                // The status must match exactly: approved picks only Approved, otherwise only
+                // Saved. Unlike the visit listing, prescriptions with no medication lines are
                 // included.
                 result = _context.Prescriptions.AsQueryable()
                     .Where(t => t.PatientId == patientId
-                        && t.Status == (approved ? ePrescriptionStatus.Approvedup : ePrescriptionStatus.Registered)
+                        && t.Status == (approved ? PrescriptionStatus.Approved : PrescriptionStatus.Saved)
                         && t.IsDeleted == false
                     )
                     .OrderByDescending(t => t.ModifiedDate)

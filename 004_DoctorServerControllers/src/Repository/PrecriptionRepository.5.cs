@@ -37,9 +37,9 @@ namespace DoctorServer.Controllers.Repository
                             CreatorName = t.CreatorName,
                             CreatorId = t.CreatorId.ToString(),
                             CreatorRole = t.CreatorRole,
-                            ApproverId = (int)t.Status >= (int)PrescriptionStatusEnum.DongY &&
+                            ApproverId = (int)t.Status >= (int)PrescriptionStatus.Approved &&
                                 t.ApproverId == ObjectId.Empty ? t.ExporterId.ToString() : t.ApproverId.ToString(),
-                            ApproverName = (int)t.Status >= (int)PrescriptionStatusEnum.DongY &&
+                            ApproverName = (int)t.Status >= (int)PrescriptionStatus.Approved &&
                             t.ApproverId == ObjectId.Empty ? t.ExporterName : t.ApproverName,
                             UpdatorId = t.UpdatorId.ToString(),
                             UpdatorName = t.UpdatorName,

@@ -140,21 +140,21 @@ namespace DoctorServer.Controllers.Repository
             {
                 // Unlike the patient listing, medication lines are not copied into the response.
                 PrescriptionResponse ps = new PrescriptionResponse {
-                    Id = item.Id,
-                    VisitId = item.VisitId,
+                    Id = item.Id.ToString(),
+                    VisitId = item.VisitId.ToString(),
                     CurrentIllness = item.CurrentIllness,
                     Conclusion = item.Conclusion,
                     ExaminationValue = item.ExaminationValue,
-                    PrescriptionNote = item.PrescriptionNote,
+                    DoctorComment = item.DoctorComment,
                     CreatedDate = item.CreatedDate,
-                    CreatorId = item.CreatorId,
+                    CreatorId = item.CreatorId.ToString(),
                     CreatorName = item.CreatorName,
-                    LastUpdatedDate = item.LastUpdatedDate,
-                    LastUpdatedId = item.LastUpdatedId,
-                    LastUpdatedName = item.LastUpdatedName,
-                    PatientId = item.PatientId,
+                    ModifiedDate = item.ModifiedDate,
+                    UpdatorId = item.UpdatorId.ToString(),
+                    UpdatorName = item.UpdatorName,
+                    PatientId = item.PatientId.ToString(),
                     ApprovedDate = item.ApprovedDate,
-                    ApproverId = item.ApproverId,
+                    ApproverId = item.ApproverId.ToString(),
                     ApproverName = item.ApproverName,
                     ConfirmationPrinterUri = practice?.ConfirmationPrinterUri,
                     PromptPrintPrescription = practice?.PromptPrintPrescription ?? false,
@@ -171,10 +171,10 @@ namespace DoctorServer.Controllers.Repository
             var result = _context.Prescriptions.AsQueryable().Where(t => t.CreatedDate >= createdDateFrom && t.CreatedDate < createdDateTo && t.IsDeleted == false);
             if (!string.IsNullOrEmpty(medicationName))
             {
-                // Both sides are uppercased so the substring match on DrugCode or Content ignores
-                // case.
+                // Both sides are uppercased so the substring match on MedicationCode or Content
+                // ignores case.
                 medicationName = medicationName.ToUpper();
-                result = result.Where(t => t.MedicationRequests.Any(m => (m.DrugCode.ToUpper().Contains(medicationName) || m.Content.ToUpper().Contains(medicationName))));
+                result = result.Where(t => t.MedicationRequests.Any(m => (m.MedicationCode.ToUpper().Contains(medicationName) || m.Content.ToUpper().Contains(medicationName))));
             }
             // Any negative status means no status filter.
             if (status > -1)
@@ -211,8 +211,8 @@ namespace DoctorServer.Controllers.Repository
 
         public async Task<List<PrescriptionResponse>> GetPrecriptionsByPatientId(ObjectId patientId, bool approved, int take = 0)
         {
-            // The range is inclusive: statuses from Approved through Printed, newest first.
-            var listResult = await Task.Run(() => _context.Prescriptions.AsQueryable().Where(t => t.PatientId == patientId && t.Status >= PrescriptionStatus.Approved && t.Status <= PrescriptionStatus.Printed && t.IsDeleted == false).OrderByDescending(t => t.CreatedDate).ToList());
+            // The range is inclusive: statuses from Approved through Exported, newest first.
+            var listResult = await Task.Run(() => _context.Prescriptions.AsQueryable().Where(t => t.PatientId == patientId && t.Status >= PrescriptionStatus.Approved && t.Status <= PrescriptionStatus.Exported && t.IsDeleted == false).OrderByDescending(t => t.CreatedDate).ToList());
             // Zero or a negative take returns every match. Otherwise trimming happens after the
             // full list is loaded.
             if(take > 0)
@@ -225,23 +225,37 @@ namespace DoctorServer.Controllers.Repository
             {
                 PrescriptionResponse pc = new PrescriptionResponse
                 {
-                    Id = item.Id,
-                    VisitId = item.VisitId,
+                    Id = item.Id.ToString(),
+                    VisitId = item.VisitId.ToString(),
                     CurrentIllness = item.CurrentIllness,
                     Conclusion = item.Conclusion,
                     ExaminationValue = item.ExaminationValue,
-                    PrescriptionNote = item.PrescriptionNote,
+                    DoctorComment = item.DoctorComment,
                     CreatedDate = item.CreatedDate,
-                    CreatorId = item.CreatorId,
+                    CreatorId = item.CreatorId.ToString(),
                     CreatorName = item.CreatorName,
-                    LastUpdatedDate = item.LastUpdatedDate,
-                    LastUpdatedId = item.LastUpdatedId,
-                    LastUpdatedName = item.LastUpdatedName,
-                    PatientId = item.PatientId,
+                    ModifiedDate = item.ModifiedDate,
+                    UpdatorId = item.UpdatorId.ToString(),
+                    UpdatorName = item.UpdatorName,
+                    PatientId = item.PatientId.ToString(),
                     ApprovedDate = item.ApprovedDate,
-                    ApproverId = item.ApproverId,
+                    ApproverId = item.ApproverId.ToString(),
                     ApproverName = item.ApproverName,
-                    MedicationRequests = item.MedicationRequests,
+                    MedicationRequests = item.MedicationRequests?.Select(q => new MedicationPrescriptionDetailResponse
+                    {
+                        Id = q.Id.ToString(),
+                        MedicationId = q.MedicationId.ToString(),
+                        MedicationName = q.MedicationName,
+                        MedicationCode = q.MedicationCode,
+                        ActiveIngredient = q.ActiveIngredient,
+                        Content = q.Content,
+                        UnitName = q.UnitName,
+                        Amount = q.Amount,
+                        ExistingAmount = q.ExistingAmount,
+                        Text = q.Text,
+                        Order = q.Order,
+                        IsFunctionalFoods = q.IsFunctionalFoods
+                    }).ToList(),
                     ConfirmationPrinterUri = practice?.ConfirmationPrinterUri,
                     PromptPrintPrescription = practice?.PromptPrintPrescription ?? false,
                     DoNotPrintConfirmation = practice?.DoNotPrintConfirmation ?? false
@@ -328,12 +342,12 @@ namespace DoctorServer.Controllers.Repository
             {
                 if (p.Id == medicationRequest.Id)
                 {
-                    p.PrescriptionQuantity = medicationRequest.PrescriptionQuantity;
+                    p.Amount = medicationRequest.Amount;
                     p.Content = medicationRequest.Content;
                     p.MedicationName = medicationRequest.MedicationName;
-                    p.DrugCode = medicationRequest.DrugCode;
+                    p.MedicationCode = medicationRequest.MedicationCode;
                     p.BaseCode = medicationRequest.BaseCode;
-                    p.SequenceInTreatmentTemplate = medicationRequest.SequenceInTreatmentTemplate;
+                    p.Order = medicationRequest.Order;
                 }
             });
             var update = Builders<Prescription>.Update.Set(t => t.MedicationRequests, precription.MedicationRequests);
@@ -346,9 +360,10 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                // Only MedicationStatuses is written. Other fields of the passed prescription are
-                // ignored.
-                var update = Builders<Prescription>.Update.Set(t => t.MedicationStatuses, prescription.MedicationStatuses);
+                // Only the status and export fields are written. Other fields of the passed
+                // prescription are ignored.
+                var update = Builders<Prescription>.Update.Set(t => t.OldStatus, prescription.OldStatus).Set(t => t.Status, prescription.Status)
+                    .Set(t => t.ExporterId, prescription.ExporterId).Set(t => t.ExporterName, prescription.ExporterName).Set(t => t.ExportCode, prescription.ExportCode);
                 var result = await _context.Prescriptions.UpdateOneAsync(t => t.Id == prescription.Id, update);
                 return result.IsAcknowledged && result.ModifiedCount > 0;
             }

@@ -28,6 +28,7 @@ namespace DoctorServer.Controllers.Repository
         private readonly AccountServiceSoapClient accountServiceSoapClient;
         private readonly IPatientRepository _patientRepository;
         private readonly IDoctorVisitRepository _doctorVisitRepository;
+        public RequestProperties RequestProperties { get; } = new RequestProperties();
 
         public TokenRepository(IOptions<AppSettings> settings,
             IUsersRepository usersRepository,
