@@ -23,8 +23,6 @@ namespace DoctorServer.Tests
     {
         public const string Mongo = "mongodb://127.0.0.1:27017";
         public const string Redis = "127.0.0.1:6379";
-        public const string Channel = "RedisProcessWebHookQueue";
-        public const string ServiceDatabase = "DoctorServer";
         public static readonly string Root = FindRoot();
         public static readonly string ServiceDir = Path.Combine(Root, "003_DoctorServerProcessWebHookQueue", "bin",
 #if DEBUG
@@ -33,7 +31,9 @@ namespace DoctorServer.Tests
             "Release",
 #endif
             "net48");
-        public static readonly string LockFile = Path.Combine(Path.GetTempPath(), "DoctorServer.ProcessWebHookQueue.test.lock");
+        public static readonly string LockFile = Path.Combine(ServiceDir, "service.lock");
+        /// <summary>The channel and database of the service's shipped config, which the service tests use.</summary>
+        public static readonly string Channel = ServiceSetting("RedisChannelString"), ServiceDatabase = ServiceSetting("MongoDatabase");
 
         private readonly Process mongod, redis;
         private ConnectionMultiplexer redisClient;
@@ -44,6 +44,7 @@ namespace DoctorServer.Tests
             if (!PortOpen(6379)) redis = Run("redis-server", "--port 6379 --save \"\" --appendonly no", Root);
             WaitUntil(() => PortOpen(27017) && PortOpen(6379), "MongoDB stand-in and Redis did not start");
             PubSubLogProvider.Subscribe(Redis, Channel);
+            WaitUntil(() => Subscribers() >= 1, "PubSubLogProvider did not subscribe");
         }
 
         public static IOptions<AppSettings> Settings(string database) =>
@@ -56,12 +57,14 @@ namespace DoctorServer.Tests
             return (long)reply[1];
         }
 
-        public bool ServiceRunning => File.Exists(LockFile);
+        /// <summary>True while mono-service's lock names a live process.</summary>
+        public bool ServiceRunning => File.Exists(LockFile) && Directory.Exists("/proc/" + File.ReadAllText(LockFile).Trim());
 
         /// <summary>Starts the service as its README says, and waits until it listens on its channel.</summary>
         public void StartService()
         {
             if (ServiceRunning) return;
+            File.Delete(LockFile); // a lock left by a killed run would make mono-service exit at once
             long before = Subscribers();
             var start = new ProcessStartInfo("mono-service", $"-d:{ServiceDir} -l:{LockFile} DoctorServer.ProcessWebHookQueue.exe")
             {
@@ -71,14 +74,18 @@ namespace DoctorServer.Tests
             start.Environment["MONO_IOMAP"] = "all";
             Process.Start(start).WaitForExit();
             WaitUntil(() => Subscribers() > before, "the service did not subscribe to " + Channel, 60);
+            // mono-service handles SIGTERM only once OnStart has returned; the subscription is made
+            // inside OnStart.
+            Thread.Sleep(2000);
         }
 
         /// <summary>Sends SIGTERM as the README says, and waits until mono-service removes its lock.</summary>
         public void StopService()
         {
             if (!ServiceRunning) return;
+            long before = Subscribers();
             Process.Start("kill", "-TERM " + File.ReadAllText(LockFile).Trim()).WaitForExit();
-            WaitUntil(() => !ServiceRunning, "the service did not stop", 30);
+            WaitUntil(() => !File.Exists(LockFile) && Subscribers() < before, "the service did not stop", 30);
         }
 
         public void Dispose()
@@ -109,6 +116,10 @@ namespace DoctorServer.Tests
             try { using var c = new TcpClient("127.0.0.1", port); return true; }
             catch (SocketException) { return false; }
         }
+
+        private static string ServiceSetting(string key) =>
+            System.Xml.Linq.XDocument.Load(Path.Combine(ServiceDir, "DoctorServer.ProcessWebHookQueue.exe.config"))
+                .Descendants("add").First(e => (string)e.Attribute("key") == key).Attribute("value").Value;
 
         private static string FindRoot()
         {
