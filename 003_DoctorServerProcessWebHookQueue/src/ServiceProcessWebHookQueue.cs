@@ -2259,7 +2259,7 @@ namespace DoctorServer.ProcessWebHookQueue
             height.ObservationIdentifier.Text.Value = "BODY HEIGHT";
             var va = height.GetObservationValue(0);
             var nm = new NHapi.Model.V27.Datatype.NM(va.Message);
-            nm.Value = chieucao.ToString();
+            nm.Value = chieucao.ToString(System.Globalization.CultureInfo.InvariantCulture);
             va.Data = nm;
 
 
@@ -2271,7 +2271,7 @@ namespace DoctorServer.ProcessWebHookQueue
             weight.ObservationIdentifier.Text.Value = "BODY WEIGHT";
             var vw = weight.GetObservationValue(0);
             var nmw = new NHapi.Model.V27.Datatype.NM(vw.Message);
-            nmw.Value = cannang.ToString();
+            nmw.Value = cannang.ToString(System.Globalization.CultureInfo.InvariantCulture);
             vw.Data = nmw;
 
 
