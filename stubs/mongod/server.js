@@ -466,7 +466,12 @@ const commands = {
   },
 
   aggregate(cmd, c, db) {
-    const ctx = { names: new Map(), byId: new Map() };
+    // a $meta textScore field comes out as a double, as MongoDB gives it
+    const hints = new Map();
+    const metas = (v) => Array.isArray(v) ? v.forEach(metas) : isObj(v) && Object.entries(v).forEach(([k, x]) =>
+      (isObj(x) && x.$meta === 'textScore' ? hints.set(k, { type: 'Double' }) : metas(x)));
+    metas(c.pipeline);
+    const ctx = { names: new Map(), byId: new Map(), hints };
     const load = (name) => {
       const docs = (getColl(db, name) || { docs: [] }).docs;
       for (const d of docs) { collectNames(d, ctx.names); ctx.byId.set(keyOf(d._id), d); }
@@ -481,7 +486,8 @@ const commands = {
       pipeline = pipeline.slice(1);
     } else input = (coll ? coll.docs : []).map(plain);
     const out = mingo.aggregate(input, metaToScore(pipeline), { collectionResolver: (name) => load(name).map(plain) });
-    const docs = out.map((d) => { delete d[SCORE]; return typed(d, undefined, ctx); });
+    // _id leads each output document, as in MongoDB ($project in mingo moves it last)
+    const docs = out.map(({ [SCORE]: _, ...d }) => typed('_id' in d ? { _id: d._id, ...d } : d, undefined, ctx));
     return cursorReply(nsOf(db, c.aggregate), docs, c.cursor && c.cursor.batchSize, false);
   },
 
