@@ -243,6 +243,9 @@ function select(coll, filter, sort) {
   return entries;
 }
 
+/** _id moved to the front, where MongoDB keeps it (mingo's projections put it after the other fields). */
+const idFirst = (d) => (isObj(d) && d._id !== undefined ? (({ _id, ...rest }) => ({ _id, ...rest }))(d) : d);
+
 /** Applies a find projection ({$meta: "textScore"} fields included) to one entry. */
 function project(e, projection) {
   if (!projection || !Object.keys(projection).length) return e.t;
@@ -253,7 +256,7 @@ function project(e, projection) {
   if (Object.keys(spec).length) {
     const p = mingo.find([e.p], {}, plain(spec)).next();
     delete p[SCORE];
-    out = typed(p, e.t, {});
+    out = idFirst(typed(p, e.t, {}));
   }
   if (metas.length) {
     out = { ...out };
@@ -481,7 +484,7 @@ const commands = {
       pipeline = pipeline.slice(1);
     } else input = (coll ? coll.docs : []).map(plain);
     const out = mingo.aggregate(input, metaToScore(pipeline), { collectionResolver: (name) => load(name).map(plain) });
-    const docs = out.map((d) => { delete d[SCORE]; return typed(d, undefined, ctx); });
+    const docs = out.map((d) => { delete d[SCORE]; return idFirst(typed(d, undefined, ctx)); });
     return cursorReply(nsOf(db, c.aggregate), docs, c.cursor && c.cursor.batchSize, false);
   },
 
