@@ -223,6 +223,18 @@ function metaToScore(spec, isSort) {
   return out;
 }
 
+/** Type hints for the fields a pipeline sets to {$meta: "textScore"}: MongoDB gives a score as a double. */
+function scoreFields(spec, hints = new Map()) {
+  if (Array.isArray(spec)) spec.forEach((x) => scoreFields(x, hints));
+  else if (isObj(spec)) {
+    for (const [k, v] of Object.entries(spec)) {
+      if (isObj(v) && v.$meta === 'textScore') hints.set(k, { type: 'Double' });
+      else scoreFields(v, hints);
+    }
+  }
+  return hints;
+}
+
 // ---- reading
 
 /** Matching documents as [{ t: typed stored doc, p: plain copy }], sorted. */
@@ -469,7 +481,7 @@ const commands = {
   },
 
   aggregate(cmd, c, db) {
-    const ctx = { names: new Map(), byId: new Map() };
+    const ctx = { names: new Map(), byId: new Map(), hints: scoreFields(c.pipeline) };
     const load = (name) => {
       const docs = (getColl(db, name) || { docs: [] }).docs;
       for (const d of docs) { collectNames(d, ctx.names); ctx.byId.set(keyOf(d._id), d); }

@@ -87,8 +87,8 @@ namespace DoctorServer.Controllers.Repository
                 // form may match. The escaped input is matched literally and ignores case.
                 string fullnameUnsign = Utilities.Utilities.ConvertStringTextToUnsign(fullName);
                 Regex fullnameUnsignRegex = new Regex(Regex.Escape(fullnameUnsign), RegexOptions.IgnoreCase);
-                FilterDefinition<Visit> fullnameOrFilter = Builders<Visit>.Filter.Or(Builders<Visit>.Filter.Where(en => fullnameRegex.Equals(en.PatientName)),
-                                                                                      Builders<Visit>.Filter.Where(en => fullnameUnsignRegex.Equals(en.PatientName)));
+                FilterDefinition<Visit> fullnameOrFilter = Builders<Visit>.Filter.Or(Builders<Visit>.Filter.Where(en => fullnameRegex.IsMatch(en.PatientName)),
+                                                                                      Builders<Visit>.Filter.Where(en => fullnameUnsignRegex.IsMatch(en.PatientName)));
                 fulltextFilter = Builders<Visit>.Filter.And(fullnameOrFilter, fulltextFilter);
             }
             

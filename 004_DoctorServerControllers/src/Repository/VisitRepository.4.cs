@@ -238,7 +238,7 @@ namespace DoctorServer.Controllers.Repository
                         // than an hour. With an entry at 10:00, a second save at 10:30 is not
                         // logged, but one at 11:01 is.
                         if (_context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime
-                            && t.ModifiedBy.Equals(modifyBy) && t.Content.Equals(content)
+                            && t.UserId == modifyBy && t.Content.Equals(content)
                             && t.ReferId == visitId).FirstOrDefault() == null)
                         {
                             SaveLogVisit(visit, modifyBy, (LogEnum.ADD_EDIT_DISEASE).getDescription(), "", LogEnum.ADD_EDIT_DISEASE);
