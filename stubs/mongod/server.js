@@ -223,6 +223,18 @@ function metaToScore(spec, isSort) {
   return out;
 }
 
+/** Type hints for the fields a pipeline sets to {$meta: "textScore"}: MongoDB gives a score as a double. */
+function scoreFields(spec, hints = new Map()) {
+  if (Array.isArray(spec)) spec.forEach((x) => scoreFields(x, hints));
+  else if (isObj(spec)) {
+    for (const [k, v] of Object.entries(spec)) {
+      if (isObj(v) && v.$meta === 'textScore') hints.set(k, { type: 'Double' });
+      else scoreFields(v, hints);
+    }
+  }
+  return hints;
+}
+
 // ---- reading
 
 /** Matching documents as [{ t: typed stored doc, p: plain copy }], sorted. */
@@ -243,6 +255,9 @@ function select(coll, filter, sort) {
   return entries;
 }
 
+/** _id moved to the front, where MongoDB keeps it (mingo's projections put it after the other fields). */
+const idFirst = (d) => (isObj(d) && d._id !== undefined ? (({ _id, ...rest }) => ({ _id, ...rest }))(d) : d);
+
 /** Applies a find projection ({$meta: "textScore"} fields included) to one entry. */
 function project(e, projection) {
   if (!projection || !Object.keys(projection).length) return e.t;
@@ -253,7 +268,7 @@ function project(e, projection) {
   if (Object.keys(spec).length) {
     const p = mingo.find([e.p], {}, plain(spec)).next();
     delete p[SCORE];
-    out = typed(p, e.t, {});
+    out = idFirst(typed(p, e.t, {}));
   }
   if (metas.length) {
     out = { ...out };
@@ -466,12 +481,7 @@ const commands = {
   },
 
   aggregate(cmd, c, db) {
-    // a $meta textScore field comes out as a double, as MongoDB gives it
-    const hints = new Map();
-    const metas = (v) => Array.isArray(v) ? v.forEach(metas) : isObj(v) && Object.entries(v).forEach(([k, x]) =>
-      (isObj(x) && x.$meta === 'textScore' ? hints.set(k, { type: 'Double' }) : metas(x)));
-    metas(c.pipeline);
-    const ctx = { names: new Map(), byId: new Map(), hints };
+    const ctx = { names: new Map(), byId: new Map(), hints: scoreFields(c.pipeline) };
     const load = (name) => {
       const docs = (getColl(db, name) || { docs: [] }).docs;
       for (const d of docs) { collectNames(d, ctx.names); ctx.byId.set(keyOf(d._id), d); }
@@ -486,8 +496,7 @@ const commands = {
       pipeline = pipeline.slice(1);
     } else input = (coll ? coll.docs : []).map(plain);
     const out = mingo.aggregate(input, metaToScore(pipeline), { collectionResolver: (name) => load(name).map(plain) });
-    // _id leads each output document, as in MongoDB ($project in mingo moves it last)
-    const docs = out.map(({ [SCORE]: _, ...d }) => typed('_id' in d ? { _id: d._id, ...d } : d, undefined, ctx));
+    const docs = out.map((d) => { delete d[SCORE]; return idFirst(typed(d, undefined, ctx)); });
     return cursorReply(nsOf(db, c.aggregate), docs, c.cursor && c.cursor.batchSize, false);
   },
 
