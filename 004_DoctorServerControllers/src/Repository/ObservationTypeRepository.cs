@@ -91,7 +91,7 @@ namespace DoctorServer.Controllers.Repository
                 if (!string.IsNullOrWhiteSpace(name))
                 {
                     var r = new Regex(Regex.Escape(name), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.Name)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.Name)));
                     filter = where;
                 }
                 OTcode = OTcode.Trim();
@@ -157,14 +157,14 @@ namespace DoctorServer.Controllers.Repository
                 if (!string.IsNullOrWhiteSpace(name))
                 {
                     var r = new Regex(Regex.Escape(name), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.Name)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.Name)));
                     filter = where;
                 }
                 OTcode = OTcode.Trim();
                 if (!string.IsNullOrWhiteSpace(OTcode))
                 {
                     var r = new Regex(Regex.Escape(OTcode), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.OTCode)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.OTCode)));
                     filter = where;
                 }
                 if (category > -1)
@@ -244,14 +244,14 @@ namespace DoctorServer.Controllers.Repository
                 if (!string.IsNullOrWhiteSpace(name))
                 {
                     var r = new Regex(Regex.Escape(name), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.Name)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.Name)));
                     filter = where;
                 }
                 OTcode = OTcode.Trim();
                 if (!string.IsNullOrWhiteSpace(OTcode))
                 {
                     var r = new Regex(Regex.Escape(OTcode), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.OTCode)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.OTCode)));
                     filter = where;
                 }
                 if (category > -1)
@@ -318,14 +318,14 @@ namespace DoctorServer.Controllers.Repository
                 if (!string.IsNullOrWhiteSpace(name))
                 {
                     var r = new Regex(Regex.Escape(name), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.Name)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.Name)));
                     filter = where;
                 }
                 OTcode = OTcode.Trim();
                 if (!string.IsNullOrWhiteSpace(OTcode))
                 {
                     var r = new Regex(Regex.Escape(OTcode), RegexOptions.IgnoreCase);
-                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.Equals(en.OTCode)));
+                    var where = Builders<ObservationType>.Filter.And(filter, Builders<ObservationType>.Filter.Where(en => r.IsMatch(en.OTCode)));
                     filter = where;
                 }
                 if (category > -1)
@@ -527,7 +527,7 @@ namespace DoctorServer.Controllers.Repository
                     var entityObservation = Builders<HisObservation>.Update
                     .Set(t => t.OTCode, item.OTCode)
                     .Set(t => t.Name, item.Name);
-                    _context.Observations.UpdateOne(t => t.OTId == item.Id, entityObservation);
+                    _context.Observations.UpdateOne(t => t.Id == iEntity.Id, entityObservation);
                 }
             }
             catch (Exception ex)
