@@ -75,7 +75,7 @@ namespace DoctorServer.Controllers.Repository
 
             var result = _context.ReceivingPatientCovid19s.AsQueryable().Where(t =>
                 t.FullName == FullName &&
-                t.DateOfBirth > DOBNoTimeBegin && t.DateOfBirth < DOBNoTimeEnd &&
+                t.DateOfBirth >= DOBNoTimeBegin && t.DateOfBirth < DOBNoTimeEnd &&
                 t.ProvinceId == ProvinceId &&
                 t.DistrictId == DistrictId &&
                 t.WardId == WardId &&
