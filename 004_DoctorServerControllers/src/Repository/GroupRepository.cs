@@ -371,7 +371,7 @@ namespace DoctorServer.Controllers.Repository
                         // Escape makes the text match literally, so "A+B" matches only the
                         // characters A, +, B. The anchors require the whole name to match.
                         var nameReg = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(name) + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                        builder = Builders<Group>.Filter.And(builder, Builders<Group>.Filter.Where(en => nameReg.Equals(en.Name)));
+                        builder = Builders<Group>.Filter.And(builder, Builders<Group>.Filter.Regex(en => en.Name, BsonRegularExpression.Create(nameReg)));
                     }
                     else
                     {
@@ -407,7 +407,7 @@ namespace DoctorServer.Controllers.Repository
                     // membership itself.
                     var aliasNameExistedFilter = filter;
                     var varNameReg = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(aliasName) + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    filter = Builders<GroupMember>.Filter.And(filter, Builders<GroupMember>.Filter.Where(en => varNameReg.Equals(en.AliasName)));
+                    filter = Builders<GroupMember>.Filter.And(filter, Builders<GroupMember>.Filter.Regex(en => en.AliasName, BsonRegularExpression.Create(varNameReg)));
                     // Returns false when this membership already carries the same alias, ignoring
                     // case. The folder id is then left unchanged as well.
                     if (_context.GetListObjectByQuery<GroupMember>(filter, "GroupMember").Count > 0)
