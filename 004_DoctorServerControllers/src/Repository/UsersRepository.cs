@@ -91,11 +91,11 @@ namespace DoctorServer.Controllers.Repository
                     // Email only. Otherwise Email, FullName and Username are all searched.
                     if (lowerKeyword.Contains("@"))
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Equals(userType) && t.Email.ToLower().Contains(lowerKeyword)).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && t.Email.ToLower().Contains(lowerKeyword)).ToList();
                     }
                     else
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Equals(userType) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
                     }
                 }
                 else
@@ -103,11 +103,11 @@ namespace DoctorServer.Controllers.Repository
                     // When isAll is false, results are further restricted to the given userIds.
                     if (lowerKeyword.Contains("@"))
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Equals(userType) && t.Email.ToLower().Contains(lowerKeyword) && userIds.Contains(t.Id)).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && t.Email.ToLower().Contains(lowerKeyword) && userIds.Contains(t.Id)).ToList();
                     }
                     else
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Equals(userType) && userIds.Contains(t.Id) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && userIds.Contains(t.Id) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
                     }
                 }
                 return list;
