@@ -481,7 +481,11 @@ const commands = {
       pipeline = pipeline.slice(1);
     } else input = (coll ? coll.docs : []).map(plain);
     const out = mingo.aggregate(input, metaToScore(pipeline), { collectionResolver: (name) => load(name).map(plain) });
-    const docs = out.map((d) => { delete d[SCORE]; return typed(d, undefined, ctx); });
+    // As in MongoDB: _id leads each output document (mingo's $project puts it last) and a
+    // {$meta: "textScore"} field is a double.
+    const metas = (v, m) => { for (const [k, x] of Object.entries(v)) if (isObj(x) && x.$meta === 'textScore') m.set(k, { type: 'Double' }); else if (isObj(x) || Array.isArray(x)) metas(x, m); return m; };
+    ctx.hints = metas(pipeline, new Map());
+    const docs = out.map((d) => { delete d[SCORE]; const { _id, ...rest } = d; return typed(_id === undefined ? rest : { _id, ...rest }, undefined, ctx); });
     return cursorReply(nsOf(db, c.aggregate), docs, c.cursor && c.cursor.batchSize, false);
   },
 
