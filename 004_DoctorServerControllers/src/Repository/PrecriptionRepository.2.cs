@@ -8,7 +8,6 @@ using DoctorServer.Models;
 using DoctorServer.Models.Response;
 using MongoDB.Bson;
 using MongoDB.Driver;
-//using static DoctorServer.Utilities.Enum;
 using log4net;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
