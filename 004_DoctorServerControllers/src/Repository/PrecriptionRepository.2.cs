@@ -435,21 +435,7 @@ namespace DoctorServer.Controllers.Repository
                     IsEMR = item.IsEMR,
                     LabSampleCollectedDate = item.LabSampleCollectedDate,
                     ManagementMethod = item.ManagementMethod,
-                    MedicationRequests = item.MedicationRequests?.Select(q => new MedicationPrescriptionDetailResponse
-                    {
-                        Id = q.Id.ToString(),
-                        MedicationId = q.MedicationId.ToString(),
-                        MedicationName = q.MedicationName,
-                        MedicationCode = q.MedicationCode,
-                        ActiveIngredient = q.ActiveIngredient,
-                        Content = q.Content,
-                        UnitName = q.UnitName,
-                        Amount = q.Amount,
-                        ExistingAmount = q.ExistingAmount,
-                        Text = q.Text,
-                        Order = q.Order,
-                        IsFunctionalFoods = q.IsFunctionalFoods
-                    }).ToList(),
+                    MedicationRequests = ToDetailResponses(item.MedicationRequests),
                     Message = item.ApproverMessage,
                     PatientName = item.PatientName,
                     PrescriptionContent = item.PrescriptionContent,

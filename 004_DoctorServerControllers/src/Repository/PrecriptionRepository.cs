@@ -88,6 +88,28 @@ namespace DoctorServer.Controllers.Repository
         }
 
 #endif
+        /// <summary>
+        /// The medication lines as returned to the client, ids as strings; null stays null.
+        /// </summary>
+        private static List<MedicationPrescriptionDetailResponse> ToDetailResponses(List<MedicationPrescriptionDetailRequest> lines)
+        {
+            return lines?.Select(q => new MedicationPrescriptionDetailResponse
+            {
+                Id = q.Id.ToString(),
+                MedicationId = q.MedicationId.ToString(),
+                MedicationName = q.MedicationName,
+                MedicationCode = q.MedicationCode,
+                ActiveIngredient = q.ActiveIngredient,
+                Content = q.Content,
+                UnitName = q.UnitName,
+                Amount = q.Amount,
+                ExistingAmount = q.ExistingAmount,
+                Text = q.Text,
+                Order = q.Order,
+                IsFunctionalFoods = q.IsFunctionalFoods
+            }).ToList();
+        }
+
         public bool ExportPdfUrl(Prescription prescription)
         {
             try
@@ -241,21 +263,7 @@ namespace DoctorServer.Controllers.Repository
                     ApprovedDate = item.ApprovedDate,
                     ApproverId = item.ApproverId.ToString(),
                     ApproverName = item.ApproverName,
-                    MedicationRequests = item.MedicationRequests?.Select(q => new MedicationPrescriptionDetailResponse
-                    {
-                        Id = q.Id.ToString(),
-                        MedicationId = q.MedicationId.ToString(),
-                        MedicationName = q.MedicationName,
-                        MedicationCode = q.MedicationCode,
-                        ActiveIngredient = q.ActiveIngredient,
-                        Content = q.Content,
-                        UnitName = q.UnitName,
-                        Amount = q.Amount,
-                        ExistingAmount = q.ExistingAmount,
-                        Text = q.Text,
-                        Order = q.Order,
-                        IsFunctionalFoods = q.IsFunctionalFoods
-                    }).ToList(),
+                    MedicationRequests = ToDetailResponses(item.MedicationRequests),
                     ConfirmationPrinterUri = practice?.ConfirmationPrinterUri,
                     PromptPrintPrescription = practice?.PromptPrintPrescription ?? false,
                     DoNotPrintConfirmation = practice?.DoNotPrintConfirmation ?? false
