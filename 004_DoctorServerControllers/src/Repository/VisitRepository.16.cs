@@ -255,13 +255,7 @@ namespace DoctorServer.Controllers.Repository
 
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        string content = LogEnum.EDIT_VISIT_REASON.getDescription();
-                        DateTime lastTime = DateTime.Now.AddMinutes(-60);
-                        var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visitId).FirstOrDefault();
-                        if (isExists == null)
-                        {
-                            SaveLogVisit(visit, modifyBy, content, "", LogEnum.EDIT_VISIT_REASON);
-                        }
+                        SaveLogVisitOncePerHour(visit, modifyBy, LogEnum.EDIT_VISIT_REASON);
                     }
                 }
             }
@@ -354,13 +348,7 @@ namespace DoctorServer.Controllers.Repository
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        string content = LogEnum.EDIT_CLILIC_INFO.getDescription();
-                        DateTime lastTime = DateTime.Now.AddMinutes(-60);
-                        var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visitId).FirstOrDefault();
-                        if (isExists == null)
-                        {
-                            SaveLogVisit(visit, modifyBy, content, "", LogEnum.EDIT_CLILIC_INFO);
-                        }
+                        SaveLogVisitOncePerHour(visit, modifyBy, LogEnum.EDIT_CLILIC_INFO);
                     }
                 }
             }
@@ -389,13 +377,7 @@ namespace DoctorServer.Controllers.Repository
                     _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
                     if (visit.DoctorId != ObjectId.Empty)
                     {
-                        string content = LogEnum.EDIT_SUBCLILIC_CONCLU.getDescription();
-                        DateTime lastTime = DateTime.Now.AddMinutes(-60);
-                        var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visitId).FirstOrDefault();
-                        if (isExists == null)
-                        {
-                            SaveLogVisit(visit, modifyBy, content, "", LogEnum.EDIT_SUBCLILIC_CONCLU);
-                        }
+                        SaveLogVisitOncePerHour(visit, modifyBy, LogEnum.EDIT_SUBCLILIC_CONCLU);
                     }
                 }
             }
@@ -709,5 +691,20 @@ namespace DoctorServer.Controllers.Repository
         }
 
         #endregion
+
+        /// <summary>
+        /// Writes the log unless the same user already logged the same change on this visit within
+        /// the last hour, as UpdateVisitConclusion does.
+        /// </summary>
+        private void SaveLogVisitOncePerHour(Visit visit, ObjectId modifyBy, LogEnum logEnum)
+        {
+            string content = logEnum.getDescription();
+            DateTime lastTime = DateTime.Now.AddMinutes(-60);
+            var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visit.Id).FirstOrDefault();
+            if (isExists == null)
+            {
+                SaveLogVisit(visit, modifyBy, content, "", logEnum);
+            }
+        }
     }
 }
