@@ -179,7 +179,7 @@ namespace DoctorServer.Models.OMI
 
             string messageORC = String.Format("ORC|CA|{0}|||CA||1||{1}|||{2}^^{3}^^^^{4}|||||||||||||||{5}||||", OrderNumber, DateOfOrder, DoctorId, DoctorName, DoctorDegree, ExpectedAvailabilityDateTime);
 
-            string messageOBR = String.Format("OBR|1|{0}||{1}^{2}|N|{3}|||||||{4}|||{5}^^{6}^^^^{7}||{8}||{9}||||{10}|F||1||||^", OrderNumber, IdentifierId, IdentifierText, DateOfRequested, Diagnose, OrderNumber, DoctorName, DoctorDegree, "", "", Modality);
+            string messageOBR = String.Format("OBR|1|{0}||{1}^{2}|N|{3}|||||||{4}|||{5}^^{6}^^^^{7}||{8}||{9}||||{10}|F||1||||^", OrderNumber, IdentifierId, IdentifierText, DateOfRequested, Diagnose, DoctorId, DoctorName, DoctorDegree, "", "", Modality);
 
             string result = String.Concat(messageMSH2, "\r\n", messagePID2, "\r\n", messagePV1, "\r\n", messageORC, "\r\n", messageOBR);
             return result;

@@ -103,7 +103,10 @@ namespace DoctorServer.Tests.Service
 
             Publish(1003, "PacsOrderCancelled", order.Id.ToString(), "AUTO");
 
-            Assert.Contains($"\r\nORC|CA|{order.ReferenceID}|||CA|", Hl7(pacs.WaitFor(1)[0].Body));
+            var hl7 = Hl7(pacs.WaitFor(1)[0].Body);
+            Assert.Contains($"\r\nORC|CA|{order.ReferenceID}|||CA|", hl7);
+            var obr = hl7.Split("\r\n").Single(s => s.StartsWith("OBR|")).Split('|');
+            Assert.Equal(doctor.Id.ToString(), obr[16].Split('^')[0]);
             AssertHistory("PacsOrderCancelled", order.Id, 1003);
             if (accepted)
             {
