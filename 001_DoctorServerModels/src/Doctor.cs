@@ -35,14 +35,14 @@ namespace DoctorServer.Models
         public string MiddleName { get; set; }
         public string LastName { get; set; }    
         /// <summary>
-        /// Joins the names with spaces and skips an empty first or middle name. LastName is dropped
-        /// when both are empty: "X", null, "Z" gives "X Z", and null, null, "Z" gives "". A null
+        /// Joins the names with spaces and skips an empty first or middle name. LastName has no leading
+        /// space when both are empty: "X", null, "Z" gives "X Z", and null, null, "Z" gives "Z". A null
         /// LastName after a non-empty first name leaves a trailing space.
         /// </summary>
         public string GetFullName()
         {
             var str = (string.IsNullOrEmpty(FirstName) ? "" : FirstName) + (string.IsNullOrEmpty(MiddleName) ? "" : (string.IsNullOrEmpty(MiddleName) ? "" : " " + MiddleName));
-            return str + (string.IsNullOrWhiteSpace(str) ? "" : " " + LastName);
+            return str + (string.IsNullOrWhiteSpace(str) ? LastName : " " + LastName);
         }
 
         
