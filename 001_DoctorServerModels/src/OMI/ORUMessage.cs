@@ -54,11 +54,11 @@ namespace DoctorServer.Models.OMI
             string messagePRT = string.Format("PRT||AD||PI^Primary Interpreter^^^^^^^^^^^^HL70443|{0}^{1}|||||||", PaticipantUserName, PaticipantFullname);
 
             // Conclusion and Description are LOINC-coded (LN) text observations. ProcessNewline
-            // does not clean them, so their line breaks are written into these OBX segments as
-            // they are.
-            string messageOBX1 = string.Format("OBX||TX|55110-1^Conclusion^LN|8648|{0}||||||F", Conclusion);
+            // does not clean them; their line breaks are written as the HL7 \X0A\ escape, as the
+            // orders' ClinicalInfo is.
+            string messageOBX1 = string.Format("OBX||TX|55110-1^Conclusion^LN|8648|{0}||||||F", EscapeNewline(Conclusion));
 
-            string messageOBX2 = string.Format("OBX||TX|19005-8^ResultText^LN|8648|{0}||||||F", Description);
+            string messageOBX2 = string.Format("OBX||TX|19005-8^ResultText^LN|8648|{0}||||||F", EscapeNewline(Description));
 
             string result = String.Concat(messageMSH2, "\r\n", messagePID2, "\r\n", messagePV1, "\r\n", messageORC, "\r\n", messageOBR, "\r\n", messagePRT1, "\r\n", messagePRT, "\r\n", messageOBX1, "\r\n", messageOBX2);
             return result;
@@ -95,6 +95,18 @@ namespace DoctorServer.Models.OMI
                 return string.Empty;
             }
             return System.Text.RegularExpressions.Regex.Replace(msg, @"\t|\n|\r", "");
+        }
+
+        /// <summary>
+        /// Writes each CR LF, CR or LF as the HL7 \X0A\ escape; null or empty gives empty.
+        /// </summary>
+        private string EscapeNewline(string msg)
+        {
+            if (string.IsNullOrEmpty(msg))
+            {
+                return string.Empty;
+            }
+            return msg.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", @"\X0A\");
         }
     }
 }
