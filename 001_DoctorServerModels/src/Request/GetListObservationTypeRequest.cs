@@ -12,8 +12,8 @@ namespace DoctorServer.Models.Request
         /// <summary>
         /// These initializers apply only when the caller leaves the field out.
         /// </summary>
-        public int PageSize { get; set; } = 1;
-        public int Page { get; set; } = 15;
+        public int PageSize { get; set; } = 15;
+        public int Page { get; set; } = 1;
         public bool FromManagerPage { get; set; }
         public bool? IsDisabled { get; set; }
     }
