@@ -105,7 +105,7 @@ namespace DoctorServer.Models.Response
             Email = patient.Email;
             IdNumber = patient.IdNumber;
             Address = patient.Address;
-            ProvinceId = patient.ProvinceId.ToString();
+            ProvinceId = patient.ProvinceId?.ToString();
             // The entity's Avatar goes to ImageUrl. The Avatar property of this response is not
             // set here.
             ImageUrl = patient.Avatar;
