@@ -6,9 +6,9 @@ using SolrNet.Attributes;
 namespace DoctorServer.Models
 {
     /// <summary>
-    /// Solr document for a visit. The private constructor and Lazy field give one shared object per
-    /// process, so every caller fills and reads the same fields. Concurrent use through Instance
-    /// overwrites each other's values.
+    /// Solr document for a visit. The private constructor and Instance give one object per
+    /// thread, so callers on the same thread fill and read the same fields, while callers on
+    /// other threads do not see those values.
     /// </summary>
     public sealed class VisitSolr
     {
@@ -24,16 +24,10 @@ namespace DoctorServer.Models
 
 
 
-        /// <summary>
-        /// Lazy&lt;T&gt; in its default mode builds the instance only once, even when first
-        /// accessed concurrently.
-        /// </summary>
-        static readonly Lazy<VisitSolr> lazy = new Lazy<VisitSolr>(() =>
-        {
-            return new VisitSolr();
-        });
+        [ThreadStatic]
+        static VisitSolr threadInstance;
 
-        public static VisitSolr Instance { get { return lazy.Value; } }
+        public static VisitSolr Instance { get { return threadInstance ?? (threadInstance = new VisitSolr()); } }
 
 
         /// <summary>
