@@ -95,7 +95,7 @@ namespace DoctorServer.ProcessWebHookQueue.Service
             };
             fhirVisit.Status = Encounter.EncounterStatus.Arrived;
             fhirVisit.Text = new Narrative();
-            fhirVisit.Text.Div = visit.VisitReason;
+            fhirVisit.Text.Div = "<div xmlns=\"http://www.w3.org/1999/xhtml\">" + System.Security.SecurityElement.Escape(visit.VisitReason) + "</div>";
             Period period = new Period();
             // The offset comes from the DateTime's Kind: Utc gives +00:00, while Local or
             // Unspecified take the server's local offset.
@@ -121,7 +121,7 @@ namespace DoctorServer.ProcessWebHookQueue.Service
             // BirthDate is left unset when DOB is null.
             if (patient.DOB != null)
             {
-                fhirPatient.BirthDate = ((DateTime)(patient.DOB)).ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture);
+                fhirPatient.BirthDate = ((DateTime)(patient.DOB)).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             }
             // Both the database Id and the patient Code share the "PMR" system, so consumers can
             // tell them apart only by value; Code is added even when empty.
