@@ -183,13 +183,13 @@ namespace DoctorServer.ProcessWebHookQueue
                                         BHYTExpireDate = patient.ExpireDate?.ToString("yyyyMMddHHmmss")
                                     };
                                     double height = 0; double weight = 0;
-                                    var observationHeight = observationRepository.GetObservationByVisitId(visit.Id, ObjectId.Parse(defaultHeight?.OTId));
+                                    var observationHeight = defaultHeight != null ? observationRepository.GetObservationByVisitId(visit.Id, ObjectId.Parse(defaultHeight.OTId)) : null;
                                     try
                                     {
                                         height = observationHeight != null ? Math.Round(observationHeight.ValueInteger.Value / 100.0, 4) : 0;
                                     }
                                     catch (Exception) { };
-                                    var observationWeight = observationRepository.GetObservationByVisitId(visit.Id, ObjectId.Parse(defaultWeight?.OTId));
+                                    var observationWeight = defaultWeight != null ? observationRepository.GetObservationByVisitId(visit.Id, ObjectId.Parse(defaultWeight.OTId)) : null;
                                     try
                                     {
                                         weight = observationWeight != null ? Math.Round(observationWeight.ValueInteger.Value / 1.0, 2) : 0;
@@ -1266,13 +1266,13 @@ namespace DoctorServer.ProcessWebHookQueue
                             var defaultHeight = group.DefaultObservationVitalSigns?.FirstOrDefault(t => t.Name == "BodyHeight");
                             var defaultWeight = group.DefaultObservationVitalSigns?.FirstOrDefault(t => t.Name == "BodyWeight");
                             double height = 0; double weight = 0;
-                            var observationHeight = observationRepository.GetObservationByVisitId(visitId, ObjectId.Parse(defaultHeight?.OTId));
+                            var observationHeight = defaultHeight != null ? observationRepository.GetObservationByVisitId(visitId, ObjectId.Parse(defaultHeight.OTId)) : null;
                             try
                             {
                                 height = observationHeight != null ? Math.Round(observationHeight.ValueInteger.Value / 100.0, 4) : 0;
                             }
                             catch (Exception) { };
-                            var observationWeight = observationRepository.GetObservationByVisitId(visitId, ObjectId.Parse(defaultWeight?.OTId));
+                            var observationWeight = defaultWeight != null ? observationRepository.GetObservationByVisitId(visitId, ObjectId.Parse(defaultWeight.OTId)) : null;
                             try
                             {
                                 weight = observationWeight != null ? Math.Round(observationWeight.ValueInteger.Value / 1.0, 2) : 0;
@@ -1370,7 +1370,7 @@ namespace DoctorServer.ProcessWebHookQueue
                             Name = patient.FullName,
                             Sex = (int)patient.Sex,
                             BirthDay = patient.DOB,
-                            BirthYear = patient.DOB.Value.Year,
+                            BirthYear = patient.DOB?.Year,
                             Address = Utilities.Utilities.GetPatientAddressFull(patient),
                             PhoneNo = patient.PhoneNo
                         });
@@ -2141,6 +2141,7 @@ namespace DoctorServer.ProcessWebHookQueue
 
         private static void PushNotificationToClient(string message, NotificationType notificationType, string title, string referName, string strRefId, User doctor)
         {
+            if (doctor == null) return;
             //thêm notify 
             Notification notification = new Notification();
             notification.UserId = doctor.Id;
