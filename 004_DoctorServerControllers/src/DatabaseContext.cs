@@ -202,7 +202,7 @@ namespace DoctorServer.Controllers
 
         public IAggregateFluent<TDocument> Aggregate<TDocument>()
         {
-            return _database.GetCollection<TDocument>("TDocument").Aggregate();
+            return _database.GetCollection<TDocument>(typeof(TDocument).Name).Aggregate();
         }
 
         public IMongoCollection<NewsCategory> NewsCategory => _database.GetCollection<NewsCategory>("NewsCategory");
