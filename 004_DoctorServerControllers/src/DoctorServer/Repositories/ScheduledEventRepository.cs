@@ -44,9 +44,8 @@ namespace DoctorServer.Repositories
             // document's _id.
             scheduledEvent.Id = id;
             var result = await context.ScheduledEvents.ReplaceOneAsync(x => x.Id == id, scheduledEvent);
-            // ModifiedCount is 0 both when no document matches and when the stored document
-            // already equals the replacement, so either case returns null.
-            return result.ModifiedCount > 0 ? scheduledEvent : null;
+            // MatchedCount is 0 only when no document matches, so null means the event is missing.
+            return result.MatchedCount > 0 ? scheduledEvent : null;
         }
 
         public async Task<ScheduledEvent?> UpdateFormsAsync(ObjectId id, List<ObjectId> FormIds)
@@ -56,9 +55,8 @@ namespace DoctorServer.Repositories
                 return null;
             scheduledEvent.FormIds = FormIds;
             var result = await context.ScheduledEvents.ReplaceOneAsync(x => x.Id == id, scheduledEvent);
-            // Null is returned when the event is missing, and also when the new form list equals
-            // the stored one.
-            return result.ModifiedCount > 0 ? scheduledEvent : null;
+            // Null is returned only when the event is missing.
+            return result.MatchedCount > 0 ? scheduledEvent : null;
         }
 
         public async Task<bool> DeleteAsync(ObjectId id)
