@@ -63,7 +63,7 @@ namespace DoctorServer.Controllers.Repository
                     // The total counts every match before Skip and Take, so callers can size the
                     // remaining pages.
                     total = query.Count();
-                    objResult = query.OrderByDescending(t => t.Id).Skip(skip).Take(take).ToList();
+                    objResult = query.OrderBy(t => t.Id).Skip(skip).Take(take).ToList().OrderByDescending(t => t.Id).ToList();
                 }
                 else
                 {
@@ -93,7 +93,7 @@ namespace DoctorServer.Controllers.Repository
                         .Where(t => t.ChannelId == channelId && t.Type == type)
                         .Where(t => t.Id > lastId);
                     total = query.Count();
-                    objResult = query.OrderByDescending(t => t.Id).Skip(skip).Take(take).ToList();
+                    objResult = query.OrderBy(t => t.Id).Skip(skip).Take(take).ToList().OrderByDescending(t => t.Id).ToList();
                 }
                 else
                 {
@@ -153,7 +153,7 @@ namespace DoctorServer.Controllers.Repository
             conversation.CreatedAt = conversation.CreatedDate;
             conversation.ChannelId = channelId;
             conversation.guid = guid;
-            _context.Conversations.InsertOneAsync(conversation);
+            _context.Conversations.InsertOne(conversation);
             // This copies the new message into the channel's last-message fields so channel lists
             // can show it without reading the conversation collection.
             var updateDefinition = Builders<ConversationChannel>.Update
@@ -216,7 +216,7 @@ namespace DoctorServer.Controllers.Repository
                 note.MessageSearch = message;
                 // With IsUpsert, a note whose Id is not yet stored is inserted instead of
                 // replaced.
-                _context.Conversations.ReplaceOneAsync(n => n.Id.Equals(note.Id)
+                _context.Conversations.ReplaceOne(n => n.Id.Equals(note.Id)
                                                         , note
                                                         , new UpdateOptions { IsUpsert = true });
                 return true;
