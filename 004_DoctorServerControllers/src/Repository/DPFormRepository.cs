@@ -127,11 +127,11 @@ namespace DoctorServer.Controllers.Repository
                 // A null type makes this comparison false, so no type condition is added.
                 if (type >= 0)
                 {
-                    var filterQueryType = Builders<DPForm>.Filter.Gte(t => t.Type, 0);
+                    var filterQueryType = Builders<DPForm>.Filter.Eq(t => t.Type, type.Value);
                     filterQuery = Builders<DPForm>.Filter.And(filterQuery, filterQueryType);
                 }
 
-                forms = _context.GetListObjectByQuery(filterQuery, "DPForm");
+                forms = _context.DPForms.Find(filterQuery).Sort(Builders<DPForm>.Sort.Descending(en => en.Id)).Skip(skip).Limit(take).ToList();
             }
             catch (Exception ex)
             {
