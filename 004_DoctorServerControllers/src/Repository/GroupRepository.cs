@@ -159,7 +159,9 @@ namespace DoctorServer.Controllers.Repository
                     icon = string.IsNullOrEmpty(en.URLImage) ? "" : mediaServer + "/Media/GroupImg/" + en.URLImage,
                     isCovidGroup = en.isCovidGroup,
                     isAutoAddTreatmentPatient = en.isAutoAddTreatmentPatient,
-                    isLoadByPermission = en.isLoadByPermission
+                    isLoadByPermission = en.isLoadByPermission,
+                    role = en.Role,
+                    status = en.Status
                 }));
                 // Inside a folder, subfolders are placed before groups.
                 itemTree.children = subtreeItem;
@@ -201,7 +203,10 @@ namespace DoctorServer.Controllers.Repository
                         children = null,
                         icon = string.IsNullOrEmpty(en.URLImage) ? "" : mediaServer + "/Media/GroupImg/" + en.URLImage,
                         isCovidGroup = en.isCovidGroup,
-                        isAutoAddTreatmentPatient = en.isAutoAddTreatmentPatient
+                        isAutoAddTreatmentPatient = en.isAutoAddTreatmentPatient,
+                        isLoadByPermission = en.isLoadByPermission,
+                        role = en.Role,
+                        status = en.Status
                     }));
                     itemTree.children = subtreeItem;
 
@@ -232,7 +237,7 @@ namespace DoctorServer.Controllers.Repository
             }
             else
             {
-                role = 0;
+                role = member != null ? (int)member.RoleType : 0;
                 return name;
             }
         }
@@ -338,7 +343,7 @@ namespace DoctorServer.Controllers.Repository
                     group.Name = name;
                     group.URLImage = urlimage;
                     group.ShortCode = shortCode;
-                    _context.Groups.InsertOneAsync(group);
+                    _context.Groups.InsertOne(group);
                     newId = group.Id;
                 }
 
@@ -646,14 +651,23 @@ namespace DoctorServer.Controllers.Repository
                     foreach (var id in cat.ChildrenIds)
                     {
                         var childCate = (from t in _context.GroupCategorys.AsQueryable() where t.Id == id select t).FirstOrDefault();
-                        // Child folders are re-parented only when the deleted folder had a parent.
-                        if (cat.ParentId != ObjectId.Empty && childCate != null)
+                        // Child folders are re-parented to the deleted folder's parent, or become top-level.
+                        if (childCate != null)
                         {
                             childCate.ParentId = cat.ParentId;
 
                             await _context.GroupCategorys.ReplaceOneAsync(
                                     n => n.Id.Equals(childCate.Id), childCate,
                             new UpdateOptions { IsUpsert = true });
+
+                            var grandParent = cat.ParentId != ObjectId.Empty ? GetGroupCategoryById(cat.ParentId) : null;
+                            if (grandParent != null && !grandParent.ChildrenIds.Contains(childCate.Id))
+                            {
+                                grandParent.ChildrenIds.Add(childCate.Id);
+                                await _context.GroupCategorys.ReplaceOneAsync(
+                                        n => n.Id.Equals(grandParent.Id), grandParent,
+                                new UpdateOptions { IsUpsert = true });
+                            }
                         }
                     }
                 }
@@ -676,7 +690,9 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                var oldCate = (from t in _context.GroupCategorys.AsQueryable() where t.GroupIds.Contains(groupId) select t).FirstOrDefault();
+                var targetCate = GetGroupCategoryById(groupCategoryId);
+                var oldCate = (from t in _context.GroupCategorys.AsQueryable() where t.GroupIds.Contains(groupId) select t).ToList()
+                    .FirstOrDefault(t => targetCate == null || t.DoctorId == targetCate.DoctorId);
                 if (oldCate != null)
                 {
                     oldCate.GroupIds.Remove(groupId);
@@ -878,7 +894,7 @@ namespace DoctorServer.Controllers.Repository
                         return false;
                     }
                     group.Id = ObjectId.GenerateNewId();
-                    _context.Groups.InsertOneAsync(group);
+                    _context.Groups.InsertOne(group);
                     newId = group.Id;
                 }
             }
