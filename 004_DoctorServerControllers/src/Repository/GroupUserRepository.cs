@@ -150,7 +150,7 @@ namespace DoctorServer.Controllers.Repository
                 var itemFilters = Builders<GroupUser>.Filter.Eq(s => s.Id, groupUser.Id);
                 var updateDef = Builders<GroupUser>.Update.Set(s => s.Name, groupUser.Name)
                     .Set(s => s.Description, groupUser.Description);
-                _context.GroupUsers.UpdateOneAsync(itemFilters, updateDef);
+                _context.GroupUsers.UpdateOne(itemFilters, updateDef);
             }
             catch (Exception e) { throw e; }
             return true;
