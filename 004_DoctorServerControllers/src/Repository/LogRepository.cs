@@ -75,13 +75,13 @@ namespace DoctorServer.Controllers.Repository
 
             }
             var user = _context.GetObjectById<User>(ActorId, "User");
-            var member = _groupMemberRepository.GetMemberGroup(group.Id, ActorId);
+            var member = group == null ? null : _groupMemberRepository.GetMemberGroup(group.Id, ActorId);
             var groupName = string.Empty;
             // A member's alias for the group takes precedence over the group's own name. The
             // chosen name appears only in templates that take a group argument.
-            if (string.IsNullOrEmpty(member.AliasName))
+            if (member == null || string.IsNullOrEmpty(member.AliasName))
             {
-                groupName = group.Name;
+                groupName = group == null ? string.Empty : group.Name;
             }
             else
             {
