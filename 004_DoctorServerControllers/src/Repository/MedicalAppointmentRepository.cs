@@ -64,7 +64,10 @@ namespace DoctorServer.Controllers.Repository
 
 
             // The log entries are attached by ReferId, which equals the appointment's Id.
-            item.Logs = GetAppointmentLogById(id);
+            if (item != null)
+            {
+                item.Logs = GetAppointmentLogById(id);
+            }
             return item;
         }
 
@@ -180,7 +183,7 @@ namespace DoctorServer.Controllers.Repository
                                                      .Set(s => s.ProcessingUser, item.ProcessingUser)
                                                      .Set(s => s.ListSubClinicalOrderIds, item.ListSubClinicalOrderIds)
                                                      .Set(s =>s.ModifiedDate , DateTime.Now);
-                _context.MedicalAppointments.UpdateOneAsync(filter, update); 
+                _context.MedicalAppointments.UpdateOne(filter, update); 
 
 
                 // The update above writes null values too, but a null new value is never recorded
