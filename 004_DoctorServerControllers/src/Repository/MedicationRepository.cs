@@ -65,7 +65,12 @@ namespace DoctorServer.Controllers.Repository
                 string upperKeyword = keyword.Trim();
                 if (string.IsNullOrEmpty(upperKeyword) && groupId == ObjectId.Empty)
                 {
-                    return _context.Medications.AsQueryable().ToList();
+                    var filterNoCriteria = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
+                    if (userOnlineId != ObjectId.Empty)
+                    {
+                        filterNoCriteria = Builders<Medication>.Filter.Or(filterNoCriteria, Builders<Medication>.Filter.And(Builders<Medication>.Filter.Eq(en => en.CreatorId, userOnlineId), Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe)));
+                    }
+                    return _context.GetListObjectByQuery<Medication>(Builders<Medication>.Filter.And(Builders<Medication>.Filter.Eq(v => v.Status, 1), filterNoCriteria), "Medication").ToList();
                 }
                 // Only Status 1 entries pass once any filter is applied.
                 var filter = Builders<Medication>.Filter.Eq(v => v.Status, 1);
