@@ -198,7 +198,7 @@ namespace DoctorServer.Controllers.Repository
 
         /// <summary>
         /// Returns null when no document has this id. Only the fields listed below are overwritten.
-        /// Others, such as OTId and ValueIntegerRangeMax, keep their stored values.
+        /// Others, such as OTId, keep their stored values.
         /// </summary>
         public HisObservation UpdateObservation(HisObservation ob)
         {
@@ -209,6 +209,7 @@ namespace DoctorServer.Controllers.Repository
             }
             var update = Builders<HisObservation>.Update
                             .Set(t => t.Name, ob.Name)
+                            .Set(t => t.ValueIntegerRangeMax, ob.ValueIntegerRangeMax)
                             .Set(t => t.OTCode, ob.OTCode)
                             .Set(t => t.Value, ob.Value)
                             .Set(t => t.DataType, ob.DataType)
@@ -324,8 +325,8 @@ namespace DoctorServer.Controllers.Repository
 
         /// <summary>
         /// ObjectIds order by their embedded creation time first, so VisitId &lt; visitId selects
-        /// visits created earlier. There is no sort, so any earlier match may come back, not only
-        /// the latest. At most one result is returned per type id, and ids with no match are left
+        /// visits created earlier. Matches are sorted by VisitId descending, so the latest earlier
+        /// reading comes back. At most one result is returned per type id, and ids with no match are left
         /// out.
         /// </summary>
         public List<HisObservation> GetObservationsRecentByVisitId(ObjectId patientId, ObjectId visitId, List<ObjectId> OTIds)
@@ -333,7 +334,7 @@ namespace DoctorServer.Controllers.Repository
             List<HisObservation> listObs = new List<HisObservation>();
             foreach (ObjectId ot in OTIds)
             {
-                var findResult = _context.Observations.AsQueryable().Where(o => o.PatientId == patientId && o.VisitId < visitId && o.OTId == ot).FirstOrDefault();
+                var findResult = _context.Observations.AsQueryable().Where(o => o.PatientId == patientId && o.VisitId < visitId && o.OTId == ot).OrderByDescending(t => t.VisitId).FirstOrDefault();
                 if (findResult != null) listObs.Add(findResult);
             }
 
@@ -497,7 +498,7 @@ namespace DoctorServer.Controllers.Repository
                                 vaccinated = 2;
                                 break;
                             case "3 mũi":
-                                vaccinated = 2;
+                                vaccinated = 3;
                                 break;
                             default:
                                 break;
@@ -542,26 +543,28 @@ namespace DoctorServer.Controllers.Repository
             {
                 if(oT.DataType == DataType.ContinuousNumber || oT.DataType == DataType.Number)
                 {
-                    // Extra ranges are ignored unless at least one has both bounds. The reading is
+                    // Extra ranges are ignored unless at least one has a bound. The reading is
                     // then checked against ValidMinValue and ValidMaxValue instead.
-                    if(oT.ExtraRanges?.FirstOrDefault(en=>en.MinValue.HasValue && en.MaxValue.HasValue) == null)
+                    var extraRanges = oT.ExtraRanges;
+                    if(extraRanges?.FirstOrDefault(en=>en.MinValue.HasValue || en.MaxValue.HasValue) == null)
                     {
-                        oT.ExtraRanges = null;
+                        extraRanges = null;
                     }
-                    // Age is the difference in calendar years with no birthday check: born in
-                    // December 2000 and checked in January 2024 gives 24. A missing DOB throws and
+                    // Age is counted in whole years, one less before this year's birthday: born in
+                    // December 2000 and checked in January 2024 gives 23. A missing DOB throws and
                     // ends in null.
-                    if(oT.ExtraRanges != null && oT.ExtraRanges.Count >0)
+                    if(extraRanges != null && extraRanges.Count >0)
                     {
                         //Cac tieu chi: Gioi tinh, tuoi, luc do/ phut do, sang/chieu
                         int age = DateTime.Now.Year - patient.DOB.Value.Year;
+                        if (DateTime.Now.Date < patient.DOB.Value.Date.AddYears(age)) age--;
 
                         // A range with no age or property limits, where MinValue is set or
                         // MaxValue is unset, wins over every other range.
-                        ExtraRange extraRange = oT.ExtraRanges.FirstOrDefault(en => (en.MinValue != null || en.MaxValue == null) && en.MinAge == null && en.MaxAge == null && en.OTRangePropertyIds == null);
+                        ExtraRange extraRange = extraRanges.FirstOrDefault(en => (en.MinValue != null || en.MaxValue == null) && en.MinAge == null && en.MaxAge == null && en.OTRangePropertyIds == null);
                         if (extraRange == null)
                         {
-                            foreach (ExtraRange item in oT.ExtraRanges)
+                            foreach (ExtraRange item in extraRanges)
                             {
                                 // MinAge is inclusive and MaxAge exclusive, so MinAge 18 and
                                 // MaxAge 60 accept ages 18 to 59.
