@@ -104,7 +104,7 @@ namespace DoctorServer.Controllers.Repository
             try
             {
                 var filter = Builders<Patient>.Filter.Eq(s => s.Id, patient.Id);
-                _context.Patients.ReplaceOneAsync(filter, patient);
+                _context.Patients.ReplaceOne(filter, patient);
             }
             catch (Exception ex)
             {
@@ -282,6 +282,8 @@ namespace DoctorServer.Controllers.Repository
                         patientIds.Add(patientId);
                     }
                 }
+                total = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId)
+                && t.IsDeleted == false && t.GroupId == groupId).Select(t => t.PatientId).Distinct().ToList().Count;
                 var patientInGroupId = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId)
                 && t.IsDeleted == false && t.GroupId == groupId).Select(t => t.PatientId).Distinct().Skip(skip).Take(take).ToList();
 
@@ -601,7 +603,7 @@ namespace DoctorServer.Controllers.Repository
 
             if (isLoop)
             {
-                if (textSearch.First() == '"' && textSearch.Last() == '"')
+                if (string.IsNullOrEmpty(textSearch) || (textSearch.First() == '"' && textSearch.Last() == '"'))
                 {
                     patientResponses = SearchPatientWithoutExactly(textSearch, groupId, score,
                     skip, take, out total
@@ -836,7 +838,7 @@ namespace DoctorServer.Controllers.Repository
                     .Set(t => t.DistrictName, patient.DistrictName)
                     .Set(t => t.WardName, patient.WardName)
                     .Set(t => t.ExtentedInfo, patient.ExtentedInfo);
-                _context.Patients.UpdateOne(t => t.Id == patient.Id, update);
+                _context.Patients.UpdateOne(session, t => t.Id == patient.Id, update);
                 var updateTreatment = Builders<TreatmentPatientGroup>.Update
                     .Set(t => t.Address, patient.Address)
                     .Set(t => t.DOB, patient.DOB)
@@ -849,7 +851,7 @@ namespace DoctorServer.Controllers.Repository
                     .Set(t => t.ShortName, patient.ShortName)
                     .Set(t => t.Sex, patient.Sex);
                 // Only one TreatmentPatientGroup with this PatientId is updated.
-                _context.TreatmentPatientGroups.UpdateOne(t => t.PatientId == patient.Id, updateTreatment);
+                _context.TreatmentPatientGroups.UpdateOne(session, t => t.PatientId == patient.Id, updateTreatment);
                 // Every visit of the patient, in every group, is updated one by one, so the search
                 // rows built from visits show the new details.
                 var visitList = _context.Visits.AsQueryable().Where(t => t.PatientId == patient.Id).ToList();
@@ -868,8 +870,9 @@ namespace DoctorServer.Controllers.Repository
                         .Set(t => t.PatientUnsignedName, patient.FullNameUnsign)
                         .Set(t => t.IDNumber, patient.IdNumber)
                         .Set(t => t.PhoneNo, patient.PhoneNo);
-                    _context.Visits.UpdateOne(t => t.Id == item.Id, visitUpdate);
+                    _context.Visits.UpdateOne(session, t => t.Id == item.Id, visitUpdate);
                 }
+                session.CommitTransaction();
             }
             catch (Exception ex)
             {
@@ -879,7 +882,6 @@ namespace DoctorServer.Controllers.Repository
             }
             finally
             {
-                session.CommitTransaction();
                 session.Dispose();
             }
             return true;
