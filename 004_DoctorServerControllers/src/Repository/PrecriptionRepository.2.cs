@@ -101,7 +101,7 @@ namespace DoctorServer.Controllers.Repository
                         .Set(s => s.ReExaminationDate, prescription.ReExaminationDate)
                         .Set(s => s.ReExaminationNote, prescription.ReExaminationNote)
                         .Set(s => s.PrescriptionContent, prescription.PrescriptionContent)
-                        .Set(s => s.PrescriptionPrintData, prescription.PrescriptionContent)
+                        .Set(s => s.PrescriptionPrintData, prescription.PrescriptionPrintData)
                         .Set(s => s.PrescriptionType, prescription.PrescriptionType);
 
                 var result = await _context.Prescriptions.UpdateOneAsync(s => s.Id == prescription.Id, update);
