@@ -216,20 +216,7 @@ namespace DoctorServer.Controllers.Repository
                     .Select(t => new PrescriptionResponse
                     {
                         Id = t.Id.ToString(),
-                        MedicationRequests = t.MedicationRequests.Select(q => new MedicationPrescriptionDetailResponse
-                        {
-                            Id = q.Id.ToString(),
-                            MedicationId = q.MedicationId.ToString(),
-                            MedicationName = q.MedicationName,
-                            MedicationCode = q.MedicationCode,
-                            ActiveIngredient = q.ActiveIngredient,
-                            Content = q.Content,
-                            UnitName = q.UnitName,
-                            Amount = q.Amount,
-                            ExistingAmount = q.ExistingAmount,
-                            Text = q.Text,
-                            Order = q.Order
-                        }).ToList(),
+                        MedicationRequests = ToDetailResponses(t.MedicationRequests),
                         Status = t.Status,
                         Title = t.Title,
                         VisitId = t.VisitId.ToString(),
