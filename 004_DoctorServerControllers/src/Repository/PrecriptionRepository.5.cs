@@ -156,10 +156,10 @@ namespace DoctorServer.Controllers.Repository
                 {
                     var medicationDetailRequest = prescription.MedicationRequests.Where(d => d.Id == medicationRequestId).FirstOrDefault();
                     prescription.MedicationRequests.Remove(medicationDetailRequest);
-                    // The whole medicine list is written back as read above, minus the matched
-                    // line.
+                    // Only the matched line is pulled from the stored medicine list, so other
+                    // lines in the stored list are left as they are.
                     var updateData = Builders<Prescription>.Update
-                        .Set(s => s.MedicationRequests, prescription.MedicationRequests);
+                        .PullFilter(s => s.MedicationRequests, d => d.Id == medicationRequestId);
                     var result = await _context.Prescriptions.UpdateOneAsync(t => t.Id == prescriptionId, updateData);
 
                     return (result.IsAcknowledged && result.ModifiedCount > 0);
