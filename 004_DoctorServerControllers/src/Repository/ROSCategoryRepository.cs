@@ -23,7 +23,7 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                _context.ROSCategorys.InsertOneAsync(category);
+                _context.ROSCategorys.InsertOne(category);
             }
             catch (Exception ex)
             {
