@@ -22,7 +22,7 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                _context.Ross.InsertOneAsync(ros);
+                _context.Ross.InsertOne(ros);
             }
             catch (Exception ex)
             {
@@ -47,7 +47,7 @@ namespace DoctorServer.Controllers.Repository
         {
             // Removes only the checklist document; its categories live in a separate collection
             // and are not deleted here.
-            _context.Ross.DeleteOneAsync(
+            _context.Ross.DeleteOne(
                  Builders<ROS>.Filter.Eq("Id", id));
 
         }
@@ -61,7 +61,7 @@ namespace DoctorServer.Controllers.Repository
            .Set(t => t.ROSName, ros.ROSName);
             try
             {
-                _context.Ross.UpdateOneAsync(filterUpdate, updateUpdate);
+                _context.Ross.UpdateOne(filterUpdate, updateUpdate);
 
             }
             catch (Exception ex)
