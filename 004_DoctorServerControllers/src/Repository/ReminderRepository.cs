@@ -268,7 +268,7 @@ namespace DoctorServer.Controllers.Repository
                     .Set(s => s.Status, reminder.Status)
                     .Set(s => s.LastModifiedBy, reminder.LastModifiedBy);
 
-                _context.Reminders.UpdateOneAsync(filter, update);
+                _context.Reminders.UpdateOne(filter, update);
 
                 if (oldItem.PatientId != reminder.PatientId)
                 {
