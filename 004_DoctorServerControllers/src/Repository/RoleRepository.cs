@@ -82,7 +82,7 @@ namespace DoctorServer.Controllers.Repository
                     
 
                 var result =
-                    context.Roles.UpdateOneAsync(filter, update);
+                    context.Roles.UpdateOne(filter, update);
             }
             catch (System.Exception ex)
             {
