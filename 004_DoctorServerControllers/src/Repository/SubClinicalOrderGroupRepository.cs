@@ -90,17 +90,22 @@ namespace DoctorServer.Controllers.Repository
             orConditions.Add(Builders<BsonDocument>.Filter.Eq("IsDeleted", false));
             // Despite the list's name, all filters are combined with AND.
             var query = builder.And(orConditions);
-            var connditions = _context.GetCollection("SubClinicalOrderGroup").Find(query).Sort(new BsonDocument { { "CreatedDate", -1 } }).Skip(searchFilter.Skip).Limit(searchFilter.Take).ToList();
+            var connditions = _context.GetCollection("SubClinicalOrderGroup").Find(query).Sort(new BsonDocument { { "CreatedDate", -1 } }).ToList();
             foreach (var obs in connditions)
             {
                 var sc = BsonSerializer.Deserialize<SubClinicalOrderGroup>(obs);
-                // Privacy is checked after Skip/Limit, so a page can hold fewer than Take items.
-                // Total counts only the items returned here.
+                // Privacy is checked before paging, so total counts every visible match.
                 if(sc.Privacy == SubClinicalOrderGroupPrivacy.InGroup || sc.CreatorId == searchFilter.CurUserId) {
                     orderGroups.Add(sc);
                 }
             }
             total = orderGroups.Count;
+            var paged = orderGroups.Skip(searchFilter.Skip);
+            if (searchFilter.Take > 0)
+            {
+                paged = paged.Take(searchFilter.Take);
+            }
+            orderGroups = paged.ToList();
             return orderGroups;
         }
 
@@ -122,7 +127,7 @@ namespace DoctorServer.Controllers.Repository
                     .Set(s => s.Privacy, orderGroup.Privacy)
                     .Set(s => s.ListOrderId, orderGroup.ListOrderId);
 
-                _context.SubClinicalOrderGroups.UpdateOneAsync(filter, update);
+                _context.SubClinicalOrderGroups.UpdateOne(filter, update);
             }
             catch (Exception ex)
             {
