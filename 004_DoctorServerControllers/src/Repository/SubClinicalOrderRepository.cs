@@ -371,9 +371,13 @@ namespace DoctorServer.Controllers.Repository
 
         public bool UpdateStatus(ObjectId id)
         {
-            // Flips IsActive by reading the current value and writing its negation. True is
-            // returned whether or not the update matched.
+            // Flips IsActive by reading the current value and writing its negation. False is
+            // returned when no record has the id; otherwise true, whether or not the update matched.
             var item = _context.SubClinicalOrders.AsQueryable().FirstOrDefault(t => t.Id == id);
+            if (item == null)
+            {
+                return false;
+            }
             var updateOne = Builders<SubClinicalOrder>.Update
                         .Set(t => t.IsActive, !item.IsActive);
             _context.SubClinicalOrders.UpdateOne(t => t.Id == id, updateOne);
