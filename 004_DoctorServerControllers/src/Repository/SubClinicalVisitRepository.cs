@@ -63,7 +63,7 @@ namespace DoctorServer.Controllers.Repository
                 ReferenceSystem=referenceSystem
             };
             UpdateFrequencyUse(clinicalOrderId, clinicalOrder.Type);
-            _context.SubClinicalVisits.InsertOneAsync(subClinicalVisit);
+            _context.SubClinicalVisits.InsertOne(subClinicalVisit);
 
             return subClinicalVisit;
         }
@@ -110,7 +110,7 @@ namespace DoctorServer.Controllers.Repository
         {
             var removeQuery = Builders<SubClinicalVisit>.Update.Set(t => t.IsDeleted, true).Set(t => t.ModifiedDate, DateTime.Now);
 
-            _context.SubClinicalVisits.UpdateOne(t => t.VisitId == visitId, removeQuery);
+            _context.SubClinicalVisits.UpdateMany(t => t.VisitId == visitId, removeQuery);
 
             return true;
         }
@@ -119,7 +119,7 @@ namespace DoctorServer.Controllers.Repository
         {
             var removeQuery = Builders<SubClinicalResult>.Update.Set(t => t.IsDeleted, true).Set(t => t.ModifiedDate, DateTime.Now);
 
-            _context.SubClinicalResults.UpdateOne(t => t.VisitId == visitId, removeQuery);
+            _context.SubClinicalResults.UpdateMany(t => t.VisitId == visitId, removeQuery);
 
             return true;
         }
@@ -210,7 +210,7 @@ namespace DoctorServer.Controllers.Repository
             var oldResult = _context.SubClinicalResults.AsQueryable().Where(t => t.SubClinicalVisitId.Equals(result.SubClinicalVisitId)).FirstOrDefault();
             if (oldResult == null)
             {
-                _context.SubClinicalResults.InsertOneAsync(result);
+                _context.SubClinicalResults.InsertOne(result);
                 ILog log = LogManager.GetLogger("SubClinicalVisitRepository");
                 log.Info("Thêm mới kết quả từ PACS");
                 return result.Id.ToString();
