@@ -79,7 +79,7 @@ namespace DoctorServer.Controllers.Repository
                 }
             }
 
-            _context.TreatmentPatientGroups.InsertOneAsync(treatmentPatientGroup);
+            _context.TreatmentPatientGroups.InsertOne(treatmentPatientGroup);
             return treatmentPatientGroup;
         }
 
