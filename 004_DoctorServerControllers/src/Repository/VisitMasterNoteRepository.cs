@@ -40,7 +40,7 @@ namespace DoctorServer.Controllers.Repository
                 // follows the current text. Only entities are decoded, not tags.
                 string plainText = System.Net.WebUtility.HtmlDecode(note.HtmlContent);
                 note.ContentSearch = plainText;
-                _context.VisitMasterNotes.InsertOneAsync(note);
+                await _context.VisitMasterNotes.InsertOneAsync(note);
                 return true;
             }
             catch (Exception ex)
