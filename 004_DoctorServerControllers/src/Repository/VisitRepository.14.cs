@@ -91,8 +91,8 @@ namespace DoctorServer.Controllers.Repository
         public List<Visit> GetVisitsByIds(List<ObjectId> ids, List<ObjectId> groupIds)
         {
             // With an empty groupIds list, no group condition is added and every non-deleted visit
-            // matches.
-            FilterDefinition<BsonDocument> filter = Builders<BsonDocument>.Filter.And(Builders<BsonDocument>.Filter.Eq("IsDeleted", false));
+            // among ids matches.
+            FilterDefinition<BsonDocument> filter = Builders<BsonDocument>.Filter.And(Builders<BsonDocument>.Filter.In("_id", ids), Builders<BsonDocument>.Filter.Eq("IsDeleted", false));
             if(groupIds.Count > 0)
             {
                 // A visit matches if its own group or any group it is shared to is in the list.
