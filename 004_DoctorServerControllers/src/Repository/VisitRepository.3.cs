@@ -55,7 +55,7 @@ namespace DoctorServer.Controllers.Repository
             var result = new List<Visit>();
             if (!string.IsNullOrEmpty(keyword))
             {
-                var taskvisitsfulltext = _context.GetListObjectByQueryAsync(Builders<Visit>.Filter.And(fulltextfilter, Builders<Visit>.Filter.Text(keyword, new TextSearchOptions() { CaseSensitive = true })),
+                var taskvisitsfulltext = _context.GetListObjectByQueryAsync(Builders<Visit>.Filter.And(fulltextfilter, Builders<Visit>.Filter.Text(keyword, new TextSearchOptions() { CaseSensitive = false })),
                projection, sort, "Visit");
                 Task.WaitAll(taskvisitsfulltext);
                 result = taskvisitsfulltext.Result.OrderByDescending(e => e.ExtraElements["textScore"]).ToList();
