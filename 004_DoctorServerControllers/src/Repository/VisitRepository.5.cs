@@ -23,6 +23,7 @@ namespace DoctorServer.Controllers.Repository
                     var visit = GetVisit(visitId);
                     if (visit != null)
                     {
+                        bool hadNoDocuments = visit.Documents == null;
                         if (visit.Documents == null)
                             visit.Documents = new List<VisitDocument>();
                         else if (visit.Documents.Count == 0)
@@ -32,9 +33,11 @@ namespace DoctorServer.Controllers.Repository
 
                         visit.Documents.Add(visitDocument);
 
-                        // The whole Documents array is written back as it was read plus the new
-                        // entry, not pushed as a single element.
-                        var updateDef = Builders<Visit>.Update.Set(t => t.Documents, visit.Documents);
+                        // The new entry is pushed as a single element; the array is set only when
+                        // the stored visit had no Documents array yet.
+                        var updateDef = hadNoDocuments
+                            ? Builders<Visit>.Update.Set(t => t.Documents, visit.Documents)
+                            : Builders<Visit>.Update.Push(t => t.Documents, visitDocument);
                         _context.Visits.UpdateOne(t => t.Id == visitId, updateDef);
                         _treatmentPatientGroupRepository.UpdateTreatmentModifiedDate(visit.PatientId);
                         // A log entry is written only when the visit has a doctor assigned.
