@@ -119,12 +119,12 @@ namespace DoctorServer.Controllers.Repository
             visitReturnInfo.CMND = patientInfo.IdNumber;
             visitReturnInfo.PhoneNo = patientInfo.PhoneNo;
             visitReturnInfo.VisitReason = visit.VisitReason;
-            // The form date is the current time shifted by the whole hours of the local UTC
-            // offset, so minutes are dropped. With +7, 20:00 on the 1st gives Day 2, and +5:30
+            // The form date is the current UTC time shifted by the whole hours of the local UTC
+            // offset, so minutes are dropped. With +7, 20:00 local on the 1st gives Day 1, and +5:30
             // adds 5 hours.
             var curretDatetime = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
             var curretTimeZone = curretDatetime.Hours;
-            var date = DateTime.Now.AddHours(curretTimeZone);
+            var date = DateTime.UtcNow.AddHours(curretTimeZone);
             visitReturnInfo.Day = date.Day;
             visitReturnInfo.Month = date.Month;
             visitReturnInfo.Year = date.Year;
@@ -173,7 +173,7 @@ namespace DoctorServer.Controllers.Repository
             }
 
             visitReturnInfo.DiseasesString = diseasesString;
-            visitReturnInfo.VisitDateString = visit.VisitDate.ToString("dd/MM/yyyy hh:mm");
+            visitReturnInfo.VisitDateString = visit.VisitDate.ToString("dd/MM/yyyy HH:mm");
 
             return visitReturnInfo;
         }
