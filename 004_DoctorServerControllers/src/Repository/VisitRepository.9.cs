@@ -158,7 +158,8 @@ namespace DoctorServer.Controllers.Repository
                     Id = ObjectId.GenerateNewId(),
                     ModifiedBy = modifiedBy,
                     Content = contentLog,
-                    ReferId = visitId
+                    ReferId = visitId,
+                    UserId = modifyByUserId
                 };
                 _context.VisitLogs.InsertOne(newVisitLog);
             }
