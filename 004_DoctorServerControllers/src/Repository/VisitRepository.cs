@@ -65,7 +65,7 @@ namespace DoctorServer.Controllers.Repository
             // unset.
             visit.YOBSearch = visit.DOB.HasValue ? visit.DOB.Value.Year.ToString() : string.Empty;
 
-            _context.Visits.InsertOneAsync(visit);
+            _context.Visits.InsertOne(visit);
 
             Group group = _groupRepository.GetById(visit.GroupId);
 
