@@ -91,7 +91,7 @@ namespace DoctorServer.Controllers.Repository
                 lstWRS.Add(wrs);
             }
             // total
-            total = lstWRS.Count();
+            total = (int)_context.GetCollection("WorkReminderSample").CountDocuments(filterToFind);
             return lstWRS;
         }
 
@@ -111,7 +111,7 @@ namespace DoctorServer.Controllers.Repository
                 var update = Builders<WorkReminderSample>.Update.Set(s => s.Title, sample.Title)
                     .Set(s => s.Detail, sample.Detail)
                     .Set(s => s.MinutesBeforeReminder, sample.MinutesBeforeReminder);
-                _context.WorkReminderSamples.UpdateOneAsync(filter, update);
+                _context.WorkReminderSamples.UpdateOne(filter, update);
             }
             catch (Exception ex)
             {
