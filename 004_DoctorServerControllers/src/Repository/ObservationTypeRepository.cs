@@ -517,7 +517,7 @@ namespace DoctorServer.Controllers.Repository
                 .Set(t => t.ROS, item.ROS)
                 .Set(t => t.OrderNo, item.OrderNo);
 
-                _context.ObservationTypes.UpdateOne(filter, entity);
+                _context.ObservationTypes.UpdateOne(session, filter, entity);
 
                 // Recorded observations hold their own copy of the type's code and name, so those
                 // copies are rewritten here.
@@ -527,7 +527,7 @@ namespace DoctorServer.Controllers.Repository
                     var entityObservation = Builders<HisObservation>.Update
                     .Set(t => t.OTCode, item.OTCode)
                     .Set(t => t.Name, item.Name);
-                    _context.Observations.UpdateOne(t => t.Id == iEntity.Id, entityObservation);
+                    _context.Observations.UpdateOne(session, t => t.Id == iEntity.Id, entityObservation);
                 }
             }
             catch (Exception ex)
