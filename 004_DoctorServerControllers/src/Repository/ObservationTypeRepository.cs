@@ -616,7 +616,7 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                _context.ObservationTypes.InsertManyAsync(lstItem);
+                _context.ObservationTypes.InsertMany(lstItem);
 
                 return true;
 

@@ -33,7 +33,7 @@ namespace DoctorServer.Controllers.Repository
         /// </summary>
         public ReceivingPatientCovid19 Add(ReceivingPatientCovid19 receivingPatientCovid19)
         {
-            _context.ReceivingPatientCovid19s.InsertOneAsync(receivingPatientCovid19);
+            _context.ReceivingPatientCovid19s.InsertOne(receivingPatientCovid19);
 
             // check patient in doctor function
             // nếu patient tồn tại trong hệ thống BS gia đình thì status của patient == 1
@@ -56,7 +56,7 @@ namespace DoctorServer.Controllers.Repository
 
         public FirstRecordCovid19 AddFirstRecordCovid19(FirstRecordCovid19 firstRecordCovid19)
         {
-            _context.FirstRecordCovid19s.InsertOneAsync(firstRecordCovid19);
+            _context.FirstRecordCovid19s.InsertOne(firstRecordCovid19);
             return firstRecordCovid19;
         }
 

@@ -41,7 +41,7 @@ namespace DoctorServer.Controllers.Repository
         }
         public bool AddUser(User user)
         {
-            _context.Users.InsertOneAsync(user);
+            _context.Users.InsertOne(user);
             return true;
         }
 
@@ -349,7 +349,7 @@ namespace DoctorServer.Controllers.Repository
 
         public bool AddCodeForgotPassword(CodeForgotPassword code)
         {
-            _context.CodeForgotPasswords.InsertOneAsync(code);
+            _context.CodeForgotPasswords.InsertOne(code);
             return true;
         }
 

@@ -31,7 +31,7 @@ namespace DoctorServer.Controllers.Repository
         {
             try
             {
-                _context.WaitingPageConfigs.InsertOneAsync(config);
+                _context.WaitingPageConfigs.InsertOne(config);
             }
             catch (Exception e)
             {
