@@ -355,14 +355,13 @@ namespace DoctorServer.Models
         /// <returns></returns>
         public string GetFullName()
         {
-            // Without a FirstName the result is always empty, even if MiddleName and LastName are
-            // set.
+            // Without a FirstName the result is LastName alone, even if MiddleName is set.
             string fullName = string.IsNullOrEmpty(FirstName) ? "" : FirstName;
             // MiddleName is added only after a non-empty FirstName.
             fullName += string.IsNullOrEmpty(MiddleName) ? "" : string.IsNullOrEmpty(fullName) ? "" : " " + MiddleName;
             // LastName is appended unchecked. For example, FirstName "A", MiddleName "B", LastName
             // "C" gives "A B C"; "A" with a null LastName gives "A ".
-            fullName += string.IsNullOrWhiteSpace(fullName) ? "" : " " + LastName;
+            fullName += string.IsNullOrWhiteSpace(fullName) ? LastName : " " + LastName;
             return fullName;
         }
     }

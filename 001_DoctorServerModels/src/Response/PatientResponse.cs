@@ -50,15 +50,14 @@ namespace DoctorServer.Models.Response
         #region Methods
         /// <summary>
         /// Joins the parts with single spaces in the order FirstName, MiddleName, LastName. For
-        /// example, "Nguyen", "Van", "An" gives "Nguyen Van An". MiddleName and LastName are
-        /// appended only after a non-empty FirstName, so a null or empty FirstName yields an empty
-        /// string.
+        /// example, "Nguyen", "Van", "An" gives "Nguyen Van An". MiddleName is appended only after
+        /// a non-empty FirstName, so a null or empty FirstName yields LastName alone.
         /// </summary>
         public string GetFullName()
         {
             var name = string.IsNullOrEmpty(FirstName) ? "" : FirstName;
             name += string.IsNullOrEmpty(MiddleName) ? "" : string.IsNullOrEmpty(name) ? "" : " " + MiddleName;
-            name += string.IsNullOrWhiteSpace(name) ? "" : " " + LastName;
+            name += string.IsNullOrWhiteSpace(name) ? LastName : " " + LastName;
             return name;
         }
         #endregion
