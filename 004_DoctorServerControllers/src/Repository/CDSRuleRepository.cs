@@ -187,10 +187,11 @@ namespace DoctorServer.Controllers.Repository
                             // check if parameter is dob
                             if (criteria.Parameter == "dOB" && criteria.DataType == DataType.Date)
                             {
-                                // Age is the difference in calendar years only, so a patient born
-                                // 30 years before the current year counts as 30 even before the
+                                // Age is counted in whole years, one less before this year's
                                 // birthday.
-                                expressStr += (Bind(parameters, DateTime.Now.Year - patient.DOB.Value.Year)
+                                int age = DateTime.Now.Year - patient.DOB.Value.Year;
+                                if (DateTime.Now.Date < patient.DOB.Value.Date.AddYears(age)) age--;
+                                expressStr += (Bind(parameters, age)
                                     + criteria.Operator.OperatorWithMath() + Bind(parameters, ToLiteral(criteria.ParameterValue)));
                             }
 
