@@ -85,11 +85,19 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(new[] { "Child", "B " + tag }, tree[0].children.Select(n => n.text));
             Assert.Equal(new[] { "My A" }, tree[0].children[0].children.Select(n => n.text));
             Assert.True(tree[1].isLeaf);
+            Assert.Equal((int)RoleType.GroupOwner, tree[1].role);
 
             // Deleting the child folder moves its groups up into the parent.
             Assert.True(await groups.DeleteGroupCategory(child.Id));
             tree = groups.GetListMenuCategory(doctor, false, "M");
             Assert.Equal(new[] { "My A", "B " + tag }.OrderBy(x => x), tree[0].children.Select(n => n.text).OrderBy(x => x));
+
+            // Deleting a top-level folder makes its subfolders top-level.
+            var sub = new GroupCategory { Id = ObjectId.GenerateNewId(), Name = "Sub", DoctorId = doctor, ChildrenIds = new List<ObjectId>(), GroupIds = new List<ObjectId>() };
+            await groups.SaveGroupCategory(sub);
+            Assert.True(await groups.UpdateGroupCategory(new GroupCategory { Id = sub.Id, ParentId = parent.Id }));
+            Assert.True(await groups.DeleteGroupCategory(parent.Id));
+            Assert.Contains(groups.GetListMenuCategory(doctor, false, "M"), n => n.text == "Sub" && !n.isLeaf);
         }
 
         [Fact]

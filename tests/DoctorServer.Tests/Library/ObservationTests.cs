@@ -99,6 +99,24 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(sex == Sex.Male ? 17m : 15m, max);
         }
 
+        [Theory]
+        [InlineData(true, 16f, 0)]  // child range 10-20, not the adult 12-15
+        [InlineData(false, 25f, 1)] // child range up to 20
+        public void L5_reading_is_rated_against_the_age_band_the_patient_is_in_today_with_one_or_both_bounds(bool bothBounds, float value, int expected)
+        {
+            var type = new ObservationType { DataType = DataType.Number, ExtraRanges = new List<ExtraRange>
+            {
+                new ExtraRange { MinAge = 18, MinValue = bothBounds ? 12 : null, MaxValue = 15 },
+                new ExtraRange { MaxAge = 18, MinValue = bothBounds ? 10 : null, MaxValue = 20 },
+            } };
+            // Eighteen tomorrow, so seventeen today.
+            var patient = new Patient { Sex = Sex.Male, DOB = DateTime.Today.AddDays(1).AddYears(-18) };
+
+            Assert.Equal(expected, observations.GetRangeType(type, value, patient, new HisObservation(), new List<OTRangeProperty>(), out _, out var max));
+            Assert.Equal(20m, max);
+            Assert.Equal(2, type.ExtraRanges.Count);
+        }
+
         [Fact]
         public void L5_ObservationTypeRepository_offers_system_linked_group_and_own_private_types_and_an_edit_renames_every_reading()
         {

@@ -128,10 +128,11 @@ namespace DoctorServer.Tests.Library
             var p = new Prescription { VisitId = ObjectId.GenerateNewId(), DoctorComment = "a", MedicationRequests = new() };
             Assert.True(await prescriptions.SavePrescription(p));
             Assert.NotEqual(ObjectId.Empty, p.Id);
-            p.DoctorComment = "b";
+            (p.DoctorComment, p.PrescriptionContent, p.PrescriptionPrintData) = ("b", "content", "print");
             Assert.True(await prescriptions.SavePrescription(p));
 
-            Assert.Equal("b", prescriptions.GetPrecriptionById(p.Id).DoctorComment);
+            var saved = prescriptions.GetPrecriptionById(p.Id);
+            Assert.Equal(("b", "content", "print"), (saved.DoctorComment, saved.PrescriptionContent, saved.PrescriptionPrintData));
             var forbid = Assert.Single(new DatabaseContext(Settings).ForbidModifyPrecriptionEntity.Find(e => e.PrescriptId == p.Id.ToString()).ToList());
             Assert.Equal(("prescriptId", 1), (forbid.Key, forbid.Status));
         }
@@ -213,6 +214,9 @@ namespace DoctorServer.Tests.Library
             string unsigned = Utilities.Utilities.ConvertStringTextToUnsign(word).ToLower();
             var seen = medications.GetAllMedication(unsigned, group, me).Select(m => m.Id).OrderBy(i => i);
             Assert.Equal(new[] { system.Id, mine.Id, ofGroup.Id }.OrderBy(i => i), seen);
+            // With no text and no group, the same rules hold.
+            var listed = medications.GetAllMedication("", ObjectId.Empty, me).Select(m => m.Id).ToList();
+            Assert.Equal(new[] { true, true, false, false }, new[] { system, mine, theirs, ofGroup }.Select(m => listed.Contains(m.Id)));
             Assert.Equal(4, medications.GetByFilter(unsigned, 0, 10, out long total).Count);
             Assert.Equal(4, total);
             Assert.Null(medications.GetMedicationById(ObjectId.GenerateNewId()));

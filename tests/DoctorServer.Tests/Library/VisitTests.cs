@@ -68,6 +68,7 @@ namespace DoctorServer.Tests.Library
             Assert.Contains(visits.GetVisitLogById(older.Id), l => l.Content == LogEnum.ADD_VISIT.getDescription());
 
             Assert.Equal(new[] { older.Id, newer.Id }, visits.GetListVisitByGroup(groupId).Select(v => v.Id).OrderBy(i => i));
+            Assert.Equal(newer.Id, Assert.Single(visits.GetVisitsByIds(new List<ObjectId> { newer.Id }, new List<ObjectId> { groupId })).Id);
             Assert.Equal(newer.Id, Assert.Single(visits.FilterVisitByGroup(groupId, doctor.Id, DateTime.Now.AddDays(-2), DateTime.Now)).Id);
             Assert.Empty(visits.FilterVisitByGroup(groupId, ObjectId.GenerateNewId(), DateTime.Now.AddDays(-5), DateTime.Now));
             Assert.Equal(new[] { elsewhere.Id, newer.Id, older.Id }, visits.GetVisitsByPatientId(patientId).Select(v => v.Id));

@@ -52,14 +52,30 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S1_refused_pacs_order_is_marked_ER_and_deleted_the_doctor_notified_and_HIS_told()
+        public void S1_order_of_a_group_without_height_and_weight_settings_is_sent_with_zero_height_and_weight()
+        {
+            using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
+            AddWebhook(pacs, "PacsOrderCreated");
+            var order = SeedOrder("SC", vitalSettings: false);
+
+            Publish(1000, "PacsOrderCreated", order.Id.ToString());
+
+            var hl7 = Hl7(pacs.WaitFor(1)[0].Body);
+            Assert.Contains("\r\nOBX|1|NM|^BODY HEIGHT||0|m|", hl7);
+            Assert.Contains("\r\nOBX|2|NM|^BODY WEIGHT||0|kg|", hl7);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void S1_refused_pacs_order_is_marked_ER_and_deleted_the_doctor_notified_and_HIS_told(bool doctorKnown)
         {
             using var pacs = new Receiver { Reply = Ack("AE", base64: true) };
             using var his = new Receiver();
             using var push = PushReceiver();
             AddWebhook(pacs, "PacsOrderCreated");
             AddWebhook(his, "UpdateSubclinicalStatus");
-            var order = SeedOrder("SC");
+            var order = SeedOrder("SC", doctorKnown: doctorKnown);
 
             Publish(1000, "PacsOrderCreated", order.Id.ToString());
 
@@ -69,7 +85,7 @@ namespace DoctorServer.Tests.Service
             var stored = orders.GetByIdWithoutStatus(order.Id);
             Assert.Equal("ER", stored.Status);
             Assert.True(stored.IsDeleted);
-            AssertNotified(push, NotificationType.AddClinicalResultFail);
+            if (doctorKnown) AssertNotified(push, NotificationType.AddClinicalResultFail);
         }
 
         [Fact]
@@ -178,7 +194,7 @@ namespace DoctorServer.Tests.Service
             using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
             AddWebhook(pacs, "UpdateSubClinicalResult2Pacs");
             var order = SeedOrder("CM");
-            var result = new UpdateSubclinicalResult2PacsResponse { Doctor = "bs.an", DoctorName = "Trần Văn An", Conclusion = "Không thấy bất thường", Description = "Nhu mô não bình thường" };
+            var result = new UpdateSubclinicalResult2PacsResponse { Doctor = "bs.an", DoctorName = "Trần Văn An", Conclusion = "Không thấy bất thường\r\nKhông có dịch", Description = "Nhu mô não bình thường" };
 
             Publish(1021, "UpdateSubClinicalResult2Pacs", order.Id.ToString(), JsonConvert.SerializeObject(result), "ACC-R1");
 
@@ -187,25 +203,27 @@ namespace DoctorServer.Tests.Service
             Assert.Contains($"\r\nPID|1||{patient.Id}|{patient.Code}|{patient.FullName}|||F|", hl7);
             Assert.Contains($"\r\nOBR||ACC-R1||{catalogue.Code}^{catalogue.Name}|", hl7);
             Assert.Contains("\r\nPRT||AD||PI^Primary Interpreter^^^^^^^^^^^^HL70443|bs.an^Trần Văn An|", hl7);
-            Assert.Contains("\r\nOBX||TX|55110-1^Conclusion^LN|8648|Không thấy bất thường|", hl7);
+            Assert.Contains("\r\nOBX||TX|55110-1^Conclusion^LN|8648|Không thấy bất thường\\X0A\\Không có dịch|", hl7);
             Assert.Contains("\r\nOBX||TX|19005-8^ResultText^LN|8648|Nhu mô não bình thường|", hl7);
             Assert.Equal(200, AssertHistory("UpdateSubClinicalResult2Pacs", order.Id, 1021).HTTPCode);
         }
 
-        /// <summary>Stores the group (with its height and weight types), doctor, patient, visit and its
-        /// observations once, then one order of the visit as the web side adds it (and removes it).</summary>
-        private SubClinicalVisit SeedOrder(string status, bool cancelled = false)
+        /// <summary>Stores the group (with its height and weight types unless told not to), doctor (unless
+        /// told not to), patient, visit and its observations once, then one order of the visit as the web
+        /// side adds it (and removes it).</summary>
+        private SubClinicalVisit SeedOrder(string status, bool cancelled = false, bool vitalSettings = true, bool doctorKnown = true)
         {
             if (visit == null)
             {
                 ObjectId height = ObjectId.GenerateNewId(), weight = ObjectId.GenerateNewId();
                 var groups = new GroupRepository(Settings);
                 var group = groups.CheckExistAndAddNew(GroupId, "Phòng khám " + GroupId);
-                group.DefaultObservationVitalSigns = new() { new() { Name = "BodyHeight", OTId = height.ToString() }, new() { Name = "BodyWeight", OTId = weight.ToString() } };
+                if (vitalSettings) group.DefaultObservationVitalSigns = new() { new() { Name = "BodyHeight", OTId = height.ToString() }, new() { Name = "BodyWeight", OTId = weight.ToString() } };
                 var groupId = GroupId;
                 groups.SaveGroup(group, ref groupId);
                 var users = new UsersRepository(Settings);
-                users.AddUser(doctor = new User { Id = ObjectId.GenerateNewId(), Username = "bs.an", FullName = "Trần Văn An", ImageUrl = "an.png" });
+                doctor = new User { Id = ObjectId.GenerateNewId(), Username = "bs.an", FullName = "Trần Văn An", ImageUrl = "an.png" };
+                if (doctorKnown) users.AddUser(doctor);
                 var patients = new PatientRepository(Settings);
                 patients.CreatePatient(patient = new Patient { Id = ObjectId.GenerateNewId(), Code = "BN" + GroupId, FullName = "Nguyễn Thị Bình", DOB = new DateTime(1980, 5, 3), Sex = Sex.Female, PhoneNo = "0901234567" });
                 var types = new ObservationTypeRepository(Settings, new OTGroupRepository(Settings));

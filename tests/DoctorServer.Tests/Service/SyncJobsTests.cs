@@ -69,6 +69,8 @@ namespace DoctorServer.Tests.Service
             var resources = bundle["entry"].Select(e => e["resource"]).ToList();
             Assert.Equal(new[] { "Encounter", "Patient", "List", "SupplyDelivery", "MedicationRequest", "Practitioner" }, resources.Select(r => (string)r["resourceType"]));
             Assert.Equal(patient.Code, (string)resources[1]["identifier"][1]["value"]);
+            Assert.Equal("1985-03-02", (string)resources[1]["birthDate"]);
+            Assert.Equal("<div xmlns=\"http://www.w3.org/1999/xhtml\">Khám sức khỏe</div>", (string)resources[0]["text"]["div"]);
             Assert.Equal(("PARA500", 10m), ((string)resources[4]["identifier"][0]["value"], (decimal)resources[4]["dispenseRequest"]["quantity"]["value"]));
             Assert.Equal(doctor.Id.ToString(), (string)resources[5]["identifier"][0]["value"]);
             var prescriptions = new PrecriptionRepository(Settings);
@@ -230,20 +232,22 @@ namespace DoctorServer.Tests.Service
             Assert.Equal(200, Histories("UpdateVisitDisease")[0].HTTPCode);
         }
 
-        [Fact]
-        public void S17_patient_is_posted_to_LIS_under_the_LIS_id()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void S17_patient_is_posted_to_LIS_under_the_LIS_id(bool withBirthDate)
         {
             using var lis = new Receiver();
             AddWebhook(lis, "UpdatePatientToLIS");
-            var patient = AddPatient("BN17");
+            var patient = AddPatient("BN17", withBirthDate);
 
             Publish(1018, "UpdatePatientToLIS", patient.Id.ToString(), null, "LIS-17");
 
             var request = lis.WaitFor(1)[0];
             var body = JObject.Parse(request.Body);
             Assert.Null(request.ApiKey);
-            Assert.Equal(("LIS-17", "Nguyễn Văn B", 1, 1985, "12 Lý Thường Kiệt, Hoàn Kiếm", "0912345678"),
-                ((string)body["Id"], (string)body["Name"], (int)body["Sex"], (int)body["BirthYear"], (string)body["Address"], (string)body["PhoneNo"]));
+            Assert.Equal(("LIS-17", "Nguyễn Văn B", 1, withBirthDate ? 1985 : (int?)null, "12 Lý Thường Kiệt, Hoàn Kiếm", "0912345678"),
+                ((string)body["Id"], (string)body["Name"], (int)body["Sex"], (int?)body["BirthYear"], (string)body["Address"], (string)body["PhoneNo"]));
             Assert.Equal(200, Histories("UpdatePatientToLIS")[0].HTTPCode);
         }
 
@@ -278,11 +282,11 @@ namespace DoctorServer.Tests.Service
             return user;
         }
 
-        private Patient AddPatient(string code)
+        private Patient AddPatient(string code, bool withBirthDate = true)
         {
             var patient = new Patient
             {
-                Code = code, FullName = "Nguyễn Văn B", Sex = Sex.Male, DOB = new DateTime(1985, 3, 2, 12, 0, 0), PhoneNo = "0912345678",
+                Code = code, FullName = "Nguyễn Văn B", Sex = Sex.Male, DOB = withBirthDate ? new DateTime(1985, 3, 2, 12, 0, 0) : null, PhoneNo = "0912345678",
                 Address = "12 Lý Thường Kiệt", DistrictName = "Hoàn Kiếm", BHYTCode = "HS4010123",
                 ValidDate = new DateTime(2026, 1, 1, 12, 0, 0), ExpireDate = new DateTime(2026, 12, 31, 12, 0, 0)
             };
