@@ -10,11 +10,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L13: appointments with their logs, medical orders and the orders of a visit.</summary>
+    /// <summary>Appointments with their logs, medical orders and the orders of a visit.</summary>
     [Collection("stack")]
     public class AppointmentTests
     {
-        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("L13_Appointments");
+        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("Appointments");
         private readonly DatabaseContext db = new DatabaseContext(Settings);
         private readonly MedicalAppointmentRepository appointments = new MedicalAppointmentRepository(Settings);
         private readonly MedicalOrderRepository orders = new MedicalOrderRepository(Settings);
@@ -29,7 +29,7 @@ namespace DoctorServer.Tests.Library
         };
 
         [Fact]
-        public void L13_appointments_are_found_by_patient_name_with_their_booking_log_and_a_visit_joins_only_one()
+        public void Appointments_are_found_by_patient_name_with_their_booking_log_and_a_visit_joins_only_one()
         {
             var group = ObjectId.GenerateNewId();
             var online = Appointment(group, "Trần Thị B", ObjectId.Empty);
@@ -72,7 +72,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L13_medical_orders_are_offered_by_privacy_found_by_keyword_and_type_and_a_deleted_one_is_gone()
+        public async Task Medical_orders_are_offered_by_privacy_found_by_keyword_and_type_and_a_deleted_one_is_gone()
         {
             ObjectId group = ObjectId.GenerateNewId(), tag = ObjectId.GenerateNewId();
             MedicalOrder O(string name, OrderType type, OrderPrivacy privacy, ObjectId? inGroup = null) => new MedicalOrder

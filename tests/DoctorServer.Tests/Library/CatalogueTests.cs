@@ -14,18 +14,18 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L15: the disease (ICD) and system code catalogues, news, chat messages and Zalo followers.</summary>
+    /// <summary>The disease (ICD) and system code catalogues, news, chat messages and Zalo followers.</summary>
     [Collection("stack")]
     public class CatalogueTests
     {
-        private const string Db = "L15_Catalogues";
+        private const string Db = "Catalogues";
         private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly DatabaseContext context = new DatabaseContext(Settings);
 
         public CatalogueTests(Stack stack) => new MongoClient(Stack.Mongo).DropDatabase(Db);
 
         [Fact]
-        public void L15_diseases_are_found_by_code_and_by_their_unsigned_name_once_it_is_filled()
+        public void Diseases_are_found_by_code_and_by_their_unsigned_name_once_it_is_filled()
         {
             // The ICD catalogue is imported into the collection; the repository only reads and fills it.
             var i10 = new Disease { Code = "I10", Name = "Tăng huyết áp vô căn", OriginalName = "Essential hypertension" };
@@ -47,7 +47,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L15_system_codes_are_listed_newest_first_checked_for_clashes_and_hidden_once_deleted()
+        public void System_codes_are_listed_newest_first_checked_for_clashes_and_hidden_once_deleted()
         {
             var repo = new SystemCodeRepository(Settings);
             var icd = new SystemCode { SysName = "ICD-10", SysCode = "ICD10", Description = "Bệnh tật" };
@@ -73,7 +73,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L15_news_are_saved_edited_and_searched_by_title_date_category_and_author()
+        public void News_are_saved_edited_and_searched_by_title_date_category_and_author()
         {
             var repo = new NewsRepository(Settings);
             var author = ObjectId.GenerateNewId();
@@ -108,7 +108,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L15_messages_are_sent_to_a_channel_paged_by_cursor_and_type_and_found_by_keyword()
+        public async Task Messages_are_sent_to_a_channel_paged_by_cursor_and_type_and_found_by_keyword()
         {
             var sender = new User { Id = ObjectId.GenerateNewId(), FullName = "Minh", ImageUrl = "minh.png" };
             context.Users.InsertOne(sender);
@@ -147,7 +147,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L15_zalo_followers_are_recorded_once_linked_to_a_phone_and_unfollowed()
+        public void Zalo_followers_are_recorded_once_linked_to_a_phone_and_unfollowed()
         {
             var repo = new ZaloRepository(Settings);
             ZaloFollowRequest Request(string follower) => new ZaloFollowRequest { oa_id = "oa1", app_id = "app1", follower = new ZaloUser { id = follower }, event_name = "follow" };

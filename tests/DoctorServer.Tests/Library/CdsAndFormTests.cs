@@ -12,11 +12,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L9 clinical decision support rules and L10 dynamic forms.</summary>
+    /// <summary>Clinical decision support rules and dynamic forms.</summary>
     [Collection("stack")]
     public class CdsAndFormTests
     {
-        private const string Db = "L9_L10_CdsForms";
+        private const string Db = "CdsForms";
         private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly CDSRuleRepository rules = new CDSRuleRepository(Settings);
         private readonly DPFormRepository forms = new DPFormRepository(Settings, new GroupMemberRepository(Settings));
@@ -36,7 +36,7 @@ namespace DoctorServer.Tests.Library
             new Criteria { ParameterSource = "Patient", Parameter = parameter, Operator = op, ParameterValue = value, LogicalOperator = join, DataType = type };
 
         [Fact]
-        public void L9_CDSRuleRepository_lists_own_private_group_shared_and_system_rules_and_edits_a_stored_rule()
+        public void CDSRuleRepository_lists_own_private_group_shared_and_system_rules_and_edits_a_stored_rule()
         {
             var system = AddRule("system", PrivacyUse.System, other, null, true);
             var shared = AddRule("shared", PrivacyUse.Group, other, new List<ObjectId> { group }, true);
@@ -58,7 +58,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L9_UseCDSRule_evaluates_each_active_rule_with_AND_and_OR_against_the_patient()
+        public void UseCDSRule_evaluates_each_active_rule_with_AND_and_OR_against_the_patient()
         {
             // a man of 40 named Nguyen Van An
             var patient = new Patient { Id = ObjectId.GenerateNewId(), FullName = "Nguyen Van An", Sex = Sex.Male, DOB = new DateTime(DateTime.Now.Year - 40, 6, 1), PhoneNo = "0901", Code = "BN1" };
@@ -87,7 +87,7 @@ namespace DoctorServer.Tests.Library
         private FormElement Element(DPForm form, string code) => new FormElement { Id = ObjectId.GenerateNewId(), FormId = form.Id, Code = code };
 
         [Fact]
-        public void L10_DPFormRepository_stores_forms_with_elements_and_formulas_and_lists_what_a_group_may_use()
+        public void DPFormRepository_stores_forms_with_elements_and_formulas_and_lists_what_a_group_may_use()
         {
             var mine = Form("Phiếu khám", group, PrivacyPolicy.MyGroup);
             var forAllDoctors = Form("Sàng lọc", ObjectId.GenerateNewId(), PrivacyPolicy.AllDoctor);
@@ -119,7 +119,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L10_forms_of_a_doctor_without_a_group_come_from_the_groups_he_is_member_of()
+        public void Forms_of_a_doctor_without_a_group_come_from_the_groups_he_is_member_of()
         {
             new DatabaseContext(Settings).GroupMembers.InsertOne(new GroupMember { GroupId = group, UserId = me, RoleType = RoleType.ADMIN });
             var ofHisGroup = Form("Nhóm", group, PrivacyPolicy.MyGroup);

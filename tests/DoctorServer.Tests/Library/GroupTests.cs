@@ -11,11 +11,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L6 clinics and membership, through the repositories as the web side creates them.</summary>
+    /// <summary>Clinics and membership, through the repositories as the web side creates them.</summary>
     [Collection("stack")]
     public class GroupTests
     {
-        private static readonly Microsoft.Extensions.Options.IOptions<Controllers.AppSettings> Settings = Stack.Settings("L6_Groups");
+        private static readonly Microsoft.Extensions.Options.IOptions<Controllers.AppSettings> Settings = Stack.Settings("Groups");
         private readonly GroupRepository groups = new GroupRepository(Settings);
         private readonly GroupMemberRepository members = new GroupMemberRepository(Settings);
         private readonly UsersRepository users = new UsersRepository(Settings);
@@ -42,7 +42,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_GroupRepository_creates_groups_and_refuses_a_name_taken_by_an_open_group()
+        public void GroupRepository_creates_groups_and_refuses_a_name_taken_by_an_open_group()
         {
             var ward = NewGroup("Ward");
             var clinic = NewGroup("Clinic");
@@ -62,7 +62,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L6_menu_tree_nests_folders_shows_aliases_and_keeps_loose_groups_at_the_root()
+        public async Task Menu_tree_nests_folders_shows_aliases_and_keeps_loose_groups_at_the_root()
         {
             var doctor = NewUser("Doctor Tree");
             ObjectId a = NewGroup("A"), b = NewGroup("B"), c = NewGroup("C");
@@ -101,7 +101,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_owner_change_and_admin_rules_follow_the_current_role()
+        public void Owner_change_and_admin_rules_follow_the_current_role()
         {
             var g = NewGroup("Roles");
             ObjectId owner = NewUser("Owner"), other = NewUser("Other");
@@ -123,7 +123,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_GroupMemberRepository_filters_by_role_switches_the_current_group_and_removes_members()
+        public void GroupMemberRepository_filters_by_role_switches_the_current_group_and_removes_members()
         {
             ObjectId owned = NewGroup("Owned"), joined = NewGroup("Joined");
             var doctor = NewUser("Member Doctor");
@@ -146,7 +146,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L6_GroupUserRepository_rebuilds_a_users_roles_from_his_user_groups()
+        public async Task GroupUserRepository_rebuilds_a_users_roles_from_his_user_groups()
         {
             var roles = new RoleRepository(Settings);
             var groupUsers = new GroupUserRepository(Settings, users);
@@ -175,7 +175,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_RoleRepository_finds_roles_by_name_and_code_and_updates_only_name_and_description()
+        public void RoleRepository_finds_roles_by_name_and_code_and_updates_only_name_and_description()
         {
             var roles = new RoleRepository(Settings);
             var role = new Role { Id = ObjectId.GenerateNewId(), Name = "Nurse " + tag, Code = 4242, Descripion = "old" };
@@ -192,7 +192,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_InvitationRepository_drops_expired_invitations_and_finds_by_email()
+        public void InvitationRepository_drops_expired_invitations_and_finds_by_email()
         {
             var invitations = new InvitationRepository(Settings);
             ObjectId group = ObjectId.GenerateNewId(), by = ObjectId.GenerateNewId(), live = ObjectId.Empty, expired = ObjectId.Empty;
@@ -214,7 +214,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L6_DataAccessGroupRepository_grants_access_to_its_creator_and_added_users_only()
+        public void DataAccessGroupRepository_grants_access_to_its_creator_and_added_users_only()
         {
             var dataGroups = new DataAccessGroupRepository(Settings);
             ObjectId group = ObjectId.GenerateNewId(), creator = NewUser("Creator"), member = NewUser("Added Member"), stranger = ObjectId.GenerateNewId();

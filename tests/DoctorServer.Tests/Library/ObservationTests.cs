@@ -11,11 +11,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L5 observations: readings per visit, the type catalogue, its group links, range properties and ROS.</summary>
+    /// <summary>Observations: readings per visit, the type catalogue, its group links, range properties and ROS.</summary>
     [Collection("stack")]
     public class ObservationTests
     {
-        private const string Db = "L5_Observations";
+        private const string Db = "Observations";
         private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly OTGroupRepository otGroups = new OTGroupRepository(Settings);
         private readonly ObservationTypeRepository types;
@@ -37,7 +37,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L5_ObservationRepository_stores_vital_signs_per_visit_and_finds_them_by_visit_type_and_device_reference()
+        public void ObservationRepository_stores_vital_signs_per_visit_and_finds_them_by_visit_type_and_device_reference()
         {
             var patient = ObjectId.GenerateNewId();
             var pulse = AddType("pulse", PrivacyUse.System, ObjectId.Empty);
@@ -66,7 +66,7 @@ namespace DoctorServer.Tests.Library
         [InlineData(DataType.Boolean, "True", true)]
         [InlineData(DataType.PositiveNegative, "false", false)]
         [InlineData(DataType.String, "ho khan", "ho khan")]
-        public void L5_observation_value_is_read_and_written_by_its_data_type(DataType dataType, string text, object expected)
+        public void Observation_value_is_read_and_written_by_its_data_type(DataType dataType, string text, object expected)
         {
             var parsed = observations.SetValue(new HisObservation { DataType = dataType }, text);
             parsed.DataType = dataType;
@@ -77,7 +77,7 @@ namespace DoctorServer.Tests.Library
         [InlineData(Sex.Male, 16f, 0)]    // male range 13-17
         [InlineData(Sex.Female, 16f, 1)]  // female range 12-15
         [InlineData(Sex.Female, 11f, -1)]
-        public void L5_reading_is_rated_against_the_range_of_the_patients_sex_from_the_range_properties(Sex sex, float value, int expected)
+        public void Reading_is_rated_against_the_range_of_the_patients_sex_from_the_range_properties(Sex sex, float value, int expected)
         {
             ObjectId male = ObjectId.GenerateNewId(), female = ObjectId.GenerateNewId();
             new DatabaseContext(Settings).OTRangeProperties.InsertMany(new[]
@@ -102,7 +102,7 @@ namespace DoctorServer.Tests.Library
         [Theory]
         [InlineData(true, 16f, 0)]  // child range 10-20, not the adult 12-15
         [InlineData(false, 25f, 1)] // child range up to 20
-        public void L5_reading_is_rated_against_the_age_band_the_patient_is_in_today_with_one_or_both_bounds(bool bothBounds, float value, int expected)
+        public void Reading_is_rated_against_the_age_band_the_patient_is_in_today_with_one_or_both_bounds(bool bothBounds, float value, int expected)
         {
             var type = new ObservationType { DataType = DataType.Number, ExtraRanges = new List<ExtraRange>
             {
@@ -118,7 +118,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L5_ObservationTypeRepository_offers_system_linked_group_and_own_private_types_and_an_edit_renames_every_reading()
+        public void ObservationTypeRepository_offers_system_linked_group_and_own_private_types_and_an_edit_renames_every_reading()
         {
             ObjectId group = ObjectId.GenerateNewId(), me = ObjectId.GenerateNewId(), other = ObjectId.GenerateNewId();
             var system = AddType("temperature", PrivacyUse.System, other);
@@ -148,7 +148,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L5_OTGroupRepository_makes_the_given_groups_the_exact_links_of_a_type()
+        public void OTGroupRepository_makes_the_given_groups_the_exact_links_of_a_type()
         {
             ObjectId ot = ObjectId.GenerateNewId(), a = ObjectId.GenerateNewId(), b = ObjectId.GenerateNewId(), c = ObjectId.GenerateNewId();
             otGroups.UpdateListGroupOfOT(new List<ObjectId> { a, b }, ot);
@@ -160,7 +160,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L5_ROSRepository_adds_renames_and_removes_a_review_of_systems()
+        public void ROSRepository_adds_renames_and_removes_a_review_of_systems()
         {
             var ros = new ROSRepository(Settings);
             var item = new ROS { Id = ObjectId.GenerateNewId(), ROSName = "Tim mạch", Order = 1 };
@@ -174,7 +174,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L5_ROSCategoryRepository_lists_the_active_categories_of_a_ROS_in_their_order()
+        public void ROSCategoryRepository_lists_the_active_categories_of_a_ROS_in_their_order()
         {
             var categories = new ROSCategoryRepository(Settings);
             ObjectId ros = ObjectId.GenerateNewId();

@@ -13,11 +13,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L1 patients: PatientRepository and PatientFamilyMemberRepository as the web side calls them.</summary>
+    /// <summary>Patients: PatientRepository and PatientFamilyMemberRepository as the web side calls them.</summary>
     [Collection("stack")]
     public class PatientTests
     {
-        private const string Db = "L1_Patients";
+        private const string Db = "Patients";
         private static readonly IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly PatientRepository patients = new PatientRepository(Settings);
         private readonly ObjectId groupId = ObjectId.GenerateNewId(), dagId = ObjectId.GenerateNewId();
@@ -60,7 +60,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L1_patient_is_created_and_found_by_id_code_and_by_group_and_name()
+        public void Patient_is_created_and_found_by_id_code_and_by_group_and_name()
         {
             var an = Create("Nguyễn Văn An");
             Create("Trần Thị Bình");
@@ -80,7 +80,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L1_removed_patient_is_still_found_by_id_but_left_out_of_the_group_list()
+        public void Removed_patient_is_still_found_by_id_but_left_out_of_the_group_list()
         {
             var an = Create("Lê Văn Cường");
 
@@ -93,7 +93,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L1_update_info_in_a_session_rewrites_the_patient_and_every_visit_of_the_patient()
+        public void Update_info_in_a_session_rewrites_the_patient_and_every_visit_of_the_patient()
         {
             var an = Create("Phạm Văn Dũng");
             var here = AddVisit(an, groupId, DateTime.Now.AddDays(-1));
@@ -116,7 +116,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L1_text_search_ranks_by_score_and_in_a_group_keeps_patients_with_a_live_visit_there()
+        public void Text_search_ranks_by_score_and_in_a_group_keeps_patients_with_a_live_visit_there()
         {
             string word = "Z" + ObjectId.GenerateNewId().ToString().Substring(16);
             var both = Create($"Hoàng {word} {word}x");
@@ -140,7 +140,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L1_family_member_add_records_the_household_head_once_and_lists_the_family()
+        public void Family_member_add_records_the_household_head_once_and_lists_the_family()
         {
             var head = Create("Ngô Văn Chủ");
             var user = ObjectId.GenerateNewId();

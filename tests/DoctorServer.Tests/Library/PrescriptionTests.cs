@@ -12,13 +12,13 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L3: prescriptions, their lines, samples, export and token; the medication catalogue.</summary>
+    /// <summary>Prescriptions, their lines, samples, export and token; the medication catalogue.</summary>
     [Collection("stack")]
     public class PrescriptionTests
     {
-        private const string Secret = "L3-prescription-token-secret-of-32+chars";
+        private const string Secret = "prescription-token-secret-of-32+chars";
         private static readonly IOptions<AppSettings> Settings = Options.Create(new AppSettings
-        { MongoConnectionString = Stack.Mongo, MongoDatabase = "L3_Prescriptions", Secret = Secret });
+        { MongoConnectionString = Stack.Mongo, MongoDatabase = "Prescriptions", Secret = Secret });
         private readonly TokenRepository tokens = new TokenRepository(Settings, null, null, null, null);
         private readonly PrecriptionRepository prescriptions;
         private readonly MedicationGroupRepository medicationGroups = new MedicationGroupRepository(Settings);
@@ -35,7 +35,7 @@ namespace DoctorServer.Tests.Library
             prescriptions.AddPrecription(new Prescription { Id = ObjectId.GenerateNewId(), PatientId = patientId, VisitId = visitId, Status = status });
 
         [Fact]
-        public async Task L3_prescription_with_a_line_once_approved_is_listed_for_its_patient()
+        public async Task Prescription_with_a_line_once_approved_is_listed_for_its_patient()
         {
             ObjectId patient = ObjectId.GenerateNewId(), visit = ObjectId.GenerateNewId();
             var approved = await Add(patient, visit);
@@ -163,8 +163,8 @@ namespace DoctorServer.Tests.Library
         {
             IPrecriptionRepository web = prescriptions;
             ObjectId group = ObjectId.GenerateNewId(), patient = ObjectId.GenerateNewId();
-            var active = new Medication { Name = "Paracetamol", PMRCode = "L3-PARA", Content = "500mg", Status = 1 };
-            var hidden = new Medication { Name = "Aspirin", PMRCode = "L3-ASP", Content = "81mg", Status = 2 };
+            var active = new Medication { Name = "Paracetamol", PMRCode = "SAMPLE-PARA", Content = "500mg", Status = 1 };
+            var hidden = new Medication { Name = "Aspirin", PMRCode = "SAMPLE-ASP", Content = "81mg", Status = 2 };
             medications.AddMedication(active);
             medications.AddMedication(hidden);
             var source = await Add(patient, ObjectId.GenerateNewId());
@@ -195,12 +195,12 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(p.Id.ToString(), token.Claims.First(c => c.Type == "prescriptId").Value);
             Assert.Equal(p.VisitId.ToString(), token.Claims.First(c => c.Type == "visitId").Value);
 
-            var foreign = new PrecriptionRepository(Options.Create(new AppSettings { MongoConnectionString = Stack.Mongo, MongoDatabase = "L3_Prescriptions", Secret = "another-secret-another-secret-another" }));
+            var foreign = new PrecriptionRepository(Options.Create(new AppSettings { MongoConnectionString = Stack.Mongo, MongoDatabase = "Prescriptions", Secret = "another-secret-another-secret-another" }));
             Assert.Null(tokens.ValidateSharePrescription((string)issue.Invoke(foreign, new object[] { p })));
         }
 
         [Fact]
-        public void L3_medications_are_found_by_unsigned_text_and_only_where_their_privacy_allows()
+        public void Medications_are_found_by_unsigned_text_and_only_where_their_privacy_allows()
         {
             ObjectId group = ObjectId.GenerateNewId(), me = ObjectId.GenerateNewId(), other = ObjectId.GenerateNewId();
             var word = "Thuốc" + ObjectId.GenerateNewId();
@@ -223,7 +223,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L3_medication_group_links_follow_the_given_groups()
+        public void Medication_group_links_follow_the_given_groups()
         {
             ObjectId medication = ObjectId.GenerateNewId(), a = ObjectId.GenerateNewId(), b = ObjectId.GenerateNewId(), c = ObjectId.GenerateNewId();
             Assert.True(medicationGroups.UpdateListGroupOfMedication(new() { a, b }, medication));

@@ -13,11 +13,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L11: reminders, reminder samples, treatment processes and scheduled events.</summary>
+    /// <summary>Reminders, reminder samples, treatment processes and scheduled events.</summary>
     [Collection("stack")]
     public class ReminderAndProtocolTests
     {
-        private const string Db = "L11_Reminders";
+        private const string Db = "Reminders";
         private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly ObjectId group = ObjectId.GenerateNewId(), doctor = ObjectId.GenerateNewId();
         private static readonly DateTime Day = new DateTime(2030, 1, 10, 9, 0, 0, DateTimeKind.Utc);
@@ -36,7 +36,7 @@ namespace DoctorServer.Tests.Library
         };
 
         [Fact]
-        public void L11_reminders_are_listed_by_group_and_patient_and_each_change_is_logged_with_its_advance_notice()
+        public void Reminders_are_listed_by_group_and_patient_and_each_change_is_logged_with_its_advance_notice()
         {
             var repo = new ReminderRepository(Settings);
             var a = NewReminder("Lê Hoa", "Đo huyết áp", Day, ReminderStatus.Doing);
@@ -70,7 +70,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L11_a_reminder_is_picked_for_its_advance_notice_then_once_for_its_main_notice()
+        public void A_reminder_is_picked_for_its_advance_notice_then_once_for_its_main_notice()
         {
             var repo = new ReminderRepository(Settings);
             var r = NewReminder("Lê Hoa", "Uống thuốc", Day, ReminderStatus.Doing);
@@ -92,7 +92,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L11_reminder_search_matches_text_literally_by_status_and_through_the_whole_To_day()
+        public void Reminder_search_matches_text_literally_by_status_and_through_the_whole_To_day()
         {
             var repo = new ReminderRepository(Settings);
             var a = NewReminder("Nguyễn (Văn) An", "Đo huyết áp", Day, ReminderStatus.Doing);
@@ -117,7 +117,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L11_work_reminder_samples_are_searched_within_their_group_and_hidden_once_deleted()
+        public void Work_reminder_samples_are_searched_within_their_group_and_hidden_once_deleted()
         {
             var repo = new WorkReminderSampleRepository(Settings);
             var pressure = new WorkReminderSample { GroupId = group, Title = "Đo huyết áp", MinutesBeforeReminder = 15 };
@@ -138,7 +138,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L11_treatment_processes_are_seen_by_their_privacy_and_only_enabled_ones_are_offered()
+        public void Treatment_processes_are_seen_by_their_privacy_and_only_enabled_ones_are_offered()
         {
             var repo = new TreatmentProcessRepository(Settings);
             ObjectId someone = ObjectId.GenerateNewId(), otherGroup = ObjectId.GenerateNewId();
@@ -173,7 +173,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L11_a_process_given_to_a_patient_creates_its_reminders_and_forms_until_the_treatment_ends()
+        public void A_process_given_to_a_patient_creates_its_reminders_and_forms_until_the_treatment_ends()
         {
             var patient = new Patient { Id = ObjectId.GenerateNewId(), FullName = "Lê Thị Hoa", Code = "BN01", PhoneNo = "0901" };
             new DatabaseContext(Settings).Patients.InsertOne(patient);
@@ -213,7 +213,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L11_scheduled_events_are_listed_by_order_numbered_and_checked_for_clashes()
+        public async Task Scheduled_events_are_listed_by_order_numbered_and_checked_for_clashes()
         {
             var repo = new ScheduledEventRepository(Settings);
             Assert.Equal(1, await repo.GetNextOrderNoAsync());

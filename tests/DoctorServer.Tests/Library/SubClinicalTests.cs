@@ -13,11 +13,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L4: lab and imaging orders, their groups, the orders of a visit and their results, the waiting room.</summary>
+    /// <summary>Lab and imaging orders, their groups, the orders of a visit and their results, the waiting room.</summary>
     [Collection("stack")]
     public class SubClinicalTests
     {
-        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("L4_SubClinical");
+        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("SubClinical");
         private readonly DatabaseContext db = new DatabaseContext(Settings);
         private readonly SubClinicalOrderRepository orders = new SubClinicalOrderRepository(Settings);
         private readonly SubClinicalVisitRepository visitOrders = new SubClinicalVisitRepository(Settings);
@@ -38,7 +38,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L4_orders_are_found_by_unsigned_name_or_mapped_code_and_a_code_clashes_only_with_another_order()
+        public async Task Orders_are_found_by_unsigned_name_or_mapped_code_and_a_code_clashes_only_with_another_order()
         {
             var echo = Order("Siêu âm bụng", "SA", SubClinicalType.CĐHA);
             echo.ListCodeMapSystem.Add(new CodeMapSystem { OtherSystem = "HIS", OtherSubClinicalCode = "H" + tag });
@@ -70,7 +70,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L4_order_groups_show_shared_ones_and_my_own_and_a_deleted_one_is_gone()
+        public void Order_groups_show_shared_ones_and_my_own_and_a_deleted_one_is_gone()
         {
             var groups = new SubClinicalOrderGroupRepository(Settings);
             ObjectId group = ObjectId.GenerateNewId(), me = ObjectId.GenerateNewId(), other = ObjectId.GenerateNewId();
@@ -90,7 +90,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L4_orders_of_a_visit_are_listed_counted_for_frequent_use_and_a_cancel_keeps_the_HL7_status_to_revert_to()
+        public void Orders_of_a_visit_are_listed_counted_for_frequent_use_and_a_cancel_keeps_the_HL7_status_to_revert_to()
         {
             var ct = Order("CT", "CT", SubClinicalType.CĐHA);
             db.SubClinicalOrders.InsertOne(ct);
@@ -165,7 +165,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L4_waiting_room_queue_orders_by_number_and_leaves_out_visits_with_tests_still_running()
+        public void Waiting_room_queue_orders_by_number_and_leaves_out_visits_with_tests_still_running()
         {
             var waiting = new WaitingPageConfigRepository(Settings);
             var screen = new WaitingPageConfig { Id = ObjectId.GenerateNewId(), UserId = ObjectId.GenerateNewId(), Name = "Phòng 1" };

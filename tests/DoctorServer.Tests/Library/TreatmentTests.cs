@@ -13,11 +13,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L12 patients under treatment follow-up (SOS level, latest vitals) and the COVID-19 intake.</summary>
+    /// <summary>Patients under treatment follow-up (SOS level, latest vitals) and the COVID-19 intake.</summary>
     [Collection("stack")]
     public class TreatmentTests
     {
-        private const string Db = "L12_Treatment";
+        private const string Db = "Treatment";
         private static readonly ObjectId DefaultGroup = ObjectId.GenerateNewId();
         private static readonly IOptions<AppSettings> Settings = Options.Create(new AppSettings
             { MongoConnectionString = Stack.Mongo, MongoDatabase = Db, GroupCovid19DefaultId = DefaultGroup.ToString() });
@@ -46,7 +46,7 @@ namespace DoctorServer.Tests.Library
                 ObservationCategory = type.Category, ValueInteger = value });
 
         [Fact]
-        public void L12_TreatmentPatientGroupRepository_takes_a_patient_under_follow_up_with_his_latest_vitals_and_finds_him_by_name()
+        public void TreatmentPatientGroupRepository_takes_a_patient_under_follow_up_with_his_latest_vitals_and_finds_him_by_name()
         {
             var spo2 = AddType("SPO2", null);
             ObjectId binh = ObjectId.GenerateNewId(), other = ObjectId.GenerateNewId();
@@ -71,7 +71,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L12_SOS_level_of_a_visit_is_the_highest_level_of_its_vital_signs_never_below_the_patients_minimum()
+        public void SOS_level_of_a_visit_is_the_highest_level_of_its_vital_signs_never_below_the_patients_minimum()
         {
             var spo2 = AddType("SPO2", "1:>=96;2:94-95;3:<94");
             var temperature = AddType("TEMP", "2:>=38;3:>=39");
@@ -91,7 +91,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L12_ReceivingPatientCovid19Repository_takes_an_intake_with_its_first_record_and_filters_the_intakes_of_a_group()
+        public void ReceivingPatientCovid19Repository_takes_an_intake_with_its_first_record_and_filters_the_intakes_of_a_group()
         {
             var intake = new ReceivingPatientCovid19Repository(Settings, new UsersRepository(Settings));
             var member = new PatientFamilyMember { Id = ObjectId.GenerateNewId(), FullName = "Phạm Thu Hà" };

@@ -22,11 +22,11 @@ using Xunit;
 
 namespace DoctorServer.Tests.Library
 {
-    /// <summary>L7 users, doctors and sign-in, through the repositories as the web side creates them.</summary>
+    /// <summary>Users, doctors and sign-in, through the repositories as the web side creates them.</summary>
     [Collection("stack")]
     public class UserAndSignInTests
     {
-        private const string Database = "L7_Users";
+        private const string Database = "Users";
         private readonly Microsoft.Extensions.Options.IOptions<AppSettings> settings = Stack.Settings(Database);
         private readonly UsersRepository users;
 
@@ -45,7 +45,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_UsersRepository_stores_accounts_and_finds_them_by_name_email_type_and_ids()
+        public void UsersRepository_stores_accounts_and_finds_them_by_name_email_type_and_ids()
         {
             var doctor = AddUser("Doctor.One", "one@example.org");
             var patient = AddUser("patient.two", "two@example.org", type: UserType.Patient);
@@ -63,7 +63,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_forgot_password_code_is_found_by_code_and_deactivated_once_used()
+        public void Forgot_password_code_is_found_by_code_and_deactivated_once_used()
         {
             var code = new CodeForgotPassword { Id = ObjectId.GenerateNewId(), Code = "RST-" + ObjectId.GenerateNewId(), Email = "one@example.org", ExpiryDate = DateTime.Now.AddHours(1), Active = true };
             users.AddCodeForgotPassword(code);
@@ -78,7 +78,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_account_checks_disable_and_password_sign_in_by_the_added_interface_members()
+        public void Account_checks_disable_and_password_sign_in_by_the_added_interface_members()
         {
             var local = AddUser("Local.Doc", phone: "0901234567", extra: new BsonDocument("Password", "s3cret"));
             AddUser("msa.doc");
@@ -98,7 +98,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_user_codes_come_from_the_name_and_skip_codes_in_use()
+        public void User_codes_come_from_the_name_and_skip_codes_in_use()
         {
             Assert.Equal("ANNV1990", users.GenerateUserCode("Nguyễn", "Văn", "An", 1990));
             users.AddUser(new User { Id = ObjectId.GenerateNewId(), Username = "an", Code = "ANNV1990" });
@@ -111,7 +111,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_generated_RSA_pair_public_PEM_encrypts_what_the_private_XML_decrypts()
+        public void Generated_RSA_pair_public_PEM_encrypts_what_the_private_XML_decrypts()
         {
             var pair = users.GenerateRSACryptor();
             using var publicKey = RSA.Create();
@@ -125,7 +125,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L7_doctor_and_rank_repositories_read_the_stored_account_doctor_and_ranks()
+        public void Doctor_and_rank_repositories_read_the_stored_account_doctor_and_ranks()
         {
             var context = new DatabaseContext(settings);
             DoctorRank professor = new DoctorRank { Id = ObjectId.GenerateNewId(), Name = "GS.", Code = 1 }, master = new DoctorRank { Id = ObjectId.GenerateNewId(), Name = "ThS.", Code = 2 };
@@ -147,7 +147,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L7_Login_asks_the_account_service_and_issues_a_JWT_that_validates_and_logs_out()
+        public async Task Login_asks_the_account_service_and_issues_a_JWT_that_validates_and_logs_out()
         {
             using RSA serviceKey = RSA.Create(1024), appKey = RSA.Create(1024);
             var accountId = ObjectId.GenerateNewId().ToString();
@@ -204,7 +204,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public async Task L7_share_token_is_issued_only_for_an_active_unexpired_share_link()
+        public async Task Share_token_is_issued_only_for_an_active_unexpired_share_link()
         {
             settings.Value.Secret = "a-test-secret-of-more-than-32-bytes!";
             var visits = new DoctorVisitRepository(settings);

@@ -15,13 +15,13 @@ using Xunit;
 namespace DoctorServer.Tests.Library
 {
     /// <summary>
-    /// L2 visits: VisitRepository, DoctorVisitRepository, VisitMasterNoteRepository and RecordRepository as the
+    /// Visits: VisitRepository, DoctorVisitRepository, VisitMasterNoteRepository and RecordRepository as the
     /// web side calls them.
     /// </summary>
     [Collection("stack")]
     public class VisitTests
     {
-        private const string Db = "L2_Visits";
+        private const string Db = "Visits";
         private static readonly IOptions<AppSettings> Settings = Stack.Settings(Db);
         private readonly VisitRepository visits;
         private readonly ObjectId groupId = ObjectId.GenerateNewId(), patientId = ObjectId.GenerateNewId();
@@ -56,7 +56,7 @@ namespace DoctorServer.Tests.Library
         private static string Word() => "W" + ObjectId.GenerateNewId().ToString().Substring(16);
 
         [Fact]
-        public void L2_visit_is_created_read_and_listed_by_group_doctor_and_patient()
+        public void Visit_is_created_read_and_listed_by_group_doctor_and_patient()
         {
             var older = Create(DateTime.Now.AddDays(-3));
             var newer = Create(DateTime.Now.AddDays(-1));
@@ -75,7 +75,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_a_doctor_lists_the_visits_of_his_groups_and_those_shared_with_him_only()
+        public void A_doctor_lists_the_visits_of_his_groups_and_those_shared_with_him_only()
         {
             var other = ObjectId.GenerateNewId();
             new GroupMemberRepository(Settings).AddGroupMember(doctor.Id, doctor.Id, groupId, RoleType.Member);
@@ -100,7 +100,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_full_text_search_ranks_by_text_score_and_drops_scores_not_above_the_threshold()
+        public void Full_text_search_ranks_by_text_score_and_drops_scores_not_above_the_threshold()
         {
             string word = Word();
             var often = Create(DateTime.Now.AddDays(-1), reason: $"{word} {word} {word}");
@@ -119,7 +119,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_status_update_stamps_the_end_when_finished_and_an_empty_user_name_is_refused()
+        public void Status_update_stamps_the_end_when_finished_and_an_empty_user_name_is_refused()
         {
             var visit = Create(DateTime.Now);
 
@@ -135,7 +135,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_images_pdfs_and_documents_are_added_edited_and_removed()
+        public void Images_pdfs_and_documents_are_added_edited_and_removed()
         {
             var visit = Create(DateTime.Now);
 
@@ -165,7 +165,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_diseases_take_their_code_from_the_catalogue_and_are_removed_by_id()
+        public void Diseases_take_their_code_from_the_catalogue_and_are_removed_by_id()
         {
             var visit = Create(DateTime.Now);
             var disease = new Disease { Id = ObjectId.GenerateNewId(), Name = "Tăng huyết áp", Code = "I10" };
@@ -183,7 +183,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_HIS_codes_find_the_visit_and_a_HIS_update_overwrites_it_and_deletion_hides_it()
+        public void HIS_codes_find_the_visit_and_a_HIS_update_overwrites_it_and_deletion_hides_it()
         {
             var older = Create(DateTime.Now.AddDays(-1));
             var visit = Create(DateTime.Now);
@@ -208,7 +208,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_a_visit_shared_by_link_is_found_by_the_link_switched_off_and_deleted()
+        public void A_visit_shared_by_link_is_found_by_the_link_switched_off_and_deleted()
         {
             var visit = Create(DateTime.Now);
             var toGroup = ObjectId.GenerateNewId();
@@ -229,7 +229,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_master_notes_are_signed_by_the_doctor_found_by_text_and_hidden_when_deleted()
+        public void Master_notes_are_signed_by_the_doctor_found_by_text_and_hidden_when_deleted()
         {
             var notes = new VisitMasterNoteRepository(Settings, new DoctorRepository(Settings));
             string word = Word();
@@ -253,7 +253,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L2_records_of_a_visit_are_added_listed_latest_first_updated_and_removed()
+        public void Records_of_a_visit_are_added_listed_latest_first_updated_and_removed()
         {
             var records = new RecordRepository(Settings);
             var visitId = ObjectId.GenerateNewId();

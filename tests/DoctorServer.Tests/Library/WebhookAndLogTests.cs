@@ -13,13 +13,13 @@ using Xunit;
 namespace DoctorServer.Tests.Library
 {
     /// <summary>
-    /// L8 webhook setup and event publishing, L14 medical log and notifications, through the
+    /// Webhook setup and event publishing, the medical log and notifications, through the
     /// repositories as the web side creates them.
     /// </summary>
     [Collection("stack")]
     public class WebhookAndLogTests
     {
-        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("L8_L14_WebhooksAndLogs");
+        private static readonly Microsoft.Extensions.Options.IOptions<AppSettings> Settings = Stack.Settings("WebhooksAndLogs");
         private readonly ObjectId group = ObjectId.GenerateNewId();
 
         public WebhookAndLogTests(Stack stack) { }
@@ -27,7 +27,7 @@ namespace DoctorServer.Tests.Library
         private static WebhookEventConfig Event(string name, bool active) => new WebhookEventConfig { EventName = name, EventActive = active };
 
         [Fact]
-        public void L8_GroupWebhookRepository_finds_a_groups_webhooks_by_active_event()
+        public void GroupWebhookRepository_finds_a_groups_webhooks_by_active_event()
         {
             var webhooks = new GroupWebhookRepository(Settings);
             var his = new GroupWebhook { Id = ObjectId.GenerateNewId(), GroupId = group, Name = "HIS", Url = "http://his.local/", SecretKey = webhooks.GenSecretKey(), Events = new List<WebhookEventConfig> { Event("UpdateVisit", true), Event("UpdatePatient", false) } };
@@ -54,7 +54,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L8_GroupWebhookTriggerRepository_finds_triggers_by_reference_or_other_reference()
+        public void GroupWebhookTriggerRepository_finds_triggers_by_reference_or_other_reference()
         {
             var triggers = new GroupWebhookTriggerRepository(Settings);
             ObjectId order = ObjectId.GenerateNewId(), otherOrder = ObjectId.GenerateNewId();
@@ -69,7 +69,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L8_GroupWebhookHistoryRepository_lists_the_last_weeks_calls_by_status_url_and_trigger()
+        public void GroupWebhookHistoryRepository_lists_the_last_weeks_calls_by_status_url_and_trigger()
         {
             var histories = new GroupWebhookHistoryRepository(Settings);
             var trigger = ObjectId.GenerateNewId();
@@ -87,7 +87,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L8_PubSubLogProvider_publishes_the_message_as_JSON_on_its_channel()
+        public void PubSubLogProvider_publishes_the_message_as_JSON_on_its_channel()
         {
             using var redis = ConnectionMultiplexer.Connect(Stack.Redis);
             var received = new ConcurrentQueue<string>();
@@ -104,7 +104,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L14_LogRepository_writes_readable_entries_and_lists_them_by_group_patient_and_actor()
+        public void LogRepository_writes_readable_entries_and_lists_them_by_group_patient_and_actor()
         {
             var users = new UsersRepository(Settings);
             var members = new GroupMemberRepository(Settings);
@@ -140,7 +140,7 @@ namespace DoctorServer.Tests.Library
         }
 
         [Fact]
-        public void L14_NotificationRepository_pages_a_users_notifications_newest_first_and_marks_them_read()
+        public void NotificationRepository_pages_a_users_notifications_newest_first_and_marks_them_read()
         {
             var notifications = new NotificationRepository(Settings);
             var user = ObjectId.GenerateNewId();

@@ -16,7 +16,7 @@ using Xunit;
 namespace DoctorServer.Tests.Service
 {
     /// <summary>
-    /// S1, S2, S4, S5, S16, S20: lab and imaging orders sent to PACS and LIS as HL7 v2, and what the
+    /// Lab and imaging orders sent to PACS and LIS as HL7 v2, and what the
     /// service stores from their replies.
     /// </summary>
     [Collection("stack")]
@@ -31,7 +31,7 @@ namespace DoctorServer.Tests.Service
         public OrderJobsTests(Stack stack) : base(stack) { }
 
         [Fact]
-        public void S1_pacs_order_is_sent_as_OMI_O23_and_an_AA_ack_marks_it_pushed()
+        public void Pacs_order_is_sent_as_OMI_O23_and_an_AA_ack_marks_it_pushed()
         {
             using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
             AddWebhook(pacs, "PacsOrderCreated");
@@ -52,7 +52,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S1_order_of_a_group_without_height_and_weight_settings_is_sent_with_zero_height_and_weight()
+        public void Order_of_a_group_without_height_and_weight_settings_is_sent_with_zero_height_and_weight()
         {
             using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
             AddWebhook(pacs, "PacsOrderCreated");
@@ -68,7 +68,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void S1_refused_pacs_order_is_marked_ER_and_deleted_the_doctor_notified_and_HIS_told(bool doctorKnown)
+        public void Refused_pacs_order_is_marked_ER_and_deleted_the_doctor_notified_and_HIS_told(bool doctorKnown)
         {
             using var pacs = new Receiver { Reply = Ack("AE", base64: true) };
             using var his = new Receiver();
@@ -89,7 +89,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S2_lis_order_is_sent_as_OML_O21_NW_and_an_AA_ack_schedules_an_order_from_HIS()
+        public void Lis_order_is_sent_as_OML_O21_NW_and_an_AA_ack_schedules_an_order_from_HIS()
         {
             using var lis = new Receiver { Reply = Ack("AA", base64: false) };
             AddWebhook(lis, "LisOrderCreated");
@@ -108,7 +108,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void S4_pacs_cancel_is_sent_as_ORC_CA_an_accept_tells_HIS_CA_a_refusal_restores_the_order_and_notifies(bool accepted)
+        public void Pacs_cancel_is_sent_as_ORC_CA_an_accept_tells_HIS_CA_a_refusal_restores_the_order_and_notifies(bool accepted)
         {
             using var pacs = new Receiver { Reply = Ack(accepted ? "AA" : "AR", base64: true) };
             using var his = new Receiver();
@@ -140,7 +140,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void S5_lis_cancel_is_sent_as_OML_O21_CA_an_accept_tells_HIS_CA_a_refusal_restores_the_order_and_tells_HIS_CF(bool accepted)
+        public void Lis_cancel_is_sent_as_OML_O21_CA_an_accept_tells_HIS_CA_a_refusal_restores_the_order_and_tells_HIS_CF(bool accepted)
         {
             using var lis = new Receiver { Reply = Ack(accepted ? "AA" : "AR", base64: false) };
             using var his = new Receiver();
@@ -161,7 +161,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S16_initial_diagnosis_goes_to_HIS_and_as_ORC_RF_to_PACS_for_each_open_order()
+        public void Initial_diagnosis_goes_to_HIS_and_as_ORC_RF_to_PACS_for_each_open_order()
         {
             using var his = new Receiver();
             using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
@@ -189,7 +189,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S20_result_is_sent_to_PACS_as_ORU_R01()
+        public void Result_is_sent_to_PACS_as_ORU_R01()
         {
             using var pacs = new Receiver { Reply = Ack("AA", base64: true) };
             AddWebhook(pacs, "UpdateSubClinicalResult2Pacs");

@@ -11,7 +11,7 @@ namespace DoctorServer.Tests.Service
         public StartAndStatusTests(Stack stack) : base(stack) { }
 
         [Fact]
-        public void S0_started_service_listens_on_its_channel_and_a_stop_removes_its_lock()
+        public void Started_service_listens_on_its_channel_and_a_stop_removes_its_lock()
         {
             Assert.True(Stack.Subscribers() >= 1);
             Stack.StopService();
@@ -21,7 +21,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S12_subclinical_status_is_posted_to_the_HIS_webhook_with_the_api_key()
+        public void Subclinical_status_is_posted_to_the_HIS_webhook_with_the_api_key()
         {
             using var his = new Receiver();
             AddWebhook(his, "UpdateSubclinicalStatus");

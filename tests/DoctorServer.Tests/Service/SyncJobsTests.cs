@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DoctorServer.Tests.Service
 {
-    /// <summary>The jobs that sync visits, patients and prescriptions to HIS/LIS (S3, S6-S11, S13-S15, S17-S19).</summary>
+    /// <summary>The jobs that sync visits, patients and prescriptions to HIS/LIS.</summary>
     [Collection("stack")]
     public class SyncJobsTests : ServiceJob
     {
@@ -25,7 +25,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void S3_prescription_export_posts_the_request_and_a_valid_reply_marks_it_exported(bool valid)
+        public void Prescription_export_posts_the_request_and_a_valid_reply_marks_it_exported(bool valid)
         {
             using var his = new Receiver { Reply = _ => JsonConvert.SerializeObject(new Result(valid, "HIS-7")) };
             AddWebhook(his, "MedicationCreated");
@@ -53,7 +53,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S14_prescription_is_posted_as_a_FHIR_bundle_and_a_valid_reply_marks_it_exported()
+        public void Prescription_is_posted_as_a_FHIR_bundle_and_a_valid_reply_marks_it_exported()
         {
             using var his = new Receiver { Reply = _ => JsonConvert.SerializeObject(new Result(true, "FHIR-1")) };
             AddWebhook(his, "CreatePrescriptionHL7");
@@ -79,11 +79,11 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S6_visit_conclusion_is_posted_with_the_current_user() =>
+        public void Visit_conclusion_is_posted_with_the_current_user() =>
             AssertVisitField(1004, "UpdateVisitConclusion", v => v.Conclusion = "Viêm họng cấp", "Conclusion", "Viêm họng cấp");
 
         [Fact]
-        public void S7_visit_clinical_info_is_posted_with_the_current_user() =>
+        public void Visit_clinical_info_is_posted_with_the_current_user() =>
             AssertVisitField(1014, "UpdateVisitClinicalInfo", v => v.ClinicalInfomation = "Sốt 2 ngày", "ClinicalInfomation", "Sốt 2 ngày");
 
         private void AssertVisitField(int messageId, string eventName, Action<Visit> set, string field, string value)
@@ -102,7 +102,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S8_visit_log_is_posted_as_a_VisitLogRequest()
+        public void Visit_log_is_posted_as_a_VisitLogRequest()
         {
             using var his = new Receiver();
             AddWebhook(his, "SyncLog");
@@ -122,7 +122,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void S9_HIS_order_info_names_the_approving_doctor_and_technician_unless_the_result_is_deleted(bool deleted)
+        public void HIS_order_info_names_the_approving_doctor_and_technician_unless_the_result_is_deleted(bool deleted)
         {
             using var his = new Receiver();
             AddWebhook(his, "HISOrderInfo");
@@ -147,7 +147,7 @@ namespace DoctorServer.Tests.Service
         [InlineData(1008, "UpdateVisit")]
         [InlineData(1009, "UpdatePatient")]
         [InlineData(1020, "UpdateDoctorInfoHIS")]
-        public void S10_S11_S19_update_visit_patient_and_doctor_forward_the_message_body(int messageId, string eventName)
+        public void Update_visit_patient_and_doctor_forward_the_message_body(int messageId, string eventName)
         {
             using var his = new Receiver();
             AddWebhook(his, eventName);
@@ -163,7 +163,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S13_patient_is_sent_as_ADT_A08_with_its_latest_or_given_visit_or_as_ADT_A01_without_one()
+        public void Patient_is_sent_as_ADT_A08_with_its_latest_or_given_visit_or_as_ADT_A01_without_one()
         {
             using var his = new Receiver();
             AddWebhook(his, "UpdatePatientVisitHL7");
@@ -216,7 +216,7 @@ namespace DoctorServer.Tests.Service
                 .Select(s => s.Split('|')).GroupBy(f => f[0]).ToDictionary(g => g.Key, g => g.ToList());
 
         [Fact]
-        public void S15_visit_diseases_are_posted_as_their_codes()
+        public void Visit_diseases_are_posted_as_their_codes()
         {
             using var his = new Receiver();
             AddWebhook(his, "UpdateVisitDisease");
@@ -235,7 +235,7 @@ namespace DoctorServer.Tests.Service
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void S17_patient_is_posted_to_LIS_under_the_LIS_id(bool withBirthDate)
+        public void Patient_is_posted_to_LIS_under_the_LIS_id(bool withBirthDate)
         {
             using var lis = new Receiver();
             AddWebhook(lis, "UpdatePatientToLIS");
@@ -252,7 +252,7 @@ namespace DoctorServer.Tests.Service
         }
 
         [Fact]
-        public void S18_vital_signs_of_the_visit_are_posted_with_their_LOINC_codes()
+        public void Vital_signs_of_the_visit_are_posted_with_their_LOINC_codes()
         {
             using var his = new Receiver();
             AddWebhook(his, "UpdateVisitVitalSign");
