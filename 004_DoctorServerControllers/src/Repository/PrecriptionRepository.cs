@@ -48,7 +48,7 @@ namespace DoctorServer.Controllers.Repository
 
 
         }
-#if false // AddMedicationRequest and AddPrecription are built from PrecriptionRepository.4.cs, whose copies fit the model.
+#if false // AddMedicationRequest and AddPrecription are built from PrecriptionRepository.AddAndLoad.cs, whose copies fit the model.
         public async Task<MedicationPrescriptionDetailRequest> AddMedicationRequest(ObjectId prescriptionId, MedicationPrescriptionDetailRequest medicationRequest)
         {
             // Returns null without writing when the prescription does not exist.

@@ -176,7 +176,7 @@ namespace DoctorServer.Controllers.Repository
             return result;
         }
 
-#if false // GetPrecriptionSamplesByGroupId is built from PrecriptionRepository.2.cs, whose Status filter hides removed samples.
+#if false // GetPrecriptionSamplesByGroupId is built from PrecriptionRepository.ApprovalSaveAndSamples.cs, whose Status filter hides removed samples.
         public async Task<List<PrescriptionSample>> GetPrecriptionSamplesByGroupId(ObjectId groupId)
         {
             try
