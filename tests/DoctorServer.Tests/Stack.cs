@@ -24,7 +24,7 @@ namespace DoctorServer.Tests
         public const string Mongo = "mongodb://127.0.0.1:27017";
         public const string Redis = "127.0.0.1:6379";
         public static readonly string Root = FindRoot();
-        public static readonly string ServiceDir = Path.Combine(Root, "003_DoctorServerProcessWebHookQueue", "bin",
+        public static readonly string ServiceDir = Path.Combine(Root, "DoctorServer.ProcessWebHookQueue", "bin",
 #if DEBUG
             "Debug",
 #else
