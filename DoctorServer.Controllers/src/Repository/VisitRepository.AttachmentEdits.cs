@@ -233,7 +233,7 @@ namespace DoctorServer.Controllers.Repository
                         string content = LogEnum.ADD_EDIT_DISEASE.getDescription();
                         // DateTime.Now is local time, so this cutoff only lines up with log dates
                         // written in the same local clock.
-                        DateTime lastTime = DateTime.Now.AddMinutes(-60);
+                        DateTime lastTime = DateTime.Now.AddMinutes(-Constants.LogExtenTime);
                         // Logs only if this user has no ADD_EDIT_DISEASE entry for this visit newer
                         // than an hour. With an entry at 10:00, a second save at 10:30 is not
                         // logged, but one at 11:01 is.

@@ -36,7 +36,7 @@ namespace DoctorServer.Controllers.Repository
                         // History is logged only for visits that have a doctor assigned. The
                         // conclusion itself is saved either way.
                         string visitLog = LogEnum.EDIT_CONCLUSION.getDescription();
-                        DateTime lastTime = DateTime.Now.AddMinutes(-60);
+                        DateTime lastTime = DateTime.Now.AddMinutes(-Utilities.Constants.LogExtenTime);
                         // A log entry is written only if this user has logged no conclusion save
                         // for this visit in the last 60 minutes, judged by the log's ModifiedDate.
                         // For example, saves at 9:00 and 9:40 give one entry, and a further save

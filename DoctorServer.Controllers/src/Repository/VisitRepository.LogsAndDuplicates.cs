@@ -147,7 +147,7 @@ namespace DoctorServer.Controllers.Repository
             var user = _context.Users.AsQueryable().Where(t => t.Id == modifyByUserId).FirstOrDefault();
             var visit = GetVisit(visitId);
             // Repeat window is one hour of local time.
-            var lastTime = DateTime.Now.AddMinutes(-60);
+            var lastTime = DateTime.Now.AddMinutes(-Constants.LogExtenTime);
             // The repeat check matches user and content only, not the visit id.
             var visitLog = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId.Equals(modifyByUserId) && t.Content.Equals(contentLog)).FirstOrDefault();
             // Nothing is written when the visit or user is missing, or when a repeat is found.

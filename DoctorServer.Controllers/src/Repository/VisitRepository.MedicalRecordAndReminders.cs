@@ -73,7 +73,7 @@ namespace DoctorServer.Controllers.Repository
                         // visit and content. With edits at 9:00 and 9:40 only the first is logged;
                         // an edit at 10:05 logs again because the 9:00 entry is older than 60
                         // minutes.
-                        var lastTime = DateTime.Now.AddMinutes(-60);
+                        var lastTime = DateTime.Now.AddMinutes(-Constants.LogExtenTime);
                         var isExist = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime 
                                             && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visitId).FirstOrDefault();
                         if (isExist == null)

@@ -699,7 +699,7 @@ namespace DoctorServer.Controllers.Repository
         private void SaveLogVisitOncePerHour(Visit visit, ObjectId modifyBy, LogEnum logEnum)
         {
             string content = logEnum.getDescription();
-            DateTime lastTime = DateTime.Now.AddMinutes(-60);
+            DateTime lastTime = DateTime.Now.AddMinutes(-Constants.LogExtenTime);
             var isExists = _context.VisitLogs.AsQueryable().Where(t => t.ModifiedDate > lastTime && t.UserId == modifyBy && t.Content.Equals(content) && t.ReferId == visit.Id).FirstOrDefault();
             if (isExists == null)
             {
