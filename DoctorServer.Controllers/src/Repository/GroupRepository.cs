@@ -148,8 +148,8 @@ namespace DoctorServer.Controllers.Repository
                 // Only groups present in lstAllGroup are shown. Ids of groups the user has left,
                 // or closed groups he does not own, are skipped even though the folder still lists
                 // them.
-                var skmk = lstAllGroup.Where(en => parentcate.GroupIds.Contains(en.Id));
-                subtreeItem.AddRange(skmk.Select(en => new MenuItemTree()
+                var folderGroups = lstAllGroup.Where(en => parentcate.GroupIds.Contains(en.Id));
+                subtreeItem.AddRange(folderGroups.Select(en => new MenuItemTree()
                 {
                     id = en.Id.ToString(),
                     text = en.Name,
@@ -193,8 +193,8 @@ namespace DoctorServer.Controllers.Repository
 
                     }
 
-                    var skmk = lstAllGroup.Where(en => item.GroupIds.Contains(en.Id));
-                    subtreeItem.AddRange(skmk.Select(en => new MenuItemTree()
+                    var folderGroups = lstAllGroup.Where(en => item.GroupIds.Contains(en.Id));
+                    subtreeItem.AddRange(folderGroups.Select(en => new MenuItemTree()
                     {
                         id = en.Id.ToString(),
                         text = en.Name,

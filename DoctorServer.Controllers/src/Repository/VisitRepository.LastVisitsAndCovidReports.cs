@@ -104,12 +104,11 @@ namespace DoctorServer.Controllers.Repository
             
             var _lst = _context.GetCollection("Visit").Aggregate().Match(filter).ToList();
             List<Visit> lst = new List<Visit>();
-            foreach(var person in _lst)
+            foreach(var document in _lst)
             {
                 // The untyped collection returns BsonDocuments, so each one is mapped to Visit
                 // here.
-                var _Visit = BsonSerializer.Deserialize<Visit>(person);
-                lst.Add(_Visit);
+                lst.Add(BsonSerializer.Deserialize<Visit>(document));
             }
             return lst;
         }
