@@ -63,16 +63,7 @@ namespace DoctorServer.Controllers.Repository
             {
                 var medications = new List<Medication>();
                 string upperKeyword = keyword.Trim();
-                if (string.IsNullOrEmpty(upperKeyword) && groupId == ObjectId.Empty)
-                {
-                    var filterNoCriteria = Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.System);
-                    if (userOnlineId != ObjectId.Empty)
-                    {
-                        filterNoCriteria = Builders<Medication>.Filter.Or(filterNoCriteria, Builders<Medication>.Filter.And(Builders<Medication>.Filter.Eq(en => en.CreatorId, userOnlineId), Builders<Medication>.Filter.Eq(en => en.PrivacyUse, PrivacyUse.OnlyMe)));
-                    }
-                    return _context.GetListObjectByQuery<Medication>(Builders<Medication>.Filter.And(Builders<Medication>.Filter.Eq(v => v.Status, 1), filterNoCriteria), "Medication").ToList();
-                }
-                // Only Status 1 entries pass once any filter is applied.
+                // Only Status 1 entries pass, with or without a keyword or group.
                 var filter = Builders<Medication>.Filter.Eq(v => v.Status, 1);
                 var filterPublic = Builders<Medication>.Filter.Empty;
                 if (!string.IsNullOrEmpty(upperKeyword))
