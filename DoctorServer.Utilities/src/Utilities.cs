@@ -113,6 +113,16 @@ namespace DoctorServer.Utilities
         }
 
         /// <summary>
+        /// Age in whole years today, one less before this year's birthday.
+        /// </summary>
+        public static int GetAge(DateTime dob)
+        {
+            int age = DateTime.Now.Year - dob.Year;
+            if (DateTime.Now.Date < dob.Date.AddYears(age)) age--;
+            return age;
+        }
+
+        /// <summary>
         /// dob as "dd/MM/yyyy", the DOBString layout, converted to local time like GetYOB; null
         /// gives "".
         /// </summary>

@@ -189,9 +189,7 @@ namespace DoctorServer.Controllers.Repository
                             {
                                 // Age is counted in whole years, one less before this year's
                                 // birthday.
-                                int age = DateTime.Now.Year - patient.DOB.Value.Year;
-                                if (DateTime.Now.Date < patient.DOB.Value.Date.AddYears(age)) age--;
-                                expressStr += (Bind(parameters, age)
+                                expressStr += (Bind(parameters, Utilities.Utilities.GetAge(patient.DOB.Value))
                                     + criteria.Operator.OperatorWithMath() + Bind(parameters, ToLiteral(criteria.ParameterValue)));
                             }
 

@@ -556,8 +556,7 @@ namespace DoctorServer.Controllers.Repository
                     if(extraRanges != null && extraRanges.Count >0)
                     {
                         //Cac tieu chi: Gioi tinh, tuoi, luc do/ phut do, sang/chieu
-                        int age = DateTime.Now.Year - patient.DOB.Value.Year;
-                        if (DateTime.Now.Date < patient.DOB.Value.Date.AddYears(age)) age--;
+                        int age = Utilities.Utilities.GetAge(patient.DOB.Value);
 
                         // A range with no age or property limits, where MinValue is set or
                         // MaxValue is unset, wins over every other range.
