@@ -271,7 +271,7 @@ namespace DoctorServer.Controllers.Repository
             else 
             {
                 // With a group, every text match is loaded first; then the distinct PatientIds
-                // with a live visit in the group are paged in the database.
+                // with a live visit in the group are read once, counted and paged.
                 var countMeta2 = countMeta1.Sort(new BsonDocument { { "score", -1 } }).ToList();
                 List<ObjectId> patientIds = new List<ObjectId>();
                 foreach (var doc in countMeta2)
@@ -282,10 +282,10 @@ namespace DoctorServer.Controllers.Repository
                         patientIds.Add(patientId);
                     }
                 }
-                total = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId)
-                && t.IsDeleted == false && t.GroupId == groupId).Select(t => t.PatientId).Distinct().ToList().Count;
-                var patientInGroupId = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId)
-                && t.IsDeleted == false && t.GroupId == groupId).Select(t => t.PatientId).Distinct().Skip(skip).Take(take).ToList();
+                var patientsInGroup = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId)
+                && t.IsDeleted == false && t.GroupId == groupId).Select(t => t.PatientId).Distinct().ToList();
+                total = patientsInGroup.Count;
+                var patientInGroupId = patientsInGroup.Skip(skip).Take(take).ToList();
 
                 var visits = _context.Visits.AsQueryable().Where(t => patientIds.Contains(t.PatientId));
                 foreach (var patientId in patientInGroupId)
