@@ -63,7 +63,7 @@ namespace DoctorServer.Controllers.Repository
                 if (userFake != null)
                 {
                     var timestamp = Stopwatch.GetTimestamp().ToString();
-                    var value = generateJwtToken(userFake);
+                    var value = generateJwtToken(userFake, docVisit.ExpireDate.Value.Date.AddDays(1));
                     Token tokenModel = new Token()
                     {
                         Timestamp = timestamp,
@@ -458,7 +458,7 @@ namespace DoctorServer.Controllers.Repository
             }
         }
 
-        private string generateJwtToken(User user)
+        private string generateJwtToken(User user, DateTime? expires = null)
         {
             var tokenHandler = new JwtSecurityTokenHandler();
             var key = Encoding.ASCII.GetBytes(appSettings.Value.Secret);
@@ -471,7 +471,7 @@ namespace DoctorServer.Controllers.Repository
                     new Claim("username", user.Username),
                     new Claim("roles", user.UserType != null && user.UserType.Count > 0  ? JsonConvert.SerializeObject(user.UserType) : "")
                 }),
-                Expires = DateTime.Now.AddDays(30), // hết hạn sau 30 ngày
+                Expires = expires ?? DateTime.Now.AddDays(30), // hết hạn sau 30 ngày, or when the share ends
                 SigningCredentials = new SigningCredentials(
                     new SymmetricSecurityKey(key),
                     "http://www.w3.org/2001/04/xmldsig-more#hmac-sha256")

@@ -95,7 +95,7 @@ namespace DoctorServer.Controllers.Repository
                     }
                     else
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.ToLower().Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
                     }
                 }
                 else
@@ -107,7 +107,7 @@ namespace DoctorServer.Controllers.Repository
                     }
                     else
                     {
-                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && userIds.Contains(t.Id) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
+                        list = _context.Users.AsQueryable().Where(t => t.UserType.Contains(userType) && userIds.Contains(t.Id) && (t.Email.ToLower().Contains(lowerKeyword) || t.FullName.ToLower().Contains(lowerKeyword) || t.Username.ToLower().Contains(lowerKeyword))).ToList();
                     }
                 }
                 return list;

@@ -60,6 +60,9 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(new[] { patient.Id, doctor.Id }, users.GetAllForeachByIds(new List<ObjectId> { patient.Id, ObjectId.GenerateNewId(), doctor.Id }).Select(u => u.Id));
             Assert.Equal(new[] { doctor.Id }, users.GetList("one", true, null, UserType.Doctor).Select(u => u.Id));
             Assert.Empty(users.GetList("one", false, new List<ObjectId> { patient.Id }, UserType.Doctor));
+            var named = new User { Id = ObjectId.GenerateNewId(), Username = "u3", FullName = "Lê Thị Hoa", UserType = new List<UserType> { UserType.Doctor } };
+            users.AddUser(named);
+            Assert.Equal(new[] { named.Id }, users.GetList("hoa", true, null, UserType.Doctor).Select(u => u.Id));
         }
 
         [Fact]
@@ -217,6 +220,8 @@ namespace DoctorServer.Tests.Library
             var token = await tokens.GetShareToken(live.Id.ToString());
             Assert.Equal((live.DoctorId.ToString(), "shareable"), (token.UserId, token.UserName));
             Assert.True(await tokens.Validate(token.Value));
+            // the token ends with the share's last day, not 30 days on
+            Assert.True(new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().ReadJwtToken(token.Value).ValidTo <= DateTime.Today.AddDays(1).ToUniversalTime());
             Assert.Null(await tokens.GetShareToken(expired.Id.ToString()));
             Assert.Null(await tokens.GetShareToken("not-an-id"));
         }
