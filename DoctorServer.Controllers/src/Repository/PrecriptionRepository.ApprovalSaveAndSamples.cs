@@ -411,9 +411,9 @@ namespace DoctorServer.Controllers.Repository
 
         public async Task<List<PrescriptionResponse>> GetApprovedPrecriptionsByVisitId(ObjectId visitId)
         {
-            // Every prescription of the visit is returned, whatever its status. Only the fields
-            // listed below are copied to the response.
-            var result = await _context.Prescriptions.Find(t => t.VisitId == visitId).ToListAsync();
+            // Only APPROVED prescriptions of the visit are returned, as CountApprovedPrescriptionInVisit
+            // counts them. Only the fields listed below are copied to the response.
+            var result = await _context.Prescriptions.Find(t => t.VisitId == visitId && t.Status == PrescriptionStatus.Approved).ToListAsync();
             var response = new List<PrescriptionResponse>();
             foreach(var item in result)
             {

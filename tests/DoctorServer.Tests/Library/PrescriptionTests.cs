@@ -76,6 +76,7 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(decided ? approver.Id : ObjectId.Empty, stored.ApproverId);
             Assert.Equal(status == PrescriptionStatus.Denied ? "thiếu liều" : null, stored.DeniedReason);
             Assert.Equal(status == PrescriptionStatus.Approved ? 1 : 0, await prescriptions.CountApprovedPrescriptionInVisit(visit));
+            Assert.Equal(status == PrescriptionStatus.Approved ? 1 : 0, (await prescriptions.GetApprovedPrecriptionsByVisitId(visit)).Count);
         }
 
         [Fact]
