@@ -14,7 +14,7 @@ namespace DoctorServer.Controllers.Repository
     {
         public Visit GetLastVisitInTreatment(ObjectId patientId)
         {
-            var lastItem = _context.TreatmentPatientGroups.AsQueryable().Where(t => t.PatientId == patientId && t.IsDeleted == false).FirstOrDefault();
+            var lastItem = _context.TreatmentPatientGroups.AsQueryable().Where(t => t.PatientId == patientId && t.IsDeleted == false).OrderByDescending(t => t.Id).FirstOrDefault();
             if (lastItem != null)
             {
                 var value = lastItem.VisitId;

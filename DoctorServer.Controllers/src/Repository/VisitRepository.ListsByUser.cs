@@ -24,7 +24,7 @@ namespace DoctorServer.Controllers.Repository
 
         /// <summary>
         /// Builds one filter from every non-empty criterion and pages the matches in memory. The
-        /// total is set from the rows actually returned.
+        /// total is the number of matches before paging.
         /// </summary>
         public List<VisitReturn> ListVisitByUser(SearchFulltextVisitFilter visitByUserFilter, ref int total)
         {
@@ -113,7 +113,7 @@ namespace DoctorServer.Controllers.Repository
             {
                 // The patient code is compared in upper case on both sides. The input was
                 // upper-cased when it was read.
-                FilterDefinition<Visit> patientCodeFilter = Builders<Visit>.Filter.Eq(en => en.PatientCode.ToUpper(), patientCode);
+                FilterDefinition<Visit> patientCodeFilter = Builders<Visit>.Filter.Where(en => en.PatientCode.ToUpper() == patientCode);
                 fulltextFilter = Builders<Visit>.Filter.And(patientCodeFilter, fulltextFilter);
             }
             //Bác sỹ
@@ -197,7 +197,7 @@ namespace DoctorServer.Controllers.Repository
                              VisitReason = visit.VisitReason,
                              ClinicalInfomation = visit.ClinicalInfomation
                          }).ToList();
-            total = result.Count;
+            total = listQueryExecute.Count;
             return result;
         }
         /// <summary>

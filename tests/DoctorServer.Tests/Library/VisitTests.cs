@@ -72,6 +72,11 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(newer.Id, Assert.Single(visits.FilterVisitByGroup(groupId, doctor.Id, DateTime.Now.AddDays(-2), DateTime.Now)).Id);
             Assert.Empty(visits.FilterVisitByGroup(groupId, ObjectId.GenerateNewId(), DateTime.Now.AddDays(-5), DateTime.Now));
             Assert.Equal(new[] { elsewhere.Id, newer.Id, older.Id }, visits.GetVisitsByPatientId(patientId).Select(v => v.Id));
+            // the last treatment entry of the patient gives his last visit in treatment
+            var treatments = new DatabaseContext(Settings).TreatmentPatientGroups;
+            treatments.InsertOne(new TreatmentPatientGroup { Id = ObjectId.GenerateNewId(), PatientId = patientId, VisitId = older.Id });
+            treatments.InsertOne(new TreatmentPatientGroup { Id = ObjectId.GenerateNewId(), PatientId = patientId, VisitId = newer.Id });
+            Assert.Equal(newer.Id, visits.GetLastVisitInTreatment(patientId).Id);
         }
 
         [Fact]
@@ -97,6 +102,10 @@ namespace DoctorServer.Tests.Library
             // A group the doctor is not in gives only the visits shared with him; the name filter also applies.
             var inOther = visits.ListVisitByUser(new SearchFulltextVisitFilter { UserId = doctor.Id, GroupId = other, FullName = "Văn An", To = DateTime.MaxValue }, ref total);
             Assert.Equal(shared.Id.ToString(), Assert.Single(inOther).Id);
+
+            // by patient code, one visit a page, with the total of all matches
+            var page = visits.ListVisitByUser(new SearchFulltextVisitFilter { UserId = doctor.Id, PatientCode = "bn01", Take = 1, To = DateTime.MaxValue }, ref total);
+            Assert.Equal((1, 2), (page.Count, total));
         }
 
         [Fact]
