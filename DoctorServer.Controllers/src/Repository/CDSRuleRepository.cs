@@ -188,9 +188,9 @@ namespace DoctorServer.Controllers.Repository
                             if (criteria.Parameter == "dOB" && criteria.DataType == DataType.Date)
                             {
                                 // Age is counted in whole years, one less before this year's
-                                // birthday.
-                                expressStr += (Bind(parameters, Utilities.Utilities.GetAge(patient.DOB.Value))
-                                    + criteria.Operator.OperatorWithMath() + Bind(parameters, ToLiteral(criteria.ParameterValue)));
+                                // birthday. A patient with no birth date does not meet it.
+                                expressStr += patient.DOB.HasValue ? (Bind(parameters, Utilities.Utilities.GetAge(patient.DOB.Value))
+                                    + criteria.Operator.OperatorWithMath() + Bind(parameters, ToLiteral(criteria.ParameterValue))) : "false";
                             }
 
                             else if (criteria.Parameter == "fullName" && criteria.Operator == Operator.Contain)
@@ -235,7 +235,7 @@ namespace DoctorServer.Controllers.Repository
 
                             else if (criteria.Parameter == "phoneNo" && criteria.Operator == Operator.Contain)
                             {
-                                if (patient.PhoneNo.Contains(criteria.ParameterValue))
+                                if (patient.PhoneNo != null && patient.PhoneNo.Contains(criteria.ParameterValue))
                                 {
                                     expressStr += "true";
                                     continue;

@@ -79,6 +79,11 @@ namespace DoctorServer.Tests.Library
             var fields = new List<CommonInfo> { new CommonInfo { DefaultField = "dOB", Title = "Tuổi" },
                 new CommonInfo { DefaultField = "sex", Title = "Giới tính", DataSource = new List<ControlSource> { new ControlSource { Text = "Nữ", ValueNumber = 0 }, new ControlSource { Text = "Nam", ValueNumber = 1 } } } };
             Assert.Equal("alert male over 30 (Giới tính Equal Nam AND Tuổi Greater 30)<br/>", rules.CDSRule2Message(used.Where(r => r.Name == "male over 30").ToList(), fields));
+
+            // a patient with no phone and no birth date meets neither criterion
+            AddRule("phone has 09", PrivacyUse.System, other, null, true, Patient("phoneNo", Operator.Contain, "09"));
+            var unknown = new Patient { Id = ObjectId.GenerateNewId(), FullName = "Nguyen Van Ba", Sex = Sex.Male, Code = "BN2" };
+            Assert.Equal("over 50 or Nguyen", Assert.Single(rules.UseCDSRule(unknown, new Visit { PatientId = unknown.Id, GroupId = group }, new User { Id = me }, new Interpreter())).Name);
         }
 
         private DPForm Form(string name, ObjectId groupId, PrivacyPolicy sharing, bool deleted = false) =>
