@@ -128,7 +128,7 @@ namespace DoctorServer.Controllers.Repository
         /// <summary>
         /// Builds a new observation that holds only the parsed value. The input is read only for
         /// its DataType, and its id, patient and other fields are not copied. Selection types come
-        /// back with no value set. Parse errors for boolean and date types reach the caller.
+        /// back with no value set. Parse errors for number, boolean and date types reach the caller.
         /// </summary>
         public HisObservation SetValue(HisObservation obser, string value)
         {
@@ -153,12 +153,14 @@ namespace DoctorServer.Controllers.Repository
                     else if (value.Contains(">"))
                     {
                         // "> 5" becomes ValueInteger 5 and ValueIntegerRangeMax int.MaxValue. Text
-                        // with neither sign leaves the value unset. A remainder that still fails
-                        // to parse throws out of this catch.
+                        // with neither sign, or a remainder that still fails to parse, throws out
+                        // of this catch.
                         value = value.Trim().Replace(" ", "").Replace(">", "");
                         ob.ValueInteger = float.Parse(value);
                         ob.ValueIntegerRangeMax = int.MaxValue;
                     }
+                    else
+                        throw;
                 }
             }
             else if (obser.DataType == DataType.Boolean)

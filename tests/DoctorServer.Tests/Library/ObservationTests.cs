@@ -73,6 +73,10 @@ namespace DoctorServer.Tests.Library
             Assert.Equal(expected, observations.GetValue(parsed));
         }
 
+        [Fact]
+        public void Observation_number_that_is_neither_a_value_nor_a_range_is_refused_not_stored_empty() =>
+            Assert.Throws<FormatException>(() => observations.SetValue(new HisObservation { DataType = DataType.Number }, "cao"));
+
         [Theory]
         [InlineData(Sex.Male, 16f, 0)]    // male range 13-17
         [InlineData(Sex.Female, 16f, 1)]  // female range 12-15
