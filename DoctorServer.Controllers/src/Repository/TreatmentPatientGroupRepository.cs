@@ -39,6 +39,8 @@ namespace DoctorServer.Controllers.Repository
             // The connection string and database name are read from the application configuration
             // keys MongoConnectionString and MongoDatabase.
             _context = new DatabaseContext(ConfigurationManager.AppSettings["MongoConnectionString"].ToString(), ConfigurationManager.AppSettings["MongoDatabase"].ToString());
+            var settings = Options.Create(new AppSettings { MongoConnectionString = ConfigurationManager.AppSettings["MongoConnectionString"], MongoDatabase = ConfigurationManager.AppSettings["MongoDatabase"] });
+            _observationTypeRepository = new ObservationTypeRepository(settings, new OTGroupRepository(settings));
         }
         public TreatmentPatientGroup Add(TreatmentPatientGroup treatmentPatientGroup)
         {
